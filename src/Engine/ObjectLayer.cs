@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+
+namespace ObmeDor.Engine
+{
+	/// <summary>
+	/// Map layer with a name and a list of raw object strings, saved and read as bracketed text
+	/// sections.
+	/// </summary>
+	public class ObjectLayer : MapLayer
+	{
+        public string name;
+        List<string> objectList = new List<string>();
+
+		public ObjectLayer()
+		{
+		}
+		
+		public ObjectLayer(int width, int height) : base(width, height)
+		{
+		}
+
+        public string GetObjectString(int index)
+        {
+            return objectList[index];
+        }
+
+        public int GetObjectCount()
+        {
+            return objectList.Count;
+        }
+
+		/// <summary>
+		/// Section order written: [Object], properties, object list, then the map data from
+		/// SaveMap, then [End]. FromFile finds sections by their markers, not by this order.
+		/// </summary>
+		public void Save(StreamWriter writer)
+		{
+            writer.WriteLine("[Object]");
+            writer.WriteLine("[Properties]");
+            writer.WriteLine("Name=" + name);
+            writer.WriteLine("[PropertiesEnd]");
+            writer.WriteLine();
+
+            writer.WriteLine("[ObjectList]");
+            
+            int length = objectList.Count;
+            string stringBuilder;
+            for (
+            int i = 0;
+            i < length;
+            ++i)
+            {
+                stringBuilder = objectList[i];
+                writer.WriteLine(stringBuilder);
+            }            
+
+            writer.WriteLine("[ObjectListEnd]");
+            writer.WriteLine();
+
+            SaveMap(writer);
+            writer.WriteLine("[End]");
+            writer.WriteLine();
+        }
+
+        /// <summary>
+        /// Reads until [ObjectLayerEnd] or the end of the stream; the [End] that Save writes is not
+        /// a stop marker here, so reading goes on into what follows it.
+        /// </summary>
+        public static ObjectLayer FromFile(StreamReader reader)
+        {
+            ObjectLayer map = new ObjectLayer();
+            List<string> properties = null;
+
+            bool bStop = false;
+            while (bStop == false)
+            {
+                if (reader.EndOfStream == true)
+                {
+                    bStop = true;
+                    continue;
+                }
+                // Sections are found by Contains, so any line that merely includes a marker text
+                // also starts that section.
+                string line = reader.ReadLine().Trim();
+                if (!string.IsNullOrEmpty(line))
+                {
+                    if (line.Contains("[Map]"))
+                    {
+                        map.LoadMap(reader);
+                    }
+                    else if (line.Contains("[ObjectList]"))
+                    {
+                        map.objectList = LoadStringList(reader, "[ObjectListEnd]");
+                    }
+                    else if (line.Contains("[Properties]"))
+                    {
+                        properties = LoadStringList(reader, "[PropertiesEnd]");
+                    }
+                    else if (line.Contains("[ObjectLayerEnd]"))
+                    {
+                        bStop = true;
+                    }
+                }
+            }
+            // Properties are applied only after the whole layer has been read, so the name is set
+            // last whichever order the sections came in.
+            map.LoadProperties(properties);
+            return map;
+        }
+
+        void LoadProperties(List<string> properties)
+        {
+            if (properties == null) return;
+            
+            int count = properties.Count;
+            string stringBuilder;
+            for (int i = 0; i < count; ++i)
+            {
+                stringBuilder = properties[i];
+
+                // Each property line needs an '=' or line[1] throws; anything after a second '='
+                // is dropped.
+                string[] line = stringBuilder.Split('=');
+                string key = line[0].Trim();
+                string value = line[1].Trim();
+
+                switch (key)
+                {
+                    case "Name":
+                        {
+                            name = value;
+                            break;
+                        }
+                    default:
+                        {
+                            break;
+                        }
+                }
+            }
+        }
+	}
+}
