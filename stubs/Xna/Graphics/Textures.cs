@@ -1,0 +1,43 @@
+// Stand-in for XNA Game Studio 3.1: graphics resources and textures. They hold no pixels, only
+// the size the game reads back.
+using System;
+
+namespace Microsoft.Xna.Framework.Graphics
+{
+    public abstract class GraphicsResource : IDisposable
+    {
+        protected GraphicsResource(GraphicsDevice graphicsDevice)
+        {
+            GraphicsDevice = graphicsDevice;
+        }
+
+        public GraphicsDevice GraphicsDevice { get; private set; }
+        public bool IsDisposed { get; private set; }
+
+        public void Dispose()
+        {
+            IsDisposed = true;
+        }
+    }
+
+    public class Texture2D : GraphicsResource
+    {
+        public Texture2D(GraphicsDevice graphicsDevice, int width, int height)
+            : base(graphicsDevice)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+    }
+
+    public class ResolveTexture2D : Texture2D
+    {
+        public ResolveTexture2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format)
+            : base(graphicsDevice, width, height)
+        {
+        }
+    }
+}
