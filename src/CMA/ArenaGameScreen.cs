@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Media;
 using ObmeDor.Core;
-using ObmeDor.Core.UI;
 using ObmeDor.Engine;
 using ObmeDor.CMA.GameObjects;
 
@@ -118,8 +117,8 @@ namespace ObmeDor.CMA
             p.spotLightColor = TextureManager.playerColors[playerIndex];
 
             // Use Easy game settings
-            GameData.saveGameContainer.saveGameData.arenaGameConfig.modifiers[EArenaGameModifiers.Vibration] = false;
-            GameData.saveGameContainer.saveGameData.arenaGameConfig.modifiers[EArenaGameModifiers.LowGravity] = false;
+            GameData.saveGameContainer.saveGameData.arenaGameConfig.modifiers[(int)EProgramModifers.Mod0_RandomObstacles] = false;
+            GameData.saveGameContainer.saveGameData.arenaGameConfig.modifiers[(int)EProgramModifers.Mod1_InfiniteAmmo] = false;
             GameData.saveGameContainer.saveGameData.arenaGameConfig.difficulty = EDifficultyLevels.Easy;
             GameData.shortcuts.difficultyInt = 0;
             GameData.shortcuts.bInsane = false;

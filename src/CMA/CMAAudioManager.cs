@@ -156,11 +156,11 @@ namespace ObmeDor.CMA
             this.sfxExplosions.factoryExplosion = this.game.Content.Load<SoundEffect>(this.explosionsSoundPath + "Factory Explosion");            
             // Drone sound arrays are indexed by the drone type enum, so enum values must stay
             // within the five slots allocated in the constructor.
-            this.sfxExplosions.droneExplosions[(int)ECMADroneType.Ferret] = this.game.Content.Load<SoundEffect>(this.explosionsSoundPath + "Ferret Drone Explode");
-            this.sfxExplosions.droneExplosions[(int)ECMADroneType.Snake] = this.game.Content.Load<SoundEffect>(this.explosionsSoundPath + "Snake Drone Explode");
-            this.sfxExplosions.droneExplosions[(int)ECMADroneType.Cat] = this.game.Content.Load<SoundEffect>(this.explosionsSoundPath + "Cat Drone Explode");
-            this.sfxExplosions.droneExplosions[(int)ECMADroneType.Owl] = this.game.Content.Load<SoundEffect>(this.explosionsSoundPath + "Owl Drone Explode");
-            this.sfxExplosions.droneExplosions[(int)ECMADroneType.Dog] = this.game.Content.Load<SoundEffect>(this.explosionsSoundPath + "Dog Drone Explode");
+            this.sfxExplosions.droneExplosions[(int)EDroneTypes.Slow] = this.game.Content.Load<SoundEffect>(this.explosionsSoundPath + "Ferret Drone Explode");
+            this.sfxExplosions.droneExplosions[(int)EDroneTypes.Normal] = this.game.Content.Load<SoundEffect>(this.explosionsSoundPath + "Snake Drone Explode");
+            this.sfxExplosions.droneExplosions[(int)EDroneTypes.Speedy] = this.game.Content.Load<SoundEffect>(this.explosionsSoundPath + "Cat Drone Explode");
+            this.sfxExplosions.droneExplosions[(int)EDroneTypes.Tank] = this.game.Content.Load<SoundEffect>(this.explosionsSoundPath + "Owl Drone Explode");
+            this.sfxExplosions.droneExplosions[(int)EDroneTypes.Deadly] = this.game.Content.Load<SoundEffect>(this.explosionsSoundPath + "Dog Drone Explode");
             this.sfxExplosions.miniRocketExplosion = this.game.Content.Load<SoundEffect>(this.explosionsSoundPath + "Mini Rocket Explode");
             this.sfxExplosions.rocketExplosion = this.game.Content.Load<SoundEffect>(this.explosionsSoundPath + "Rocket Launcher Explode");
 
@@ -185,11 +185,11 @@ namespace ObmeDor.CMA
             this.sfxPickupHealth.take = this.game.Content.Load<SoundEffect>("audio/sfx2/pickups/Health Pickup");
 
             // Spawn
-            this.sfxSpawn.sfxDrone[(int)ECMADroneType.Ferret] = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Ferret Spawn");
-            this.sfxSpawn.sfxDrone[(int)ECMADroneType.Snake] = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Snake Spawn");
-            this.sfxSpawn.sfxDrone[(int)ECMADroneType.Cat] = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Cat Spawn");
-            this.sfxSpawn.sfxDrone[(int)ECMADroneType.Owl] = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Owl Spawn");
-            this.sfxSpawn.sfxDrone[(int)ECMADroneType.Dog] = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Dog Spawn");
+            this.sfxSpawn.sfxDrone[(int)EDroneTypes.Slow] = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Ferret Spawn");
+            this.sfxSpawn.sfxDrone[(int)EDroneTypes.Normal] = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Snake Spawn");
+            this.sfxSpawn.sfxDrone[(int)EDroneTypes.Speedy] = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Cat Spawn");
+            this.sfxSpawn.sfxDrone[(int)EDroneTypes.Tank] = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Owl Spawn");
+            this.sfxSpawn.sfxDrone[(int)EDroneTypes.Deadly] = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Dog Spawn");
             this.sfxSpawn.sfxObstacle = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Obstacle Spawn");
             this.sfxSpawn.sfxFactory = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Factory Spawn");
             this.sfxSpawn.sfxPlayerMouse = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Mouse Spawn");

@@ -85,6 +85,12 @@ namespace ObmeDor.CMA
         NumStances
     }
 
+    public enum BodyConstruct
+    {
+        Normal,
+        Cyborg
+    }
+
     public enum EHandWeapons
     {
         Handgun,

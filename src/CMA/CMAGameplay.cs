@@ -119,7 +119,7 @@ namespace ObmeDor.CMA
             int start_y = testRectangle.Y;
             int end_y = testRectangle.Y + testRectangle.Height;
 
-            int numColumns = level.collisionMgr.GetMapSize();
+            int numColumns = level.collisionMgr.GetMapSize().X;
 
             TileMapCollisionCell c;
 

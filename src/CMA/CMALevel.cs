@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Storage;
 using ObmeDor.Engine;
 using ObmeDor.CMA.GameObjects;
 
-using PDCustomExtensions;
 
 namespace ObmeDor.CMA
 {
@@ -340,7 +339,7 @@ namespace ObmeDor.CMA
             GameData.shortcuts.bOrthographic = (GameData.saveGameContainer.saveGameData.arenaGameConfig.projection == 0);
 
             // Versus always forces infinite ammo, overriding the saved modifier.
-            if (currentGameMode == gameModes[(int)GameModes.Versus])
+            if (currentGameMode == gameModes[(int)EGameMode.Versus])
             {
                 GameData.shortcuts.bInfiniteAmmo = true;
             }
@@ -2058,7 +2057,7 @@ namespace ObmeDor.CMA
         public void PlayerDead(PlayerMouse player)
         {
             // Records the wave reached before the rest of the death handling.
-            if ((int)(GameData.saveGameContainer.saveGameData.arenaGameConfig.mode) == (int)GameModes.Wave)
+            if ((int)(GameData.saveGameContainer.saveGameData.arenaGameConfig.mode) == (int)EGameMode.Wave)
             {
                 player.maxWave = waveGameMode.GetCurrentWave();
             }

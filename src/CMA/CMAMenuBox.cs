@@ -153,7 +153,7 @@ namespace ObmeDor.CMA
                 tempRect.Height = topCornerSize.Y + bottomCornerHeight;
                 tempRect.Y = (720 - tempRect.Height) / 2;
 
-                guiBox.StartTransition(tempRect, defaultTransTime, guiTransition);
+                guiBox.StartTransition(tempRect, TransitionScreen.defaultTransTime, guiTransition);
             }
             else
             {
@@ -167,7 +167,7 @@ namespace ObmeDor.CMA
                     tempRect.Y = (720 - tempRect.Height) / 2;
                     guiBox.SetRect(tempRect);
 
-                    guiBox.StartTransition(destScreen.GetTargetRect(), defaultTransTime, guiTransition);
+                    guiBox.StartTransition(destScreen.GetTargetRect(), TransitionScreen.defaultTransTime, guiTransition);
                 }
                 else
                 {
@@ -180,7 +180,7 @@ namespace ObmeDor.CMA
                         // This only has an effect if the box is still empty when a source screen
                         // exists.
                         ResetRect(targetRect);
-                        guiBox.StartTransition(targetRect, defaultTransTime, guiTransition);
+                        guiBox.StartTransition(targetRect, TransitionScreen.defaultTransTime, guiTransition);
                     }
                 }
             }

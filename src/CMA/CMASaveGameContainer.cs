@@ -188,7 +188,7 @@ namespace ObmeDor.CMA
 
     /// <summary>
     /// These are per-stance body part models with their weapon positions and fire offsets, indexed
-    /// by CMAPawn.Stance.
+    /// by EStance.
     /// </summary>
     public class MouseModelSet
     {
@@ -198,8 +198,8 @@ namespace ObmeDor.CMA
         public MouseModelSet()
         {
             stance = new MouseModelSetStance[2];
-            stance[(int)CMAPawn.Stance.Normal] = new MouseModelSetStance();
-            stance[(int)CMAPawn.Stance.Wall] = new MouseModelSetStance();
+            stance[(int)EStance.Standing] = new MouseModelSetStance();
+            stance[(int)EStance.Prone] = new MouseModelSetStance();
             positions = new ModelPositions();
             weaponFire = new WeaponFireOffsets();
 
@@ -256,8 +256,8 @@ namespace ObmeDor.CMA
         {
             stance = new Vector3Offsets[2];
             // Normal stance holds five fire offsets and wall stance holds three.
-            stance[(int)CMAPawn.Stance.Normal] = new Vector3Offsets(5);
-            stance[(int)CMAPawn.Stance.Wall] = new Vector3Offsets(3);
+            stance[(int)EStance.Standing] = new Vector3Offsets(5);
+            stance[(int)EStance.Prone] = new Vector3Offsets(3);
         }
     }
 
@@ -270,8 +270,8 @@ namespace ObmeDor.CMA
             //Set to the maxium number of weapon locations and stances
             stance = new WeaponModelSetStance[2];
             // Normal stance holds five weapon models and wall stance holds four.
-            stance[(int)CMAPawn.Stance.Normal] = new WeaponModelSetStance(5);
-            stance[(int)CMAPawn.Stance.Wall] = new WeaponModelSetStance(4);
+            stance[(int)EStance.Standing] = new WeaponModelSetStance(5);
+            stance[(int)EStance.Prone] = new WeaponModelSetStance(4);
         }
     }
     [Serializable]
@@ -359,8 +359,8 @@ namespace ObmeDor.CMA
         public ModelPositions()
         {
             modelStance = new ModelOffsets[2];
-            modelStance[(int)CMAPawn.Stance.Normal] = new ModelOffsets();
-            modelStance[(int)CMAPawn.Stance.Wall] = new ModelOffsets();
+            modelStance[(int)EStance.Standing] = new ModelOffsets();
+            modelStance[(int)EStance.Prone] = new ModelOffsets();
         }
     }
 

@@ -39,7 +39,7 @@ namespace ObmeDor.CMA
             // if not trial mode and show up for some reason, get out of here and show main menu
             if (!Guide.IsTrialMode)
             {
-                CMAGame game = TransitionScreen.game as CMAGame;
+                GameEngine game = TransitionScreen.game;
                 game.screenSystem.ShowPopup(null);
 
                 // make sure main quick menu is resetted properly
@@ -50,7 +50,7 @@ namespace ObmeDor.CMA
 
         public override void AButton()
         {
-            CMAGame game = TransitionScreen.game as CMAGame;
+            GameEngine game = TransitionScreen.game;
             // The purchase result arrives with no callback, so the flag lets Update poll the trial
             // state afterwards.
             game.AttempPurchase(currControllerIndex);
@@ -59,7 +59,7 @@ namespace ObmeDor.CMA
 
         public override void ExitScreen()
         {
-            CMAGame game = TransitionScreen.game as CMAGame;
+            GameEngine game = TransitionScreen.game;
             game.Exit();
         }
 
@@ -70,7 +70,7 @@ namespace ObmeDor.CMA
             // super hack! no event when user purchase game
             if (bPurchaseAttempt)
             {
-                CMAGame game = TransitionScreen.game as CMAGame;
+                GameEngine game = TransitionScreen.game;
                 // Trial state only changes through Xbox Live, so polling is skipped when it is
                 // off; a changed value re-runs Reset, which dismisses the popup.
                 if (game.bUseXboxLive && (bTrialMode != Guide.IsTrialMode))

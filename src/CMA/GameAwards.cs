@@ -174,7 +174,7 @@ namespace ObmeDor.CMA
             int newAwards = 0;
             ArenaGameScreen gameScreen = (ArenaGameScreen)GameData.game.screenSystem.GetScreen(CMAScreens.CMAGameScreen);
 
-            if (GameData.saveGameContainer.saveGameData.arenaGameConfig.mode == EGameMode.Series)
+            if (GameData.saveGameContainer.saveGameData.arenaGameConfig.mode == EGameMode.Wave)
             {
                 // Reach wave 20 with every player.
                 // Reach wave 40 with any player.

@@ -13,7 +13,6 @@ using Microsoft.Xna.Framework.Storage;
 
 using ObmeDor.Engine;
 using ObmeDor.Core;
-using ObmeDor.Core.GameDebug;
 
 namespace ObmeDor.CMA
 {

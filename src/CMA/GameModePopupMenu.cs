@@ -44,7 +44,7 @@ namespace ObmeDor.CMA
             int items = 3;
 
             for (int i = 0; i < items; i++)
-                SetMenuItemName(i, GameData.storeItemManager.category[(int)EItemCategory.Modes].items[i].name);
+                SetMenuItemName(i, GameData.storeItemManager.category[(int)EItemCategory.GameModes].items[i].name);
         }
 
         public override void Reset()
@@ -57,7 +57,7 @@ namespace ObmeDor.CMA
             for (int i = 0; i < items; i++)
             {
                 if (GameData.saveGameContainer.saveGameData.globalInventory.inventory[
-                    (int)EItemCategory.Modes].quantity[i] > 0)
+                    (int)EItemCategory.GameModes].quantity[i] > 0)
                 {
                     SetMenuItemSelectable(i, true);
                     unlockedItems++;
@@ -100,7 +100,7 @@ namespace ObmeDor.CMA
                 return;
 
             // draw the info box
-            string[] items = GameData.storeItemManager.category[(int)EItemCategory.Modes].items[GetSelection()].description;
+            string[] items = GameData.storeItemManager.category[(int)EItemCategory.GameModes].items[GetSelection()].description;
 
             game.spriteBatch.Begin();
 

@@ -2,6 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
@@ -109,7 +110,7 @@ namespace ObmeDor.CMA
             // Set after base.Reset so the pulsing highlight always starts from zero.
             myTime = 0.0f;
 
-            TransitionScreen.game.SetGamerPresenceMode(GamePresenceModes.GameOver);
+            TransitionScreen.game.SetGamerPresenceMode(GamerPresenceMode.GameOver);
         }
 
         private void CalculateWinnners()
@@ -169,11 +170,11 @@ namespace ObmeDor.CMA
             }
 
             int wavesCompleted = 0;
-            if (GameData.saveGameContainer.saveGameData.arenaGameConfig.mode ==  EGameMode.Waves)
+            if (GameData.saveGameContainer.saveGameData.arenaGameConfig.mode ==  EGameMode.Wave)
             {
                 CMALevel level = arenaGameScreen.level;
                 WaveGameMode gameMode = (WaveGameMode)level.currentGameMode;
-                // In Waves mode the current wave number is stored as the waves completed; other
+                // In Wave mode the current wave number is stored as the waves completed; other
                 // modes pass 0.
                 wavesCompleted = gameMode.GetCurrentWave();
             }
@@ -317,7 +318,7 @@ namespace ObmeDor.CMA
                 // Called after ShowScreen in both branches, which show the same screen either way.
                 TransitionScreen.game.screenSystem.ShowScreenHack(null);
 
-                TransitionScreen.game.SetGamerPresenceMode(GamePresenceModes.MainMenu);
+                TransitionScreen.game.SetGamerPresenceMode(GamerPresenceMode.AtMenu);
         }
 
         public void Retry()

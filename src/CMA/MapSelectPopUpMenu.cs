@@ -61,7 +61,7 @@ namespace ObmeDor.CMA
             int numItems = 5;
             for (int i = 0; i < numItems; i++)
             {
-                SetMenuItemName(i, GameData.storeItemManager.category[(int)StoreItemCategory.Maps].items[i].name);
+                SetMenuItemName(i, GameData.storeItemManager.category[(int)EItemCategory.Maps].items[i].name);
             }
 
             base.LoadContent();
@@ -73,12 +73,12 @@ namespace ObmeDor.CMA
             SetSelection(GameData.saveGameContainer.saveGameData.arenaGameConfig.map);
 
             int unlockedCount = 0;
-            int numMaps = GameData.storeItemManager.category[(int)StoreItemCategory.Maps].items.Count();
+            int numMaps = GameData.storeItemManager.category[(int)EItemCategory.Maps].items.Count();
             for (int i = 0; i < numMaps; i++)
             {
                 // A map counts as unlocked when the player owns at least one of it in the global
                 // inventory.
-                if(GameData.saveGameContainer.saveGameData.globalInventory.inventory[(int)StoreItemCategory.Maps].quantity[i] == 0)
+                if(GameData.saveGameContainer.saveGameData.globalInventory.inventory[(int)EItemCategory.Maps].quantity[i] == 0)
                 {
                     SetMenuItemSelectable(i, false);
                 }

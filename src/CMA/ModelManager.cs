@@ -102,28 +102,28 @@ namespace ObmeDor.CMA
             instancedObstacleModel = new InstancedModel[5];
             // currLoadWeight counts assets for loading progress, so adding or removing a load here
             // changes the expected total.
-            instancedObstacleModel[(int)CMAMapTypes.Industrial] = game.Content.Load<InstancedModel>("models/obstacle/industrial_object");        ++game.currLoadWeight;
-            instancedObstacleModel[(int)CMAMapTypes.Normal] = game.Content.Load<InstancedModel>("models/obstacle/obstacle_v3");                 ++game.currLoadWeight;
-            instancedObstacleModel[(int)CMAMapTypes.Tron] = game.Content.Load<InstancedModel>("models/obstacle/tron_object");                   ++game.currLoadWeight;
-            instancedObstacleModel[(int)CMAMapTypes.Wasteland] = game.Content.Load<InstancedModel>("models/obstacle/rock_obstacle");            ++game.currLoadWeight;
-            instancedObstacleModel[(int)CMAMapTypes.MOTHERBOARD] = game.Content.Load<InstancedModel>("models/obstacle/CPUfan_obstacle");        ++game.currLoadWeight;
+            instancedObstacleModel[(int)EMaps.Square] = game.Content.Load<InstancedModel>("models/obstacle/industrial_object");        ++game.currLoadWeight;
+            instancedObstacleModel[(int)EMaps.Cross] = game.Content.Load<InstancedModel>("models/obstacle/obstacle_v3");                 ++game.currLoadWeight;
+            instancedObstacleModel[(int)EMaps.Ring] = game.Content.Load<InstancedModel>("models/obstacle/tron_object");                   ++game.currLoadWeight;
+            instancedObstacleModel[(int)EMaps.Horizontal] = game.Content.Load<InstancedModel>("models/obstacle/rock_obstacle");            ++game.currLoadWeight;
+            instancedObstacleModel[(int)EMaps.Vertical] = game.Content.Load<InstancedModel>("models/obstacle/CPUfan_obstacle");        ++game.currLoadWeight;
 
 
 
             // the "instanced" models (ALL obstacle (all variants) are instanced models now
             sunburnObstacleModel = new Model[5];
-            sunburnObstacleModel[(int)CMAMapTypes.Industrial] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_wasteland");
-            sunburnObstacleModel[(int)CMAMapTypes.Normal] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_warehouse");
-            sunburnObstacleModel[(int)CMAMapTypes.Tron] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_digital");
-            sunburnObstacleModel[(int)CMAMapTypes.Wasteland] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_grassland");
-            sunburnObstacleModel[(int)CMAMapTypes.MOTHERBOARD] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_motherboard");
+            sunburnObstacleModel[(int)EMaps.Square] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_wasteland");
+            sunburnObstacleModel[(int)EMaps.Cross] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_warehouse");
+            sunburnObstacleModel[(int)EMaps.Ring] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_digital");
+            sunburnObstacleModel[(int)EMaps.Horizontal] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_grassland");
+            sunburnObstacleModel[(int)EMaps.Vertical] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_motherboard");
 
             obstacleEffect = new DeferredObjectEffect[5];
-            obstacleEffect[(int)CMAMapTypes.Industrial] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_wasteland_diffuse");
-            obstacleEffect[(int)CMAMapTypes.Normal] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_warehouse_diffuse");
-            obstacleEffect[(int)CMAMapTypes.Tron] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_digital_diffuse");
-            obstacleEffect[(int)CMAMapTypes.Wasteland] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_grassland_diffuse");
-            obstacleEffect[(int)CMAMapTypes.MOTHERBOARD] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_motherboard_diffuse");
+            obstacleEffect[(int)EMaps.Square] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_wasteland_diffuse");
+            obstacleEffect[(int)EMaps.Cross] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_warehouse_diffuse");
+            obstacleEffect[(int)EMaps.Ring] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_digital_diffuse");
+            obstacleEffect[(int)EMaps.Horizontal] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_grassland_diffuse");
+            obstacleEffect[(int)EMaps.Vertical] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_motherboard_diffuse");
 
             sunburnObstacleContainer = new InstanceContainerSceneObject[5];
             // The loop count of 5 must equal the map array sizes above; each index needs both a
@@ -151,11 +151,11 @@ namespace ObmeDor.CMA
             
             string subPath = "models/maps/normal/";
             levelModelsNormal = new Model[5];
-            levelModelsNormal[(int)CMAMapTypes.Industrial] = game.Content.Load<Model>(subPath + levelMap2);           ++game.currLoadWeight;
-            levelModelsNormal[(int)CMAMapTypes.Normal] = game.Content.Load<Model>(subPath + Plus_floor_industrial);       ++game.currLoadWeight;
-            levelModelsNormal[(int)CMAMapTypes.Tron] = game.Content.Load<Model>(subPath + levelMap1);             ++game.currLoadWeight;
-            levelModelsNormal[(int)CMAMapTypes.Wasteland] = game.Content.Load<Model>(subPath + floor_long_grassy_02);             ++game.currLoadWeight;
-            levelModelsNormal[(int)CMAMapTypes.MOTHERBOARD] = game.Content.Load<Model>(subPath + vertical_floor_circuitboard);    ++game.currLoadWeight;
+            levelModelsNormal[(int)EMaps.Square] = game.Content.Load<Model>(subPath + levelMap2);           ++game.currLoadWeight;
+            levelModelsNormal[(int)EMaps.Cross] = game.Content.Load<Model>(subPath + Plus_floor_industrial);       ++game.currLoadWeight;
+            levelModelsNormal[(int)EMaps.Ring] = game.Content.Load<Model>(subPath + levelMap1);             ++game.currLoadWeight;
+            levelModelsNormal[(int)EMaps.Horizontal] = game.Content.Load<Model>(subPath + floor_long_grassy_02);             ++game.currLoadWeight;
+            levelModelsNormal[(int)EMaps.Vertical] = game.Content.Load<Model>(subPath + vertical_floor_circuitboard);    ++game.currLoadWeight;
             
             subPath    = "models/maps/sunburn/";
             //------------------------------------------------------------------------------------------------------------
@@ -166,11 +166,11 @@ namespace ObmeDor.CMA
             string testmap_v3_detail = "motherboard";
             //------------------------------------------------------------------------------------------------------------
             levelModelsSunburn = new Model[5];
-            levelModelsSunburn[(int)CMAMapTypes.Industrial] = game.Content.Load<Model>(subPath + wasteland_v2_detail);       ++game.currLoadWeight;
-            levelModelsSunburn[(int)CMAMapTypes.Normal] = game.Content.Load<Model>(subPath + warehouse_v2_detail);        ++game.currLoadWeight;
-            levelModelsSunburn[(int)CMAMapTypes.Tron] = game.Content.Load<Model>(subPath + level1_v4_detail);      ++game.currLoadWeight;
-            levelModelsSunburn[(int)CMAMapTypes.Wasteland] = game.Content.Load<Model>(subPath + level2_v2_Detail);                 ++game.currLoadWeight;
-            levelModelsSunburn[(int)CMAMapTypes.MOTHERBOARD] = game.Content.Load<Model>(subPath + testmap_v3_detail);  ++game.currLoadWeight;
+            levelModelsSunburn[(int)EMaps.Square] = game.Content.Load<Model>(subPath + wasteland_v2_detail);       ++game.currLoadWeight;
+            levelModelsSunburn[(int)EMaps.Cross] = game.Content.Load<Model>(subPath + warehouse_v2_detail);        ++game.currLoadWeight;
+            levelModelsSunburn[(int)EMaps.Ring] = game.Content.Load<Model>(subPath + level1_v4_detail);      ++game.currLoadWeight;
+            levelModelsSunburn[(int)EMaps.Horizontal] = game.Content.Load<Model>(subPath + level2_v2_Detail);                 ++game.currLoadWeight;
+            levelModelsSunburn[(int)EMaps.Vertical] = game.Content.Load<Model>(subPath + testmap_v3_detail);  ++game.currLoadWeight;
 
             // spotlight (originally had shadows, now uses textures)
             spotlight = game.Content.Load<Model>("models/spotlight/spotlight_uv"); ++game.currLoadWeight;
@@ -210,11 +210,11 @@ namespace ObmeDor.CMA
             implantModelSet = new ImplantModelSet();
             // Implant slots reuse the standing cyborg limb models by reference, so UpdateModelSets
             // derives the implant centres from those same meshes.
-            implantModelSet.implantModels[(int)ImplantSlots.Left] = charlesMouseModelSet.stance[(int)BodyStance.Standing].leftArm[(int)BodyConstruct.Cyborg];
-            implantModelSet.implantModels[(int)ImplantSlots.Right] = charlesMouseModelSet.stance[(int)BodyStance.Standing].rightArm[(int)BodyConstruct.Cyborg];
-            implantModelSet.implantModels[(int)ImplantSlots.LeftLeg] = charlesMouseModelSet.stance[(int)BodyStance.Standing].leftLeg[(int)BodyConstruct.Cyborg];
-            implantModelSet.implantModels[(int)ImplantSlots.RightLeg] = charlesMouseModelSet.stance[(int)BodyStance.Standing].rightLeg[(int)BodyConstruct.Cyborg];
-            implantModelSet.implantModels[(int)ImplantSlots.Tail] = charlesMouseModelSet.stance[(int)BodyStance.Standing].tail[(int)BodyConstruct.Cyborg];
+            implantModelSet.implantModels[(int)EImplants.LeftArm] = charlesMouseModelSet.stance[(int)EStance.Standing].leftArm[(int)BodyConstruct.Cyborg];
+            implantModelSet.implantModels[(int)EImplants.RightArm] = charlesMouseModelSet.stance[(int)EStance.Standing].rightArm[(int)BodyConstruct.Cyborg];
+            implantModelSet.implantModels[(int)EImplants.LeftLeg] = charlesMouseModelSet.stance[(int)EStance.Standing].leftLeg[(int)BodyConstruct.Cyborg];
+            implantModelSet.implantModels[(int)EImplants.RightLeg] = charlesMouseModelSet.stance[(int)EStance.Standing].rightLeg[(int)BodyConstruct.Cyborg];
+            implantModelSet.implantModels[(int)EImplants.Tail] = charlesMouseModelSet.stance[(int)EStance.Standing].tail[(int)BodyConstruct.Cyborg];
 
             // the enemy drone models
             LoadThomasDrones(); ++game.currLoadWeight;
@@ -231,7 +231,7 @@ namespace ObmeDor.CMA
             // the award for the different characters on the acquired scene (a static model)
             award = game.Content.Load<Model>("models/award/award_test_mouse_03_fat");  ++game.currLoadWeight;
 
-            // Map centres are filled by literal index rather than by CMAMapTypes, so each index
+            // Map centres are filled by literal index rather than by EMaps, so each index
             // must match the map type whose floor has the given grid size, and num must equal the
             // length of the map arrays.
             int num = 5;
@@ -261,7 +261,7 @@ namespace ObmeDor.CMA
             charlesMouseModelSet.SetFireOffset(weaponFireOffsets);  // sets the offsets for the angles and positions for each weapon.
 
             ImplantModelSet imset = implantModelSet;
-            int num = (int)ImplantSlots.NumImplants;
+            int num = (int)EImplants.NumImplants;
             implantCenters = new ObjectCenters(num);
             // This loop reads implantModelSet, so LoadModels must fill every implant slot before
             // it calls this method, or GetModelCenter is handed a null model.
@@ -272,44 +272,44 @@ namespace ObmeDor.CMA
             }
 
             WeaponModelSet wmset = weaponModelSet;
-            num = (int)CMAWeaponTypes.NumHandWeapons;
+            num = (int)EHandWeapons.NumHandWeapons;
             handWeaponCenters = new ObjectCenters(num);
             // Only indices below NumHandWeapons are read, so every standing weapon model up to
             // that count must be loaded before this runs.
             for (int i = 0; i < num; ++i)
             {
-                handWeaponCenters.offset[i] = -GetModelCenter(wmset.stance[(int)BodyStance.Standing].models[i]);
+                handWeaponCenters.offset[i] = -GetModelCenter(wmset.stance[(int)EStance.Standing].models[i]);
             }
 
-            num = (int)CMAWeaponTypes.NumTurretWeapons;
+            num = (int)ETurretWeapons.NumTurretWeapons;
             turretWeaponCenters = new ObjectCenters(num);
             // This reads the turret stance up to NumTurretWeapons; the base turret model at index
             // 3 is covered only if that count exceeds 3.
             for (int i = 0; i < num; ++i)
             {
-                turretWeaponCenters.offset[i] = -GetModelCenter(wmset.stance[(int)BodyStance.Turret].models[i]); 
+                turretWeaponCenters.offset[i] = -GetModelCenter(wmset.stance[(int)EStance.Prone].models[i]); 
             }
         }
         
         static void LoadThomasDrones()
         {
             thomasEnemySet = new EnemyModelSet();
-            thomasEnemySet.drones[(int)EnemyTypes.Basic] = game.Content.Load<Model>("models/enemy/sunburn/enemy_ferret");        ++game.currLoadWeight;
-            thomasEnemySet.drones[(int)EnemyTypes.Tracker] = game.Content.Load<Model>("models/enemy/sunburn/enemy_snake");      ++game.currLoadWeight;
-            thomasEnemySet.drones[(int)EnemyTypes.Bomber] = game.Content.Load<Model>("models/enemy/sunburn/enemy_cat");         ++game.currLoadWeight;
-            thomasEnemySet.drones[(int)EnemyTypes.Grenadier] = game.Content.Load<Model>("models/enemy/sunburn/enemy_owl");      ++game.currLoadWeight;
-            thomasEnemySet.drones[(int)EnemyTypes.Gunship] = game.Content.Load<Model>("models/enemy/sunburn/enemy_dog");        ++game.currLoadWeight;
+            thomasEnemySet.drones[(int)EDroneTypes.Slow] = game.Content.Load<Model>("models/enemy/sunburn/enemy_ferret");        ++game.currLoadWeight;
+            thomasEnemySet.drones[(int)EDroneTypes.Normal] = game.Content.Load<Model>("models/enemy/sunburn/enemy_snake");      ++game.currLoadWeight;
+            thomasEnemySet.drones[(int)EDroneTypes.Speedy] = game.Content.Load<Model>("models/enemy/sunburn/enemy_cat");         ++game.currLoadWeight;
+            thomasEnemySet.drones[(int)EDroneTypes.Tank] = game.Content.Load<Model>("models/enemy/sunburn/enemy_owl");      ++game.currLoadWeight;
+            thomasEnemySet.drones[(int)EDroneTypes.Deadly] = game.Content.Load<Model>("models/enemy/sunburn/enemy_dog");        ++game.currLoadWeight;
             thomasEnemySet.factory = game.Content.Load<Model>("models/enemy/sunburn/enemy_spawner");
 
-            thomasEnemySet.droneEffects[(int)EnemyTypes.Basic] = game.Content.Load<DeferredObjectEffect>("models/enemy/sunburn/ferret_diffuse");
-            thomasEnemySet.droneEffects[(int)EnemyTypes.Tracker] = game.Content.Load<DeferredObjectEffect>("models/enemy/sunburn/snake_diffuse");
-            thomasEnemySet.droneEffects[(int)EnemyTypes.Bomber] = game.Content.Load<DeferredObjectEffect>("models/enemy/sunburn/cat_diffuse");
-            thomasEnemySet.droneEffects[(int)EnemyTypes.Grenadier] = game.Content.Load<DeferredObjectEffect>("models/enemy/sunburn/owl_diffuse");
-            thomasEnemySet.droneEffects[(int)EnemyTypes.Gunship] = game.Content.Load<DeferredObjectEffect>("models/enemy/sunburn/dog_diffuse");
+            thomasEnemySet.droneEffects[(int)EDroneTypes.Slow] = game.Content.Load<DeferredObjectEffect>("models/enemy/sunburn/ferret_diffuse");
+            thomasEnemySet.droneEffects[(int)EDroneTypes.Normal] = game.Content.Load<DeferredObjectEffect>("models/enemy/sunburn/snake_diffuse");
+            thomasEnemySet.droneEffects[(int)EDroneTypes.Speedy] = game.Content.Load<DeferredObjectEffect>("models/enemy/sunburn/cat_diffuse");
+            thomasEnemySet.droneEffects[(int)EDroneTypes.Tank] = game.Content.Load<DeferredObjectEffect>("models/enemy/sunburn/owl_diffuse");
+            thomasEnemySet.droneEffects[(int)EDroneTypes.Deadly] = game.Content.Load<DeferredObjectEffect>("models/enemy/sunburn/dog_diffuse");
             thomasEnemySet.factoryEffect = game.Content.Load<DeferredObjectEffect>("models/enemy/sunburn/spawner_diffuse");
 
 
-            // Exactly five drone kinds are assumed here, matching the EnemyTypes entries filled
+            // Exactly five drone kinds are assumed here, matching the EDroneTypes entries filled
             // above.
             for (int i = 0; i < 5; i++)
             {
@@ -323,50 +323,50 @@ namespace ObmeDor.CMA
         {
             charlesMouseModelSet = new MouseModelSet();
 
-            charlesMouseModelSet.stance[(int)BodyStance.Standing].body = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/normal_upright_body");
+            charlesMouseModelSet.stance[(int)EStance.Standing].body = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/normal_upright_body");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Standing].leftArm[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/normal_upright_arm_l");
+            charlesMouseModelSet.stance[(int)EStance.Standing].leftArm[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/normal_upright_arm_l");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Standing].leftArm[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/cyborg_upright_arm_l");
+            charlesMouseModelSet.stance[(int)EStance.Standing].leftArm[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/cyborg_upright_arm_l");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Standing].rightArm[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/normal_upright_arm_r");
+            charlesMouseModelSet.stance[(int)EStance.Standing].rightArm[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/normal_upright_arm_r");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Standing].rightArm[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/cyborg_upright_arm_r");
+            charlesMouseModelSet.stance[(int)EStance.Standing].rightArm[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/cyborg_upright_arm_r");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Standing].leftLeg[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/normal_upright_leg_l");
+            charlesMouseModelSet.stance[(int)EStance.Standing].leftLeg[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/normal_upright_leg_l");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Standing].leftLeg[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/cyborg_upright_leg_l");
+            charlesMouseModelSet.stance[(int)EStance.Standing].leftLeg[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/cyborg_upright_leg_l");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Standing].rightLeg[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/normal_upright_leg_r");
+            charlesMouseModelSet.stance[(int)EStance.Standing].rightLeg[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/normal_upright_leg_r");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Standing].rightLeg[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/cyborg_upright_leg_r");
+            charlesMouseModelSet.stance[(int)EStance.Standing].rightLeg[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/cyborg_upright_leg_r");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Standing].tail[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/normal_upright_tail");
+            charlesMouseModelSet.stance[(int)EStance.Standing].tail[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/normal_upright_tail");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Standing].tail[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/cyborg_upright_tail");
+            charlesMouseModelSet.stance[(int)EStance.Standing].tail[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/standing/cyborg_upright_tail");
             ++game.currLoadWeight;
 
-            charlesMouseModelSet.stance[(int)BodyStance.Prone].body = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/normal_prone_body");
+            charlesMouseModelSet.stance[(int)EStance.Prone].body = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/normal_prone_body");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Prone].leftArm[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/normal_prone_arm_l");
+            charlesMouseModelSet.stance[(int)EStance.Prone].leftArm[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/normal_prone_arm_l");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Prone].leftArm[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/cyborg_prone_arm_l");
+            charlesMouseModelSet.stance[(int)EStance.Prone].leftArm[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/cyborg_prone_arm_l");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Prone].rightArm[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/normal_prone_arm_r");
+            charlesMouseModelSet.stance[(int)EStance.Prone].rightArm[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/normal_prone_arm_r");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Prone].rightArm[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/cyborg_prone_arm_r");
+            charlesMouseModelSet.stance[(int)EStance.Prone].rightArm[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/cyborg_prone_arm_r");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Prone].leftLeg[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/normal_prone_leg_l");
+            charlesMouseModelSet.stance[(int)EStance.Prone].leftLeg[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/normal_prone_leg_l");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Prone].leftLeg[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/cyborg_prone_leg_l");
+            charlesMouseModelSet.stance[(int)EStance.Prone].leftLeg[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/cyborg_prone_leg_l");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Prone].rightLeg[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/normal_prone_leg_r");
+            charlesMouseModelSet.stance[(int)EStance.Prone].rightLeg[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/normal_prone_leg_r");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Prone].rightLeg[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/cyborg_prone_leg_r");
+            charlesMouseModelSet.stance[(int)EStance.Prone].rightLeg[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/cyborg_prone_leg_r");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Prone].tail[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/normal_prone_tail");
+            charlesMouseModelSet.stance[(int)EStance.Prone].tail[(int)BodyConstruct.Normal] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/normal_prone_tail");
             ++game.currLoadWeight;
-            charlesMouseModelSet.stance[(int)BodyStance.Prone].tail[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/cyborg_prone_tail");
+            charlesMouseModelSet.stance[(int)EStance.Prone].tail[(int)BodyConstruct.Cyborg] = game.Content.Load<Model>("models/mouse_charles/sunburn/prone/cyborg_prone_tail");
             ++game.currLoadWeight;
 
             const String path = "Content/xmlData/charlesModelPositions.xml";
@@ -383,14 +383,14 @@ namespace ObmeDor.CMA
 
         static void InitGlowSet()
         {
-            mouseSkinGlowSet = new MouseSkinGlowSet[(int) ColorVariant.NumVariants];
+            mouseSkinGlowSet = new MouseSkinGlowSet[GameInput.MaxInputs];
             blackEmissive = game.Content.Load<Texture2D>("textures/black_emissive");
             // One glow set per colour variant; every stance from 0 up to NumStances must already
             // have body, right arm and right leg models loaded.
-            for (int mouseSkinIndex = 0; mouseSkinIndex < ((int)ColorVariant.NumVariants); ++mouseSkinIndex)
+            for (int mouseSkinIndex = 0; mouseSkinIndex < GameInput.MaxInputs; ++mouseSkinIndex)
             {
                 mouseSkinGlowSet[mouseSkinIndex] = new MouseSkinGlowSet();
-                for (int bStanceIndex = 0; bStanceIndex < (int)BodyStance.NumStances; ++bStanceIndex)
+                for (int bStanceIndex = 0; bStanceIndex < (int)EStance.NumStances; ++bStanceIndex)
                 {
                     Effect eftToClone;
                     // The effects are cloned from the mouse models, so LoadCharlesMouseModel must
@@ -419,16 +419,16 @@ namespace ObmeDor.CMA
         static void LoadClarenceWeaponModels()
         {
             clarenceWeaponModelSet = new WeaponModelSet();
-            clarenceWeaponModelSet.stance[(int)BodyStance.Standing].models[(int)CMAWeaponTypes.Pistol] = game.Content.Load<Model>("models/weapons_clarence/sunburn/hand/cj_Pistol");    ++game.currLoadWeight;
-            clarenceWeaponModelSet.stance[(int)BodyStance.Standing].models[(int)CMAWeaponTypes.Machine_Gun] = game.Content.Load<Model>("models/weapons_clarence/sunburn/hand/cj_Submachine_gun");     ++game.currLoadWeight;
-            clarenceWeaponModelSet.stance[(int)BodyStance.Standing].models[(int)CMAWeaponTypes.Shotgun] = game.Content.Load<Model>("models/weapons_clarence/sunburn/hand/cj_Shotgun");   ++game.currLoadWeight;
-            clarenceWeaponModelSet.stance[(int)BodyStance.Standing].models[(int)CMAWeaponTypes.Rocket_Launcher] = game.Content.Load<Model>("models/weapons_clarence/sunburn/hand/cj_grenade_launcher");     ++game.currLoadWeight;
-            clarenceWeaponModelSet.stance[(int)BodyStance.Standing].models[(int)CMAWeaponTypes.Flamethrower] = game.Content.Load<Model>("models/weapons_clarence/sunburn/hand/cj_Flamethrower"); ++game.currLoadWeight;
-            clarenceWeaponModelSet.stance[(int)BodyStance.Turret].models[(int)CMATurretTypes.Machine_Gun] = game.Content.Load<Model>("models/weapons_clarence/sunburn/turret/Heavy_Mgun");              ++game.currLoadWeight;
-            clarenceWeaponModelSet.stance[(int)BodyStance.Turret].models[(int)CMATurretTypes.Rocket_Launcher] = game.Content.Load<Model>("models/weapons_clarence/sunburn/turret/Heavy_RocketLauncher");   ++game.currLoadWeight;
-            clarenceWeaponModelSet.stance[(int)BodyStance.Turret].models[(int)CMATurretTypes.Flamethrower] = game.Content.Load<Model>("models/weapons_clarence/sunburn/turret/Heavy_Flamethrower");       ++game.currLoadWeight;
+            clarenceWeaponModelSet.stance[(int)EStance.Standing].models[(int)EHandWeapons.Handgun] = game.Content.Load<Model>("models/weapons_clarence/sunburn/hand/cj_Pistol");    ++game.currLoadWeight;
+            clarenceWeaponModelSet.stance[(int)EStance.Standing].models[(int)EHandWeapons.SMG] = game.Content.Load<Model>("models/weapons_clarence/sunburn/hand/cj_Submachine_gun");     ++game.currLoadWeight;
+            clarenceWeaponModelSet.stance[(int)EStance.Standing].models[(int)EHandWeapons.Shotgun] = game.Content.Load<Model>("models/weapons_clarence/sunburn/hand/cj_Shotgun");   ++game.currLoadWeight;
+            clarenceWeaponModelSet.stance[(int)EStance.Standing].models[(int)EHandWeapons.GrenadeLauncher] = game.Content.Load<Model>("models/weapons_clarence/sunburn/hand/cj_grenade_launcher");     ++game.currLoadWeight;
+            clarenceWeaponModelSet.stance[(int)EStance.Standing].models[(int)EHandWeapons.FlameThrower] = game.Content.Load<Model>("models/weapons_clarence/sunburn/hand/cj_Flamethrower"); ++game.currLoadWeight;
+            clarenceWeaponModelSet.stance[(int)EStance.Prone].models[(int)ETurretWeapons.HeavyMachineGun] = game.Content.Load<Model>("models/weapons_clarence/sunburn/turret/Heavy_Mgun");              ++game.currLoadWeight;
+            clarenceWeaponModelSet.stance[(int)EStance.Prone].models[(int)ETurretWeapons.RocketLauncher] = game.Content.Load<Model>("models/weapons_clarence/sunburn/turret/Heavy_RocketLauncher");   ++game.currLoadWeight;
+            clarenceWeaponModelSet.stance[(int)EStance.Prone].models[(int)ETurretWeapons.HeavyFlameThrower] = game.Content.Load<Model>("models/weapons_clarence/sunburn/turret/Heavy_Flamethrower");       ++game.currLoadWeight;
             // the base turret model
-            clarenceWeaponModelSet.stance[(int)BodyStance.Turret].models[3] = game.Content.Load<Model>("models/weapons_clarence/sunburn/turret/Turret");
+            clarenceWeaponModelSet.stance[(int)EStance.Prone].models[3] = game.Content.Load<Model>("models/weapons_clarence/sunburn/turret/Turret");
         }
 
         static void LoadClarenceFireOffsets()

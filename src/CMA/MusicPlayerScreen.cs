@@ -72,10 +72,10 @@ namespace ObmeDor.CMA
         {
             base.LoadContent();
 
-            int count = GameData.storeItemManager.category[(int)StoreCategory.Music].items.Count();
+            int count = GameData.storeItemManager.category[(int)EItemCategory.Maps].items.Count();
             for (int i = 0; i < count; i++)
             {
-                SetMenuItemName(i + 1, GameData.storeItemManager.category[(int)StoreCategory.Music].items[i].name);
+                SetMenuItemName(i + 1, GameData.storeItemManager.category[(int)EItemCategory.Maps].items[i].name);
             }
         }
 
@@ -84,11 +84,11 @@ namespace ObmeDor.CMA
             base.Reset();
             SetSelection(0);
 
-            int count = GameData.storeItemManager.category[(int)StoreCategory.Music].items.Count();
+            int count = GameData.storeItemManager.category[(int)EItemCategory.Maps].items.Count();
             for (int i = 0; i < count; i++)
             {
                 // Songs not owned (quantity 0) stay listed but cannot be selected.
-                if (GameData.saveGameContainer.saveGameData.globalInventory.inventory[(int)StoreCategory.Music].quantity[i] == 0)
+                if (GameData.saveGameContainer.saveGameData.globalInventory.inventory[(int)EItemCategory.Maps].quantity[i] == 0)
                 {
                     SetMenuItemSelectable(i + 1, false);
                 }

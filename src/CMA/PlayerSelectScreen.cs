@@ -296,7 +296,7 @@ namespace ObmeDor.CMA
             for (int i = 0; i < numImplants; i++)
             {
                 MiniMenuItem menuItem = implantsMenu.menuItems[i];
-                menuItem.bSelectable = (GameData.saveGameContainer.saveGameData.globalInventory.inventory[(int)EStore.Implant].quantity[i] > 0);
+                menuItem.bSelectable = (GameData.saveGameContainer.saveGameData.globalInventory.inventory[(int)EInvTypes.Implants].quantity[i] > 0);
             }
 
             // Update Record of Equipment
@@ -304,7 +304,7 @@ namespace ObmeDor.CMA
             for (int i = 0; i < numEquipment; i++)
             {
                 MiniMenuItem menuItem = equipmentMenu.menuItems[i];
-                menuItem.bSelectable = (GameData.saveGameContainer.saveGameData.globalInventory.inventory[(int)EStore.Equipment].quantity[i] > 0);
+                menuItem.bSelectable = (GameData.saveGameContainer.saveGameData.globalInventory.inventory[(int)EInvTypes.Equipment].quantity[i] > 0);
             }
         }
 
@@ -951,7 +951,7 @@ namespace ObmeDor.CMA
             int index = playerMenuSelection[currentPlayer];
             // Toggling is allowed only while the shared inventory holds at least one of the
             // implant; 1 - value flips between 0 and 1.
-            if (globalInventory.inventory[(int)EStore.Implant].quantity[index] > 0)
+            if (globalInventory.inventory[(int)EInvTypes.Implants].quantity[index] > 0)
             {
                 scoreCard.playerEquip.implants[index] = 1 - scoreCard.playerEquip.implants[index];
             }
@@ -979,7 +979,7 @@ namespace ObmeDor.CMA
             int index = playerMenuSelection[currentPlayer];
             // Same rule as implants: equipment toggles between 0 and 1 only while at least one is
             // owned.
-            if (globalInventory.inventory[(int)EStore.Equipment].quantity[index] > 0)
+            if (globalInventory.inventory[(int)EInvTypes.Equipment].quantity[index] > 0)
             {
                 scoreCard.playerEquip.equipment[index] = 1 - scoreCard.playerEquip.equipment[index];
             }
@@ -1508,8 +1508,8 @@ namespace ObmeDor.CMA
                     gameObject.transform3D.SetScale(2f);
                     gameObject.transform3D.SetRotationY(rotation);
                     gameObject.transform3D.SetRotationX(ViewControl.movingObjectAngle);
-                    // In every stance except Torso, counter-rotating the body cancels the spin.
-                    if (scoreCard.playerEquip.stance != (int)EStance.Torso)
+                    // In every stance except Standing, counter-rotating the body cancels the spin.
+                    if (scoreCard.playerEquip.stance != (int)EStance.Standing)
                     {
                         arenaGameScreen.players[i].bodyRotation = -rotation;
                     }

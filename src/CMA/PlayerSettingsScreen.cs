@@ -30,7 +30,7 @@ namespace ObmeDor.CMA
             
             // Pad index i is used as the index into scoreCard, so scoreCard must have an entry for
             // every player index.
-            for (int i = 0; i < (int)EPlayerIndex.eMax; ++i)
+            for (int i = 0; i < GameInput.MaxInputs; ++i)
             {
                 GamePadState gamePadState = TransitionScreen.game.gameInput.currentGamePadState[i];
 

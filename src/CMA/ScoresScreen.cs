@@ -176,7 +176,7 @@ namespace ObmeDor.CMA
             // input moved things, and not when a clamp kept the value the same.
             int startSelect = selection;
             int startCategory = category;
-            for (int i = 0; i < (int)EPlayerIndex.eMax; ++i)
+            for (int i = 0; i < GameInput.MaxInputs; ++i)
             {
                 GamePadState gamePadState = TransitionScreen.game.gameInput.currentGamePadState[i];
 
@@ -284,7 +284,7 @@ namespace ObmeDor.CMA
             int numMaps = 5;
             Color labelColor = Color.White;
 
-            // Map names come from the store items' MapScores category, so that category must hold
+            // Map names come from the store's Maps category, so that category must hold
             // at least five items, in the same order as mapScores.
             for (int x = 0; x < numMaps; ++x)
             {
@@ -297,7 +297,7 @@ namespace ObmeDor.CMA
                     labelColor = Color.Gray;
                 }
 
-                s = GameData.storeItemManager.category[(int)StoreItems.EItemCategories.MapScores].items[x].name;
+                s = GameData.storeItemManager.category[(int)EItemCategory.Maps].items[x].name;
                 TransitionScreen.game.spriteBatch.DrawString(TransitionScreen.mediumFont, s, drawPosition, labelColor);
                 drawPosition.Y += TransitionScreen.mediumFont.LineSpacing;
             }

@@ -543,7 +543,7 @@ namespace ObmeDor.CMA
 		{
 			if(b3D)
 			{
-				Draw3DObject(ModelManager.weaponModelSet.stance[(int)EWeaponStance.Handed].models[index], ModelManager.handWeaponCenters.offset[index]);
+				Draw3DObject(ModelManager.weaponModelSet.stance[(int)EStance.Standing].models[index], ModelManager.handWeaponCenters.offset[index]);
 			}
 			else
 			{
@@ -559,7 +559,7 @@ namespace ObmeDor.CMA
 		{
 			if(b3D)
 			{
-				Draw3DObject(ModelManager.weaponModelSet.stance[(int)EWeaponStance.Turret].models[index], ModelManager.turretWeaponCenters.offset[index]);
+				Draw3DObject(ModelManager.weaponModelSet.stance[(int)EStance.Prone].models[index], ModelManager.turretWeaponCenters.offset[index]);
 			}
 			else
 			{

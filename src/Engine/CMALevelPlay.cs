@@ -16,33 +16,6 @@ namespace ObmeDor.Engine
     // called when a transition has finished
     public delegate void TransitionCompleteFunction();
 
-	// this structure holds all of our transition data
-	public struct TransitionData
-	{
-		/// <summary>
-		/// Whether a transition is running.
-		/// </summary>
-		public bool	bActive;
-                /// <summary>
-                /// Called when the transition finishes.
-                /// </summary>
-                public TransitionCompleteFunction transitionCompleteFunc;
-	};
-
-    // this structure holds all of our "private" transition data
-	public struct TransitionDataPrivate
-	{
-		/// <summary>
-		/// Runs from startValue to endValue as currTime moves toward endTime, with value holding
-		/// the current result.
-		/// </summary>
-		public	ETransitionType direction;
-		public	float			endTime;
-		public	float			currTime;
-		public	float			value;
-		public	float			startValue;
-		public	float			endValue;
-	};
 
     //-------------------------------------
     // LevelFlagType

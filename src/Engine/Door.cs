@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
 using ObmeDor.Core;
-using ObmeDor.Core.GameDebug;
 
 
 namespace ObmeDor.Engine

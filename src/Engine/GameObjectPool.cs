@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using ObmeDor.Core.GameDebug;
 
 namespace ObmeDor.Engine
 {

@@ -9,7 +9,6 @@ using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Rendering;
 
 using ObmeDor.Core;
-using ObmeDor.Engine.Renderers;
 using ObmeDor.CMA.GameObjects;
 using ObmeDor.CMA;
 
@@ -237,7 +236,7 @@ namespace ObmeDor.Engine
                     int start_y = testRectangle.Y;
                     int end_y = testRectangle.Y + testRectangle.Height;
 
-                    int numColumns = collisionMgr.GetMapSize();
+                    int numColumns = collisionMgr.GetMapSize().X;
 
                     TileMapCollisionCell c;
 

@@ -43,14 +43,14 @@ namespace ObmeDor.Engine
 
         public int WidthInPixels
         {
-            // For example, 10 tiles wide with a Tile.Width of 32 gives 320.
-            get { return Width * Tile.Width; }
+            // For example, 10 tiles wide with a TileEngine.TileWidth of 64 gives 640.
+            get { return Width * TileEngine.TileWidth; }
         }
 
         
         public int HeightInPixels
         {
-            get { return Height * Tile.Height; }
+            get { return Height * TileEngine.TileHeight; }
         }
 
 
@@ -220,7 +220,7 @@ namespace ObmeDor.Engine
                         continue;
 
                     Texture2D texture = textures[texNum];
-                    batch.Draw(texture, new Rectangle(x * Tile.Width, y * Tile.Height, Tile.Width, Tile.Height), new Color(new Vector4(1.0f, 1.0f, 1.0f, Alpha)));
+                    batch.Draw(texture, new Rectangle(x * TileEngine.TileWidth, y * TileEngine.TileHeight, TileEngine.TileWidth, TileEngine.TileHeight), new Color(new Vector4(1.0f, 1.0f, 1.0f, Alpha)));
                 }
             }
             batch.End();
@@ -247,7 +247,7 @@ namespace ObmeDor.Engine
                         continue;
 
                     Texture2D texture = textures[texNum];
-                    batch.Draw(texture, new Rectangle(x * Tile.Width, y * Tile.Height, Tile.Width, Tile.Height), new Color(new Vector4(1.0f, 1.0f, 1.0f, Alpha)));
+                    batch.Draw(texture, new Rectangle(x * TileEngine.TileWidth, y * TileEngine.TileHeight, TileEngine.TileWidth, TileEngine.TileHeight), new Color(new Vector4(1.0f, 1.0f, 1.0f, Alpha)));
                 }
             }
             batch.End();

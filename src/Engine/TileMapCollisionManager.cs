@@ -161,7 +161,7 @@ namespace ObmeDor.Engine
 			for (int x = 0; x < layerWidth; x++)
 			{
 				int index = collisionLayer.GetCellIndex(x, y);
-				if (index == (int)MapLayer.ETileID.ESOLID_TILE)
+				if (index == 1) // a solid cell, as the live collision code reads it
 				{
 					// Solid objects are linked by position, so each lands in the cell at (x, y)
 					// when tileSize is 64.

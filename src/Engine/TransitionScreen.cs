@@ -4,6 +4,15 @@ namespace ObmeDor.Engine
 {
 
 	/// <summary>
+	/// Holds the source or destination rectangle of a transition.
+	/// </summary>
+	[Serializable]
+	public struct TargetRect
+	{
+		public Rectangle rect;
+	}
+
+	/// <summary>
 	/// Simple tuple struct for holding information related to transitions.  
 	/// </summary>
 	[Serializable]

@@ -99,7 +99,7 @@ namespace ObmeDor.Engine
         /// </summary>
         public void Update(float timeSeconds)
         {
-            for (int i = 0; i < (int)EPlayerIndex.eMax; ++i)
+            for (int i = 0; i < GameInput.MaxInputs; ++i)
             {
                 GamePadState gamePadState = game.gameInput.currentGamePadState[i];
                 GamePadState gamePadPreviousState = game.gameInput.previousGamePadState[i];

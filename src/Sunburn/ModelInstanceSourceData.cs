@@ -11,7 +11,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
-using INTV.AAC.Instancing;
 using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Geometry;
 using ObmeDor.Sunburn;

@@ -30,5 +30,7 @@ namespace ObmeDor.CMA.GameObjects {
         public static byte Ammo = 0;
         public static byte Health = 1;
         public static byte NumTypes = 2;
+        // Crates are not dropped as pickups, so NumTypes leaves them out.
+        public static byte Crate = 2;
     }
 }

@@ -126,7 +126,7 @@ namespace ObmeDor.CMA.GameObjects
             else
             {
                 weapons[sideIndex].ammo = weapons[sideIndex].weapon.template.startingAmmo;
-                if (scoreCard.playerEquip.equipment[(int)EPlayerEquipment.Ammo] == 1)
+                if (scoreCard.playerEquip.equipment[(int)EEquipment.DoubleAmmo] == 1)
                 {
                     weapons[sideIndex].ammo += weapons[sideIndex].weapon.template.startingAmmo;
                 }
@@ -148,7 +148,7 @@ namespace ObmeDor.CMA.GameObjects
             {
                 weapons[sideIndex].weapon.template = (GameData.storeItemManager.category[stance].items[weaponIndex] as StoreItemWeapon);
                 weapons[sideIndex].ammo = weapons[sideIndex].weapon.template.startingAmmo;
-                if (scoreCard.playerEquip.equipment[(int)EPlayerEquipment.Ammo] == 1)
+                if (scoreCard.playerEquip.equipment[(int)EEquipment.DoubleAmmo] == 1)
                 {
                     weapons[sideIndex].ammo += weapons[sideIndex].weapon.template.startingAmmo;
                 }
@@ -249,7 +249,7 @@ namespace ObmeDor.CMA.GameObjects
 
             // Each booster implant holds 0 or 1, so the sum is 0, 1 or 2. Two boosters double
             // speed and add 50 HP. One gives ×1.25 and adds 25 HP.
-            int boosters = scoreCard.playerEquip.implants[(int)EPlayerImplant.BoosterLeg] + scoreCard.playerEquip.implants[(int)EPlayerImplant.BoosterTorso];
+            int boosters = scoreCard.playerEquip.implants[(int)EImplants.LeftLeg] + scoreCard.playerEquip.implants[(int)EImplants.RightLeg];
             if (boosters == 2)
             {
                 moveSpeed *= 2;
@@ -263,7 +263,7 @@ namespace ObmeDor.CMA.GameObjects
                 hitPoints += 25;
             }
 
-            if (scoreCard.playerEquip.implants[(int)EPlayerImplant.Shield] == 1)
+            if (scoreCard.playerEquip.implants[(int)EImplants.Tail] == 1)
             {
                 hitPoints += 50;
             }
@@ -293,7 +293,7 @@ namespace ObmeDor.CMA.GameObjects
             if (hitPoints > 0)
             {
                 lastFireTime += totalSeconds;
-                if (scoreCard.playerEquip.equipment[(int)EPlayerEquipment.Regeneration] == 1)
+                if (scoreCard.playerEquip.equipment[(int)EEquipment.Regeneration] == 1)
                 {
                     UpdateRegeneration(totalSeconds);
                 }
@@ -461,11 +461,11 @@ namespace ObmeDor.CMA.GameObjects
             }
 
             // tailSpinTime is zero only on the frame a spin starts, so the spin sound plays once
-            // at the start. The MachineLathe equipment level selects the sound variant.
+            // at the start. The Beacon equipment level selects the sound variant.
             if (bPerformingTailSpin && tailSpinTime == 0)
             {
-                GameData.gameSounds.mouseTailSpin[scoreCard.playerEquip.equipment[(int)EPlayerEquipment.MachineLathe]].bPlay = true;
-                GameData.gameSounds.mouseTailSpin[scoreCard.playerEquip.equipment[(int)EPlayerEquipment.MachineLathe]].lastTimePlayed = 1;
+                GameData.gameSounds.mouseTailSpin[scoreCard.playerEquip.equipment[(int)EEquipment.Beacon]].bPlay = true;
+                GameData.gameSounds.mouseTailSpin[scoreCard.playerEquip.equipment[(int)EEquipment.Beacon]].lastTimePlayed = 1;
             }
 
             // Wraps the leg cycle into the range [0, 4).
@@ -534,14 +534,14 @@ namespace ObmeDor.CMA.GameObjects
             if (bPerformingTailSpin)
             {
                 // Each completed spin period deals one tail-spin attack. Damage is 2 plus 5 per
-                // MachineLathe level. The spin continues for another period only if a shoulder is
+                // Beacon level. The spin continues for another period only if a shoulder is
                 // still held.
                 if (tailSpinTime > TailSpinTimeOut)
                 {
                     if (bTrigger)
                     {
-                        GameData.gameSounds.mouseTailSpin[scoreCard.playerEquip.equipment[(int)EPlayerEquipment.MachineLathe]].bPlay = true;
-                        GameData.gameSounds.mouseTailSpin[scoreCard.playerEquip.equipment[(int)EPlayerEquipment.MachineLathe]].lastTimePlayed = 1;
+                        GameData.gameSounds.mouseTailSpin[scoreCard.playerEquip.equipment[(int)EEquipment.Beacon]].bPlay = true;
+                        GameData.gameSounds.mouseTailSpin[scoreCard.playerEquip.equipment[(int)EEquipment.Beacon]].lastTimePlayed = 1;
                     }
                     else
                     {
@@ -549,7 +549,7 @@ namespace ObmeDor.CMA.GameObjects
                     }
                     tailSpinTime = 0;
 
-                    int tailSpin = scoreCard.playerEquip.equipment[(int)EPlayerEquipment.MachineLathe];
+                    int tailSpin = scoreCard.playerEquip.equipment[(int)EEquipment.Beacon];
                     tailSpin *= 5;
                     CMALevel level = (gameplay.level as CMALevel);
                     level.PerformTailSpinAttack(this, 2 + tailSpin);
@@ -596,7 +596,7 @@ namespace ObmeDor.CMA.GameObjects
 
 
             // cycle lighting quality
-            if (gamePadState.IsButtonDown(Buttons.LeftThumbstick) && prevGamePadState.IsButtonUp(Buttons.LeftThumbstick))
+            if (gamePadState.IsButtonDown(Buttons.Y) && prevGamePadState.IsButtonUp(Buttons.Y))
             {
                 // Lighting quality cycles through 0, 1 and 2.
                 GameData.saveGameContainer.saveGameData.arenaGameConfig.mapLighting++;
@@ -607,7 +607,7 @@ namespace ObmeDor.CMA.GameObjects
             }
 
             // toggle camera projection
-            if (gamePadState.IsButtonDown(Buttons.RightThumbstick) && prevGamePadState.IsButtonUp(Buttons.RightThumbstick))
+            if (gamePadState.IsButtonDown(Buttons.X) && prevGamePadState.IsButtonUp(Buttons.X))
             {
                 GameData.saveGameContainer.saveGameData.arenaGameConfig.projection++;
                 if (GameData.saveGameContainer.saveGameData.arenaGameConfig.projection > 1)
@@ -617,7 +617,7 @@ namespace ObmeDor.CMA.GameObjects
                 // Projection 0 means orthographic. The projection size is refreshed so the
                 // renderer picks up the change.
                 GameData.shortcuts.bOrthographic = (GameData.saveGameContainer.saveGameData.arenaGameConfig.projection == 0);
-                GameData.orthoRenderer.SetProjectionSize(new Vector2(GameData.renderWidth, GameData.renderHeight));
+                GameData.orthoRenderer.SetProjectionSize(ViewControl.defProjSize);
             }
 
             lastPlayerMovement = velocity;
@@ -655,8 +655,8 @@ namespace ObmeDor.CMA.GameObjects
 
                 MouseModelSet mouseModelSet = ModelManager.mouseModelSet;
                 int index = scoreCard.playerEquip.stance;
-                MouseModelStance mouseModelStance = mouseModelSet.stance[index];
-                MouseModelWeaponFire mouseModelWeaponFire = mouseModelSet.weaponFire.stance[index];
+                MouseModelSetStance mouseModelStance = mouseModelSet.stance[index];
+                Vector3Offsets mouseModelWeaponFire = mouseModelSet.weaponFire.stance[index];
                 Vector3 offset = mouseModelWeaponFire.offsets[playerWeapon.weapon.templateIndex];
                 // ammoSize is added before rotation and subtracted from both axes after it. This
                 // moves the projectile's top-left corner so the projectile is centred on the
@@ -836,8 +836,8 @@ namespace ObmeDor.CMA.GameObjects
         {
             if (empCount > 0 && bEmpActive == false)
             {
-                // Damage is 1 plus the EmpCharge equipment level.
-                int damage = 1+scoreCard.playerEquip.equipment[(int)EPlayerEquipment.EmpCharge];
+                // Damage is 1 plus the ExtendedEMP equipment level.
+                int damage = 1+scoreCard.playerEquip.equipment[(int)EEquipment.ExtendedEMP];
                 CMALevel level = (gameplay.level as CMALevel);
                 level.PerformEMPAttack(this, damage);
                 GameData.gameSounds.empFire.bPlay = true;
@@ -908,7 +908,7 @@ namespace ObmeDor.CMA.GameObjects
             }
 
             // ammo can stack
-            int ammoMultiplier = scoreCard.playerEquip.equipment[(int)EPlayerEquipment.Ammo] + 1;
+            int ammoMultiplier = scoreCard.playerEquip.equipment[(int)EEquipment.DoubleAmmo] + 1;
 
             int cost = (int)(score * 0.1f);
             if (cost < 100)
