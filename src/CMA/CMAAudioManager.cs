@@ -194,6 +194,9 @@ namespace ObmeDor.CMA
             this.sfxSpawn.sfxFactory = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Factory Spawn");
             this.sfxSpawn.sfxPlayerMouse = this.game.Content.Load<SoundEffect>("audio/sfx2/spawn/Mouse Spawn");
 
+            // Game
+            this.sfxGame.newAward = this.game.Content.Load<SoundEffect>("audio/sfx2/menu/Item Select");
+
             // Voice Numbers
             int numberVoices = 11;
             string numberSoundPath;

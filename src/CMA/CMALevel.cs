@@ -255,8 +255,8 @@ namespace ObmeDor.CMA
             }
 
             currentGameMode.SetDifficulty(GameData.shortcuts.difficultyInt);
-            // Always set to 1 here, whatever the number of active players.
-            currentGameMode.SetNumPlayers(1);
+            // The count that Player Select (or training) stored for this match.
+            currentGameMode.SetNumPlayers(gameplay.numPlayers);
             currentGameMode.Reset();
 
             killingStreakTimeout = 1.0f;

@@ -94,7 +94,7 @@ namespace ObmeDor.CMA
         public void CheckSecretAwards()
         {
             int newAwards = 0;
-            newAwards += CheckScoreAwardsPrivate();
+            newAwards += CheckSecretAwardsPrivate();
 
             if (newAwards > 0)
             {

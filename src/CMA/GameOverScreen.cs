@@ -224,7 +224,7 @@ namespace ObmeDor.CMA
 
             ScoreList playerScoreList = GameData.saveGameContainer.saveGameData.gameScores.mapScores[map].playerScoreList;
 
-            // Checks the ten entries of the map's score list; an entry flagged bNew is matched
+            // Checks the ten entries of the map's score and time lists; an entry flagged bNew is matched
             // back to a player by name, score and time.
             for (int i = 0; i < 10; ++i)
             {
@@ -241,7 +241,7 @@ namespace ObmeDor.CMA
                     }
                 }
 
-                PlayerScore playerTime = playerScoreList.GetScore(i);
+                PlayerScore playerTime = GameData.saveGameContainer.saveGameData.gameScores.mapScores[map].playerTimeList.GetScore(i);
                 if (playerTime.bNew)
                 {
                     for (int j = 0; j < 4; ++j)
