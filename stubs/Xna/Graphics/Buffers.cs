@@ -6,9 +6,9 @@ namespace Microsoft.Xna.Framework.Graphics
 {
     public enum BufferUsage { None, WriteOnly }
     public enum IndexElementSize { SixteenBits }
-    public enum VertexElementFormat { Single, Vector2, Vector3, Color }
+    public enum VertexElementFormat { Single, Vector2, Vector3, Vector4, Color, Byte4 }
     public enum VertexElementMethod { Default }
-    public enum VertexElementUsage { Position, Normal, TextureCoordinate, Color, Tangent, Binormal }
+    public enum VertexElementUsage { Position, Normal, TextureCoordinate, Color, Tangent, Binormal, BlendIndices, BlendWeight }
 
     public struct VertexElement
     {
@@ -44,6 +44,26 @@ namespace Microsoft.Xna.Framework.Graphics
                 Array.Copy(contents, 0, data, startIndex, elementCount);
             }
         }
+
+        public void SetData<T>(T[] data) where T : struct
+        {
+            contents = (T[])data.Clone();
+        }
+
+        /// <summary>
+        /// Writes elementCount elements at offsetInBytes, one vertexStride apart; the rest of
+        /// what the buffer holds stays.
+        /// </summary>
+        public void SetData<T>(int offsetInBytes, T[] data, int startIndex, int elementCount, int vertexStride) where T : struct
+        {
+            T[] elements = contents as T[];
+            if (elements == null)
+            {
+                elements = new T[SizeInBytes / vertexStride];
+                contents = elements;
+            }
+            Array.Copy(data, startIndex, elements, offsetInBytes / vertexStride, elementCount);
+        }
     }
 
     public class IndexBuffer : GraphicsResource
@@ -64,6 +84,11 @@ namespace Microsoft.Xna.Framework.Graphics
             {
                 Array.Copy(contents, 0, data, startIndex, elementCount);
             }
+        }
+
+        public void SetData<T>(T[] data) where T : struct
+        {
+            contents = (T[])data.Clone();
         }
     }
 }

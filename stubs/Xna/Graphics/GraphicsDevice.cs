@@ -127,5 +127,17 @@ namespace Microsoft.Xna.Framework.Graphics
         public void ResolveBackBuffer(ResolveTexture2D resolveTarget)
         {
         }
+
+        public void SetRenderTarget(int renderTargetIndex, RenderTarget2D renderTarget)
+        {
+        }
+
+        public void DrawPrimitives(PrimitiveType primitiveType, int startVertex, int primitiveCount)
+        {
+        }
+
+        public void DrawIndexedPrimitives(PrimitiveType primitiveType, int baseVertex, int minVertexIndex, int numVertices, int startIndex, int primitiveCount)
+        {
+        }
     }
 }

@@ -101,7 +101,7 @@ namespace Microsoft.Xna.Framework.Graphics
         private static readonly TimeSpan interval = TimeSpan.FromSeconds(0.25);
         private static readonly object sync = new object();
         private static List<string> strings = new List<string>();
-        private static string lastBlock;
+        private static string lastBlock = "";
         private static TimeSpan lastTime = TimeSpan.MinValue;
         private static int frame;
 

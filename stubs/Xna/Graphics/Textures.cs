@@ -40,4 +40,31 @@ namespace Microsoft.Xna.Framework.Graphics
         {
         }
     }
+
+    public class RenderTarget2D : GraphicsResource
+    {
+        private Texture2D texture;
+
+        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, int numberLevels, SurfaceFormat format)
+            : base(graphicsDevice)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+
+        /// <summary>
+        /// The same texture, of the target's size, every time.
+        /// </summary>
+        public Texture2D GetTexture()
+        {
+            if (texture == null)
+            {
+                texture = new Texture2D(GraphicsDevice, Width, Height);
+            }
+            return texture;
+        }
+    }
 }
