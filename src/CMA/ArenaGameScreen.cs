@@ -102,7 +102,7 @@ namespace ObmeDor.CMA
             GameData.SetGamerPresenceDifficulty();
         }
         /// <summary>
-        /// Forces single-player easy settings, no vibration or low gravity, and map 0, writing them
+        /// Forces single-player easy settings, no random obstacles or infinite ammo, and map 0, writing them
         /// into the save data.
         /// </summary>
         public void SetTrainingModeForPlayer(int playerIndex)

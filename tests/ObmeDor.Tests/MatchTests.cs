@@ -1,0 +1,81 @@
+using Microsoft.Xna.Framework.Input;
+using ObmeDor.CMA;
+using ObmeDor.CMA.GameObjects;
+using Xunit;
+
+namespace ObmeDor.Tests
+{
+    [Collection("Game")]
+    public class MatchTests
+    {
+        private readonly RunningGame running;
+        private readonly ArenaGameScreen arena;
+        private readonly CMASaveGameData save = GameData.saveGameContainer.saveGameData;
+
+        public MatchTests(RunningGame running)
+        {
+            this.running = running;
+            arena = (ArenaGameScreen)running.Game.screenSystem.GetScreen(CMAScreens.CMAGameScreen);
+        }
+
+        /// <summary>
+        /// Starts a match of the active players on map 0 at Easy, as Player Select does.
+        /// </summary>
+        private void StartMatch(EGameMode mode, int players)
+        {
+            save.bTrainingCompleted = true;
+            save.arenaGameConfig.mode = mode;
+            save.arenaGameConfig.map = 0;
+            save.arenaGameConfig.difficulty = EDifficultyLevels.Easy;
+            save.arenaGameConfig.modifiers = new bool[3];
+            GameData.shortcuts.difficultyInt = 0;
+            for (int i = 0; i < 4; i++)
+            {
+                arena.players[i].bActive = i < players;
+                running.Hold(i);
+            }
+            arena.gameplay.numPlayers = players;
+            running.Game.screenSystem.ShowScreen(CMAScreens.CMAGameScreen);
+            running.Frames(10);
+        }
+
+        [Fact]
+        public void AWaveGameGivesEachPlayerTwoFactoriesInTheFirstWave()
+        {
+            StartMatch(EGameMode.Wave, 2);
+            // The countdown runs 5 s at Easy; then the first wave sets up its factories.
+            running.Frames(5 * 60 + 10);
+
+            Assert.Equal(4, arena.level.gameObjMgr[(int)CMAObjectTypes.Spawner].gameObjects.Count);
+            // Played for a countdown past ten, which has no spoken number.
+            Assert.NotNull(GameData.audioManager.sfxGame.newAward);
+        }
+
+        [Fact]
+        public void TheResultsHighlightANewBestTimeWithoutANewHighScore()
+        {
+            StartMatch(EGameMode.Wave, 1);
+            PlayerMouse player = arena.players[0];
+            player.score = 0;
+            player.lifeTime = 4321.5f;
+
+            GameOverScreen results = (GameOverScreen)running.Game.screenSystem.GetScreen(CMAScreens.GameOverScreen);
+            results.Reset();
+
+            Assert.False(results.bHighScore[0]);
+            Assert.True(results.bHighTime[0]);
+        }
+
+        [Fact]
+        public void TheSecretAwardCheckGivesTheTrainingAward()
+        {
+            GameAwardList awards = save.gameAwardList;
+            awards.awards[15] = new GameAward();
+            save.bTrainingCompleted = true;
+
+            awards.CheckSecretAwards();
+
+            Assert.True(awards.awards[15].bAwarded);
+        }
+    }
+}
