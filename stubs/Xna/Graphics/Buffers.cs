@@ -25,11 +25,14 @@ namespace Microsoft.Xna.Framework.Graphics
         }
     }
 
-    public class VertexBuffer : GraphicsResource
+    /// <summary>
+    /// What vertex and index buffers share: their size and the data set into them.
+    /// </summary>
+    public abstract class BufferData : GraphicsResource
     {
-        private Array contents;
+        internal Array contents;
 
-        public VertexBuffer(GraphicsDevice graphicsDevice, int sizeInBytes, BufferUsage usage)
+        internal BufferData(GraphicsDevice graphicsDevice, int sizeInBytes)
             : base(graphicsDevice)
         {
             SizeInBytes = sizeInBytes;
@@ -48,6 +51,14 @@ namespace Microsoft.Xna.Framework.Graphics
         public void SetData<T>(T[] data) where T : struct
         {
             contents = (T[])data.Clone();
+        }
+    }
+
+    public class VertexBuffer : BufferData
+    {
+        public VertexBuffer(GraphicsDevice graphicsDevice, int sizeInBytes, BufferUsage usage)
+            : base(graphicsDevice, sizeInBytes)
+        {
         }
 
         /// <summary>
@@ -66,29 +77,11 @@ namespace Microsoft.Xna.Framework.Graphics
         }
     }
 
-    public class IndexBuffer : GraphicsResource
+    public class IndexBuffer : BufferData
     {
-        private Array contents;
-
         public IndexBuffer(GraphicsDevice graphicsDevice, int sizeInBytes, BufferUsage usage, IndexElementSize elementSize)
-            : base(graphicsDevice)
+            : base(graphicsDevice, sizeInBytes)
         {
-            SizeInBytes = sizeInBytes;
-        }
-
-        public int SizeInBytes { get; private set; }
-
-        public void GetData<T>(T[] data, int startIndex, int elementCount) where T : struct
-        {
-            if (contents != null)
-            {
-                Array.Copy(contents, 0, data, startIndex, elementCount);
-            }
-        }
-
-        public void SetData<T>(T[] data) where T : struct
-        {
-            contents = (T[])data.Clone();
         }
     }
 }
