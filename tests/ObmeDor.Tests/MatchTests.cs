@@ -15,6 +15,7 @@ namespace ObmeDor.Tests
         public MatchTests(RunningGame running)
         {
             this.running = running;
+            running.BackToMainMenu();
             arena = (ArenaGameScreen)running.Game.screenSystem.GetScreen(CMAScreens.CMAGameScreen);
         }
 
@@ -32,7 +33,6 @@ namespace ObmeDor.Tests
             for (int i = 0; i < 4; i++)
             {
                 arena.players[i].bActive = i < players;
-                running.Hold(i);
             }
             arena.gameplay.numPlayers = players;
             running.Game.screenSystem.ShowScreen(CMAScreens.CMAGameScreen);

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using ObmeDor.CMA;
 using ObmeDor.Engine;
 using Xunit;
 
@@ -71,6 +73,47 @@ namespace ObmeDor.Tests
             {
                 Game.screenSystem.Update(Frame);
             }
+        }
+
+        /// <summary>
+        /// Closes any popup and goes back to the main menu with the pads let go, so each test
+        /// starts from there.
+        /// </summary>
+        public void BackToMainMenu()
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                Hold(i);
+            }
+            if (Shown("currSystemPopup") != null)
+            {
+                Game.screenSystem.CloseSystemPopup();
+            }
+            if (Game.screenSystem.GetCurrPopup() != null)
+            {
+                Game.screenSystem.ShowPopup(null);
+            }
+            Game.screenSystem.ShowScreen(CMAScreens.MainQuickMenu);
+            Frames(20);
+        }
+
+        /// <summary>
+        /// Presses buttons on a pad for one frame, then lets them go while the screens change.
+        /// </summary>
+        public void Press(int pad, params Buttons[] buttons)
+        {
+            Hold(pad, buttons);
+            Frames(1);
+            Hold(pad);
+            Frames(20);
+        }
+
+        /// <summary>
+        /// The screen system's current screen or popup, by the name of its field.
+        /// </summary>
+        public object Shown(string field)
+        {
+            return typeof(ScreenSystem).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.screenSystem);
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using System.Reflection;
 using ObmeDor.CMA;
 using ObmeDor.Engine;
 using Xunit;
@@ -19,8 +18,7 @@ namespace ObmeDor.Tests
         public void TheGameStartsThroughTheIntroToTheMainMenuWithSaveData()
         {
             GameEngine game = running.Game;
-            object current = typeof(ScreenSystem).GetField("currScreen", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.screenSystem);
-            Assert.Same(game.screenSystem.GetScreen(CMAScreens.MainQuickMenu), current);
+            Assert.Same(game.screenSystem.GetScreen(CMAScreens.MainQuickMenu), running.Shown("currScreen"));
             Assert.True(game.saveGameContainer.HasSaveGameData());
 
             string menu = running.BootScreenText.Substring(running.BootScreenText.LastIndexOf("== frame"));

@@ -1,0 +1,105 @@
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using ObmeDor.CMA;
+using ObmeDor.Engine;
+using Xunit;
+
+namespace ObmeDor.Tests
+{
+    [Collection("Game")]
+    public class JobTests
+    {
+        private readonly RunningGame running;
+        private readonly ScreenSystem screens;
+        private readonly CMASaveGameData save = GameData.saveGameContainer.saveGameData;
+
+        public JobTests(RunningGame running)
+        {
+            this.running = running;
+            running.BackToMainMenu();
+            screens = running.Game.screenSystem;
+            save.infoPopupFlags.bDisplayed = new[] { true, true, true, true, true };
+        }
+
+        [Fact]
+        public void TheFirstPlayGameRunsTheTrainingOnTheFirstMap()
+        {
+            save.bTrainingCompleted = false;
+            ((MainQuickMenu)screens.GetScreen(CMAScreens.MainQuickMenu)).PlayGameMenuItem();
+            running.Frames(20);
+
+            ArenaGameScreen arena = (ArenaGameScreen)screens.GetScreen(CMAScreens.CMAGameScreen);
+            Assert.Same(arena, running.Shown("currScreen"));
+            Assert.IsType<TrainingGameMode>(arena.level.currentGameMode);
+            Assert.Equal(0, save.arenaGameConfig.map);
+
+            // The first instruction pops up once the first phase starts.
+            running.Frames(4 * 60);
+            Assert.Same(screens.GetScreen(CMAScreens.TrainingPopupMenu), screens.GetCurrPopup());
+        }
+
+        [Fact]
+        public void BuyingInTheStoreOwnsTheItemAndSpendsItsCost()
+        {
+            Inventory handWeapons = save.globalInventory.inventory[(int)EInvTypes.HandWeapons];
+            handWeapons.quantity[0] = 1;
+            save.totalCredits = 5000;
+            int cost = GameData.storeItemManager.category[0].items[0].cost;
+            screens.ShowScreen(CMAScreens.StoreScreen);
+            running.Frames(20);
+
+            running.Press(0, Buttons.A);
+            Assert.Equal(2, handWeapons.quantity[0]);
+            Assert.Equal(5000 - cost, save.totalCredits);
+
+            // At the category's cap of two a further press buys nothing.
+            running.Press(0, Buttons.A);
+            Assert.Equal(2, handWeapons.quantity[0]);
+            Assert.Equal(5000 - cost, save.totalCredits);
+        }
+
+        [Fact]
+        public void QuittingAPausedMatchEndsItOnTheResults()
+        {
+            save.bTrainingCompleted = true;
+            save.arenaGameConfig.mode = EGameMode.Wave;
+            ArenaGameScreen arena = (ArenaGameScreen)screens.GetScreen(CMAScreens.CMAGameScreen);
+            for (int i = 0; i < 4; i++)
+            {
+                arena.players[i].bActive = i == 0;
+            }
+            arena.gameplay.numPlayers = 1;
+            screens.ShowScreen(CMAScreens.CMAGameScreen);
+            running.Frames(60);
+
+            running.Press(0, Buttons.Start);
+            Assert.Same(screens.GetScreen(CMAScreens.PausePopupMenu), screens.GetCurrPopup());
+            for (int i = 0; i < 4; i++)
+            {
+                running.Press(0, Buttons.DPadDown);
+            }
+            running.Press(0, Buttons.A);
+            Assert.Same(screens.GetScreen(CMAScreens.ConfirmationMenu), screens.GetCurrPopup());
+            running.Press(0, Buttons.DPadDown);
+            running.Press(0, Buttons.A);
+
+            // "Game Over" shows for two seconds before the results.
+            running.Frames(3 * 60);
+            Assert.Same(screens.GetScreen(CMAScreens.GameOverScreen), running.Shown("currScreen"));
+        }
+
+        [Fact]
+        public void ExitingTheTrialOffersThePurchaseWhichNeedsASignedInGamer()
+        {
+            Assert.True(Guide.IsTrialMode);
+            MainQuickMenu menu = (MainQuickMenu)screens.GetScreen(CMAScreens.MainQuickMenu);
+            menu.ExitGameMenuItem();
+            running.Frames(20);
+            Assert.Same(screens.GetScreen(CMAScreens.ExitGamePurchaseMenu), screens.GetCurrPopup());
+
+            running.Press(0, Buttons.A);
+            Assert.Same(screens.GetScreen(ScreenSystem.SystemPopup), running.Shown("currSystemPopup"));
+            Assert.True(Guide.IsTrialMode);
+        }
+    }
+}
