@@ -61,7 +61,7 @@ namespace Microsoft.Xna.Framework.Content
             }
             if (type == typeof(Model))
             {
-                Effect effect = assetName.Contains("/sunburn/")
+                Effect effect = ("/" + assetName).Contains("/sunburn/")
                     ? (Effect)Activator.CreateInstance(Type.GetType(deferredEffectType, true), device)
                     : new BasicEffect(device);
                 return new Model(device, effect);

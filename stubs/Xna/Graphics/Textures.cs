@@ -22,7 +22,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class Texture2D : GraphicsResource
     {
-        public Texture2D(GraphicsDevice graphicsDevice, int width, int height)
+        internal Texture2D(GraphicsDevice graphicsDevice, int width, int height)
             : base(graphicsDevice)
         {
             Width = width;
