@@ -223,6 +223,7 @@ namespace ObmeDor.CMA
             }
 
             ScoreList playerScoreList = GameData.saveGameContainer.saveGameData.gameScores.mapScores[map].playerScoreList;
+            ScoreList playerTimeList = GameData.saveGameContainer.saveGameData.gameScores.mapScores[map].playerTimeList;
 
             // Checks the ten entries of the map's score and time lists; an entry flagged bNew is matched
             // back to a player by name, score and time.
@@ -241,7 +242,7 @@ namespace ObmeDor.CMA
                     }
                 }
 
-                PlayerScore playerTime = GameData.saveGameContainer.saveGameData.gameScores.mapScores[map].playerTimeList.GetScore(i);
+                PlayerScore playerTime = playerTimeList.GetScore(i);
                 if (playerTime.bNew)
                 {
                     for (int j = 0; j < 4; ++j)
