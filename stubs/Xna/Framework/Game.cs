@@ -158,7 +158,7 @@ namespace Microsoft.Xna.Framework
 
         protected virtual void Update(GameTime gameTime)
         {
-            foreach (IGameComponent component in new List<IGameComponent>(Components))
+            foreach (IGameComponent component in Components)
             {
                 GameComponent updateable = component as GameComponent;
                 if (updateable != null)
@@ -170,7 +170,7 @@ namespace Microsoft.Xna.Framework
 
         protected virtual void Draw(GameTime gameTime)
         {
-            foreach (IGameComponent component in new List<IGameComponent>(Components))
+            foreach (IGameComponent component in Components)
             {
                 DrawableGameComponent drawable = component as DrawableGameComponent;
                 if (drawable != null)

@@ -64,6 +64,11 @@ namespace Microsoft.Xna.Framework.Input
 
         private ButtonState Get(ButtonFlags button)
         {
+            return StateOf(buttons, button);
+        }
+
+        internal static ButtonState StateOf(ButtonFlags buttons, ButtonFlags button)
+        {
             return (buttons & button) != 0 ? ButtonState.Pressed : ButtonState.Released;
         }
     }
@@ -84,7 +89,7 @@ namespace Microsoft.Xna.Framework.Input
 
         private ButtonState Get(ButtonFlags button)
         {
-            return (buttons & button) != 0 ? ButtonState.Pressed : ButtonState.Released;
+            return GamePadButtons.StateOf(buttons, button);
         }
     }
 
