@@ -55,9 +55,7 @@ namespace ObmeDor.CMA
             globalColor = Color.OrangeRed;
             globalColor = new Color(255, 191, 0);
 
-            // A default-constructed DateTime is not the current date, so this check compares the
-            // default value's month and day.
-            DateTime now = new DateTime();
+            DateTime now = DateTime.Now;
 
             if ((now.Month == 7) && (now.Day == 20))
                 globalColor = Color.LightGreen;

@@ -94,9 +94,6 @@ namespace ObmeDor.CMA
         public void RocketExplode(Bullet b)
         {
             // Do splash damage
-            Rectangle boundingExplode = new Rectangle((int)b.position.X,
-                                                      (int)b.position.Y, Gameplay.GrenadeDamageRadius * 2, Gameplay.GrenadeDamageRadius * 2);
-
             // Centred on the bullet position: position (300, 200) with radius 128 gives rect (172,
             // 72, 256, 256).
             Rectangle boundsExplode = new Rectangle((int)b.position.X - Gameplay.GrenadeDamageRadius,
@@ -104,9 +101,7 @@ namespace ObmeDor.CMA
 
             GameData.overlayRenderer.lastGrenadeRect = boundsExplode;
 
-            // The explosion effect uses a rectangle whose top-left corner is the bullet position,
-            // not the centred square.
-            GameData.orthoRenderer.AddExplosion(boundingExplode, 10, 20);
+            GameData.orthoRenderer.AddExplosion(boundsExplode, 10, 20);
 
             int collisionCount = 0;
 

@@ -237,15 +237,14 @@ namespace ObmeDor.CMA
                 Color colorValue = Color.Green;
 
                 Vector3 curColorValue = Vector3.Zero;
-                // Values below 0.4 blend green to yellow and the rest blend yellow to red. Below
-                // the split, mod is value*2, reaching 0.8 at the split rather than 1; above it,
-                // (value-0.4)/0.6 gives 0 to 1.
+                // Values below 0.4 blend green to yellow and the rest blend yellow to red; on each
+                // side mod runs from 0 to 1.
                 float splitValue = 0.4f;
                 float multValue = 1 / (1 - splitValue);
 
                 if (tbinfo.Frequencies[i] < splitValue)
                 {
-                    float mod = tbinfo.Frequencies[i] * 2;
+                    float mod = tbinfo.Frequencies[i] / splitValue;
 
                     curColorValue.X = MathHelper.Lerp(lowV3.X, midV3.X, mod);
                     curColorValue.Y = MathHelper.Lerp(lowV3.Y, midV3.Y, mod);

@@ -414,7 +414,7 @@ namespace ObmeDor.CMA
 
         /// <summary>
         /// Tints each ammo icon by its count: above ammoMed it is green, above ammoLow yellow,
-        /// above zero a pulsing red, and at zero it keeps the current colour.
+        /// above zero a pulsing red, and at zero it is black.
         /// </summary>
         private void DrawHUDAmmo(PlayerMouse playerMouse, Rectangle healthRect)
         {
@@ -445,10 +445,10 @@ namespace ObmeDor.CMA
                 game.spriteBatch.Draw(TextureManager.HUD_player_ammo_left, weaponAmmoRect, color);
             }
 
-            // The grenade icon starts from whatever colour the primary weapon left in color. When
-            // grenade ammo is zero, it inherits the primary's tint rather than black.
+            // The right weapon's icon starts from black too.
             if (playerMouse.weapons[1].weapon.template != null)
             {
+                color = Color.Black;
                 int ammoCount = playerMouse.weapons[1].ammo;
                 if (ammoCount > ammoMed)
                 {

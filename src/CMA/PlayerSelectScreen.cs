@@ -663,10 +663,7 @@ namespace ObmeDor.CMA
             {
                 bUseChar = true;
 
-                // editIndex was read before this frame's stick movement, so the offset belongs to
-                // the cell under the cursor at the start of the frame, while the index is the one
-                // after moving.
-                editPos = nameEditPositions[editIndex];
+                editPos = nameEditPositions[nameEditIndex[currentPlayer]];
                 charIndex = nameEditIndex[currentPlayer] - editPos.offset;
                 // charIndex is the first slot of the chosen cell; commands start at 37, 40, 43 and
                 // 46, and any other start value selects nothing.
@@ -837,6 +834,7 @@ namespace ObmeDor.CMA
         {
             PlayerScoreCard scoreCard = GameData.saveGameContainer.saveGameData.scoreCard[currentPlayer];
             scoreCard.bVibration = !scoreCard.bVibration;
+            bChangeMade = true;
         }
 
         public void SelectWeaponsMenu()
@@ -1025,9 +1023,7 @@ namespace ObmeDor.CMA
             PlayerScoreCard scoreCard = GameData.saveGameContainer.saveGameData.scoreCard[playerIndex];
             int stance = scoreCard.playerEquip.stance;
             int index = currWeapon + 1;
-            // The scan covers at most Length - 1 candidates, so the current weapon is never
-            // offered again by wrapping round.
-            int numItems = GameData.storeItemManager.category[scoreCard.playerEquip.stance].items.Length - 1;
+            int numItems = GameData.storeItemManager.category[scoreCard.playerEquip.stance].items.Length;
             for (int i = 0; i < numItems; i++)
             {
                 // Running past the last item gives -1, so the cycle runs through "None" before
@@ -1466,8 +1462,7 @@ namespace ObmeDor.CMA
             }
             // Inactive players are excluded from this count but still get a spotlight colour.
             arenaGameScreen.gameplay.numPlayers = numPlayers;
-            // Saving is requested only when a tracked setting changed; vibration toggles do not
-            // set bChangeMade.
+            // Saving is requested only when a setting changed.
             if (bChangeMade == true)
             {
                 TransitionScreen.game.RequestSaveGame();

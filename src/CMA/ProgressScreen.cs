@@ -144,7 +144,7 @@ namespace ObmeDor.CMA
 
         public ProgressScreen()
         {
-            this.SetTitle("Progess");
+            this.SetTitle("Progress");
             this.SetTargetRectCentered(512, 592);
 
             this.ResetGamePadInstruction();

@@ -81,9 +81,7 @@ namespace ObmeDor.CMA
 
             labelPositions = new Vector2[4];
             labelPositions[0] = scorePositions[0];
-            // The NAME header sits further right than the name column (panel x + 200 against +
-            // 100), so headers and values don't share every x.
-            labelPositions[1] = new Vector2(bigRect.X + 200, bigRect.Y + 8);
+            labelPositions[1] = scorePositions[1];
             labelPositions[2] = scorePositions[2];
             labelPositions[3] = scorePositions[3];
 

@@ -305,9 +305,10 @@ namespace ObmeDor.CMA
                 }
             }
 
-            if (null == this.introBackInstance)
+            if (null != this.introBackInstance)
             {
-                if (this.totalTime > 1.5f)
+                // Starts once, on the frame that passes 1.5 s.
+                if (this.totalTime > 1.5f && this.totalTime - timeSeconds <= 1.5f)
                 {
                     this.introBackInstance.Volume = this.audioVolume;
                     this.introBackInstance.Play();

@@ -146,8 +146,8 @@ namespace ObmeDor.CMA
 
             waveTimer = resetTime;
             spawnerTimer = 0.0f;
-            // Truncation, so a resetTime of 3.8 shows 3 first.
-            lastWaveTime = (int)waveTimer;
+            // The ceiling, as Update shows it, so a resetTime of 3.8 shows 4 first.
+            lastWaveTime = (int)Math.Ceiling(waveTimer);
             bFlash = false;
             GameData.overlayRenderer.SetFadingText(lastWaveTime.ToString(), 1.0f, bFlash);
 
@@ -252,7 +252,7 @@ namespace ObmeDor.CMA
                     // Restarts the countdown with the resetTime from the last UpdateWaveData.
                     waveTimer = resetTime;
                     spawnerTimer = 0.0f;
-                    lastWaveTime = (int)waveTimer;
+                    lastWaveTime = (int)Math.Ceiling(waveTimer);
                     GameData.overlayRenderer.SetFadingText(lastWaveTime.ToString(), 1.0f, bFlash);
 
                     if(GameData.audioManager.bBypass == false)

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using Microsoft.Xna.Framework.Input;
 using ObmeDor.CMA;
 using ObmeDor.CMA.GameObjects;
@@ -49,6 +51,32 @@ namespace ObmeDor.Tests
             Assert.Equal(4, arena.level.gameObjMgr[(int)CMAObjectTypes.Spawner].gameObjects.Count);
             // Played for a countdown past ten, which has no spoken number.
             Assert.NotNull(GameData.audioManager.sfxGame.newAward);
+        }
+
+        [Fact]
+        public void TheCountdownFromAFractionalResetTimeShowsEachNumberOnce()
+        {
+            StartMatch(EGameMode.Wave, 1);
+            WaveGameMode mode = (WaveGameMode)arena.level.currentGameMode;
+            mode.SetWave(4);
+            running.Frames(5 * 60 + 10);
+            // Wave 5 resets to 4.9 s at Easy once its budget is spent and no drone is left.
+            mode.maxEnemies = 0;
+            arena.level.gameObjMgr[(int)CMAObjectTypes.Enemy].gameObjects.Clear();
+
+            FieldInfo fadingText = typeof(OverlayRenderer).GetField("fadingText", BindingFlags.NonPublic | BindingFlags.Instance);
+            List<string> shown = new List<string>();
+            for (int i = 0; i < 5 * 60; i++)
+            {
+                running.Frames(1);
+                string text = (string)fadingText.GetValue(GameData.overlayRenderer);
+                if (shown.Count == 0 || shown[shown.Count - 1] != text)
+                {
+                    shown.Add(text);
+                }
+            }
+
+            Assert.Equal(new[] { "5", "4", "3", "2", "1", "WAVE 6" }, shown);
         }
 
         [Fact]
