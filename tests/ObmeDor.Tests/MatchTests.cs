@@ -3,6 +3,7 @@ using System.Reflection;
 using Microsoft.Xna.Framework.Input;
 using ObmeDor.CMA;
 using ObmeDor.CMA.GameObjects;
+using ObmeDor.Engine;
 using Xunit;
 
 namespace ObmeDor.Tests
@@ -77,6 +78,25 @@ namespace ObmeDor.Tests
             }
 
             Assert.Equal(new[] { "5", "4", "3", "2", "1", "WAVE 6" }, shown);
+        }
+
+        [Fact]
+        public void AnUnpluggedPadHoldsTheMatchUntilItIsBackAndThePopupClosed()
+        {
+            StartMatch(EGameMode.Wave, 1);
+            GameInput input = running.Game.gameInput;
+            input.previousGamePadState[0] = input.currentGamePadState[0];
+            input.currentGamePadState[0] = new GamePadState();
+            running.Frames(30);
+            float clock = arena.players[0].lifeTime;
+            running.Frames(30);
+
+            Assert.Same(running.Game.screenSystem.GetScreen(ScreenSystem.SystemPopup), running.Shown("currSystemPopup"));
+            Assert.Equal(clock, arena.players[0].lifeTime);
+
+            running.Press(0, Buttons.B);
+            Assert.Null(running.Shown("currSystemPopup"));
+            Assert.True(arena.players[0].lifeTime > clock);
         }
 
         [Fact]

@@ -1,7 +1,8 @@
 // Stand-in for XNA Game Studio 3.1: game pads, read from standard input. Each line is
 // "[N:] token token ...", N the pad 1..4 (pad 1 when left out); a token is a Buttons name or an
 // axis LX=, LY=, RX=, RY=, LT=, RT= with a value in -1..1. A line holds that pad's state until
-// the next line for that pad; a line with no tokens releases it. One line is taken per frame.
+// the next line for that pad; a line with no tokens releases it, and the token "off" unplugs
+// the pad until its next line. One line is taken per frame.
 // Pad 1 is connected from the start; pads 2 to 4 connect when a line first names them.
 using System;
 using System.Collections.Generic;
@@ -248,6 +249,7 @@ namespace Microsoft.Xna.Framework.Input
             Vector2 right = Vector2.Zero;
             float leftTrigger = 0;
             float rightTrigger = 0;
+            bool bOff = false;
             List<ButtonFlags> pressed = new List<ButtonFlags>();
             foreach (string token in body.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
             {
@@ -267,6 +269,10 @@ namespace Microsoft.Xna.Framework.Input
                         case "RT": rightTrigger = Math.Max(0, value); break;
                     }
                 }
+                else if (token == "off")
+                {
+                    bOff = true;
+                }
                 else if (Enum.TryParse(token, out button))
                 {
                     pressed.Add(button);
@@ -274,7 +280,7 @@ namespace Microsoft.Xna.Framework.Input
             }
             lock (sync)
             {
-                states[pad] = new GamePadState(left, right, leftTrigger, rightTrigger, pressed.ToArray());
+                states[pad] = bOff ? new GamePadState() : new GamePadState(left, right, leftTrigger, rightTrigger, pressed.ToArray());
             }
         }
     }
