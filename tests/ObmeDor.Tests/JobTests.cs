@@ -1,3 +1,4 @@
+using System.Reflection;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using ObmeDor.CMA;
@@ -56,6 +57,66 @@ namespace ObmeDor.Tests
             running.Press(0, Buttons.A);
             Assert.Equal(2, handWeapons.quantity[0]);
             Assert.Equal(5000 - cost, save.totalCredits);
+        }
+
+        /// <summary>
+        /// Opens Player Select, where A joins pad 1 with the cursor on Ready.
+        /// </summary>
+        private void JoinPlayerSelect()
+        {
+            screens.ShowScreen(CMAScreens.PlayerSelectScreen);
+            running.Frames(20);
+            running.Press(0, Buttons.A);
+        }
+
+        [Fact]
+        public void APlayerWhoOwnsOnlyTheStancesLastWeaponEquipsItFromNone()
+        {
+            JoinPlayerSelect();
+            PlayerEquip equip = save.scoreCard[0].playerEquip;
+            int[] owned = save.globalInventory.inventory[equip.stance].quantity;
+            int last = GameData.storeItemManager.category[equip.stance].items.Length - 1;
+            // Two of the last weapon are owned, one of them in the right hand.
+            for (int i = 0; i <= last; i++)
+            {
+                owned[i] = i == last ? 2 : 0;
+            }
+            equip.weaponStance[equip.stance].weapon = new[] { -1, last };
+
+            // Mouse Config, then Weapons, then A on "L: None".
+            running.Press(0, Buttons.DPadUp);
+            running.Press(0, Buttons.A);
+            running.Press(0, Buttons.DPadDown);
+            running.Press(0, Buttons.DPadDown);
+            running.Press(0, Buttons.A);
+            running.Press(0, Buttons.A);
+
+            Assert.Equal(last, equip.weaponStance[equip.stance].weapon[0]);
+        }
+
+        [Fact]
+        public void AVibrationChangeAloneIsSavedOnLeaving()
+        {
+            FieldInfo saveRequested = typeof(GameEngine).GetField("bSaveRequested", BindingFlags.NonPublic | BindingFlags.Instance);
+            saveRequested.SetValue(running.Game, false);
+            Guide.SimulateTrialMode = false;
+            try
+            {
+                JoinPlayerSelect();
+                running.Press(0, Buttons.DPadUp);
+                running.Press(0, Buttons.DPadUp);
+                running.Press(0, Buttons.A);
+                // B leaves the player's menu, and B again leaves the screen.
+                running.Press(0, Buttons.B);
+                running.Press(0, Buttons.B);
+
+                Assert.Same(screens.GetScreen(CMAScreens.GameMenu), running.Shown("currScreen"));
+                Assert.True((bool)saveRequested.GetValue(running.Game));
+            }
+            finally
+            {
+                Guide.SimulateTrialMode = true;
+            }
         }
 
         [Fact]
