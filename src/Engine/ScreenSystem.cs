@@ -211,10 +211,12 @@ namespace ObmeDor.Engine
         {
             if (nextSystemPopup == null)
             {
+                if (currSystemPopup == null)
+                    return;
                 if (bScreenTransitions)
                     currSystemPopup.StartTransition(TransitionScreen.defaultTransTime, 
                         ETransitionType.Out, CloseCurrentSystemPopup);
-                else return;
+                else CloseCurrentSystemPopup();
 
             }
             else
@@ -266,9 +268,11 @@ namespace ObmeDor.Engine
         {
             if (nextPopup == null)
             {
+                if (currPopup == null)
+                    return;
                 if (bScreenTransitions)
                     currPopup.StartTransition(TransitionScreen.defaultTransTime, ETransitionType.Out, CloseCurrentPopup);
-                else return;
+                else CloseCurrentPopup();
             }
             else
             {
@@ -297,9 +301,11 @@ namespace ObmeDor.Engine
             // out first and then hands off to CloseCurrentScreen.
             if (nextScreen == null)
             {
+                if (currScreen == null)
+                    return;
                 if (bScreenTransitions)
                     currScreen.StartTransition(TransitionScreen.defaultTransTime, ETransitionType.Out, CloseCurrentScreen);
-                else return;
+                else CloseCurrentScreen();
             }
             else
             {
@@ -320,9 +326,10 @@ namespace ObmeDor.Engine
         public void CloseCurrentSystemPopup()
         {
             // The current entry stays set until the shared transition calls
-            // RemoveCurrentSystemPopup.
+            // RemoveCurrentSystemPopup; with no shared transition it is removed at once.
             if (bSharedTransitions && TransitionScreen.globalSharedSystemPopup != null)
                 TransitionScreen.globalSharedSystemPopup.SetScreen(currSystemPopup, nextSystemPopup, RemoveCurrentSystemPopup);
+            else RemoveCurrentSystemPopup();
         }
 
         public void RemoveCurrentSystemPopup()
@@ -337,6 +344,7 @@ namespace ObmeDor.Engine
         {
             if (bSharedTransitions && TransitionScreen.globalSharedPopup != null)
                 TransitionScreen.globalSharedPopup.SetScreen(currPopup, nextPopup, RemoveCurrentPopup);
+            else RemoveCurrentPopup();
         }
 
         public void RemoveCurrentPopup()
@@ -350,6 +358,7 @@ namespace ObmeDor.Engine
         {
             if (bSharedTransitions && TransitionScreen.globalSharedScreen != null)
                 TransitionScreen.globalSharedScreen.SetScreen(currScreen, nextScreen, RemoveCurrentScreen);
+            else RemoveCurrentScreen();
         }
 
         public void RemoveCurrentScreen()
@@ -386,7 +395,7 @@ namespace ObmeDor.Engine
 
         public void StartNewPopupTransition()
         {
-            if (bSharedTransitions && TransitionScreen.globalSharedScreen != null)
+            if (bSharedTransitions && TransitionScreen.globalSharedPopup != null)
             {
                 if (currPopup == null)
                     TransitionScreen.globalSharedPopup.Reset();
