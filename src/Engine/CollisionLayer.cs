@@ -22,14 +22,14 @@ namespace ObmeDor.Engine
         }
 
         /// <summary>
-        /// Writes a "[Collision]" header and "[End]" trailer around the map, followed by a blank
-        /// line.
+        /// Writes a "[CollisionLayer]" header and "[CollisionLayerEnd]" trailer around the map,
+        /// followed by a blank line, as FromFile and RoomMap read them.
         /// </summary>
         public void Save(System.IO.StreamWriter writer)
         {
-            writer.WriteLine("[Collision]");
+            writer.WriteLine("[CollisionLayer]");
             this.SaveMap(writer);
-            writer.WriteLine("[End]");
+            writer.WriteLine("[CollisionLayerEnd]");
             writer.WriteLine();
         }
 

@@ -155,13 +155,13 @@ namespace ObmeDor.Engine
                 AddDoorStateManager(doorStateManagerList[i]);
             }
 
+            gameEventsDictionary.Clear();
             for (int i = 0; i < eventStringList.Count; i++)
             {
                 string eventString = eventStringList[i];
 
-                string[] eventParts = eventString.Split('=');
-                // Split on '=' keeps only the first two parts, so a value that contains '=' is cut
-                // short. A line with no '=' throws.
+                string[] eventParts = eventString.Split(new char[] { '=' }, 2);
+                // The value runs from the first '=' to the end. A line with no '=' throws.
                 gameEventsDictionary.Add(eventParts[0].Trim(), eventParts[1].Trim());
 
             }

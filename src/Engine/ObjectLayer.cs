@@ -33,12 +33,13 @@ namespace ObmeDor.Engine
         }
 
 		/// <summary>
-		/// Section order written: [Object], properties, object list, then the map data from
-		/// SaveMap, then [End]. FromFile finds sections by their markers, not by this order.
+		/// Section order written: [ObjectLayer], properties, object list, then the map data from
+		/// SaveMap, then [ObjectLayerEnd]. FromFile finds sections by their markers, not by this
+		/// order.
 		/// </summary>
 		public void Save(StreamWriter writer)
 		{
-            writer.WriteLine("[Object]");
+            writer.WriteLine("[ObjectLayer]");
             writer.WriteLine("[Properties]");
             writer.WriteLine("Name=" + name);
             writer.WriteLine("[PropertiesEnd]");
@@ -61,13 +62,12 @@ namespace ObmeDor.Engine
             writer.WriteLine();
 
             SaveMap(writer);
-            writer.WriteLine("[End]");
+            writer.WriteLine("[ObjectLayerEnd]");
             writer.WriteLine();
         }
 
         /// <summary>
-        /// Reads until [ObjectLayerEnd] or the end of the stream; the [End] that Save writes is not
-        /// a stop marker here, so reading goes on into what follows it.
+        /// Reads until [ObjectLayerEnd], which Save writes, or the end of the stream.
         /// </summary>
         public static ObjectLayer FromFile(StreamReader reader)
         {
@@ -121,9 +121,9 @@ namespace ObmeDor.Engine
             {
                 stringBuilder = properties[i];
 
-                // Each property line needs an '=' or line[1] throws; anything after a second '='
-                // is dropped.
-                string[] line = stringBuilder.Split('=');
+                // Each property line needs an '=' or line[1] throws; the value runs from the first
+                // '=' to the end, so it may hold '=' itself.
+                string[] line = stringBuilder.Split(new char[] { '=' }, 2);
                 string key = line[0].Trim();
                 string value = line[1].Trim();
 

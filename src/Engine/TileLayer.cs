@@ -65,7 +65,7 @@ namespace ObmeDor.Engine
 
         public void Save(StreamWriter writer, string[] textureNames)
         {
-            writer.WriteLine("[Layer]");
+            writer.WriteLine("[TileLayer]");
             writer.WriteLine();
 
             writer.WriteLine("[Textures]");
@@ -82,7 +82,7 @@ namespace ObmeDor.Engine
 
             SaveMap(writer);
 
-            writer.WriteLine("[LayerEnd]");
+            writer.WriteLine("[TileLayerEnd]");
             writer.WriteLine();
         }
 
@@ -159,9 +159,9 @@ namespace ObmeDor.Engine
 
             foreach (string item in properties)
             {
-                // Splits on every '=', so text after a second '=' is dropped. Keys other than
+                // Splits on the first '=' only, so a value may hold '=' itself. Keys other than
                 // Alpha and Name are ignored.
-                string[] keyAndValue = item.Split(new char[] { '=' });
+                string[] keyAndValue = item.Split(new char[] { '=' }, 2);
                 string key = keyAndValue[0].Trim();
                 string value = keyAndValue[1].Trim();
 

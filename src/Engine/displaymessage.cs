@@ -54,7 +54,7 @@ namespace ObmeDor.Engine
             // line with no '=' throws.
             for (int i = 0; i < stringText.Count; ++i)
             {
-                string[] line = stringText[i].Split('=');
+                string[] line = stringText[i].Split(new char[] { '=' }, 2);
                 text.Add(line[1].Trim());
             }
 
