@@ -456,7 +456,7 @@ namespace ObmeDor.Engine
             }
 
             // With no device yet, the save goes through the selector callback GetDeviceSave;
-            // bSaveGameSaving stays set.
+            // bSaveGameSaving stays set until that callback has run.
             if (storageDevice == null)
             {
                 storageDevice = null;
@@ -476,6 +476,7 @@ namespace ObmeDor.Engine
             else
             {
                 FileIODeclined();
+                bSaveGameSaving = false;
             }
         }
 
@@ -513,8 +514,8 @@ namespace ObmeDor.Engine
         }
 
         /// <summary>
-        /// Runs on the selector callback; if no device is chosen nothing is saved and no flag is
-        /// changed here.
+        /// Runs on the selector callback; if no device is chosen nothing is saved. Either way the
+        /// saving banner is taken down.
         /// </summary>
         public void GetDeviceSave(IAsyncResult result)
         {
@@ -527,6 +528,7 @@ namespace ObmeDor.Engine
                     FileIODeclined();
                 }
             }
+            bSaveGameSaving = false;
         }
 
         public void TryDeviceSelectionAgain(IAsyncResult result)

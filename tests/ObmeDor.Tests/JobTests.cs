@@ -1,3 +1,4 @@
+using System.IO;
 using System.Reflection;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -116,6 +117,30 @@ namespace ObmeDor.Tests
             finally
             {
                 Guide.SimulateTrialMode = true;
+            }
+        }
+
+        [Fact]
+        public void ASaveThatFirstPicksADeviceTakesTheSavingBannerDown()
+        {
+            GameEngine game = running.Game;
+            FieldInfo saving = typeof(GameEngine).GetField("bSaveGameSaving", BindingFlags.NonPublic | BindingFlags.Instance);
+            typeof(GameEngine).GetField("storageDevice", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, null);
+            Guide.SimulateTrialMode = false;
+            try
+            {
+                game.RequestSaveGame();
+                Assert.True((bool)saving.GetValue(game));
+                // GameEngine.Update runs this on the frame after the request.
+                typeof(GameEngine).GetMethod("DoSaveGame", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(game, null);
+
+                Assert.True(File.Exists("SaveGames/ObmeDor Arena/savegame.sav"));
+                Assert.False((bool)saving.GetValue(game));
+            }
+            finally
+            {
+                Guide.SimulateTrialMode = true;
+                Directory.Delete("SaveGames", true);
             }
         }
 
