@@ -55,6 +55,24 @@ namespace ObmeDor.Tests
         }
 
         [Fact]
+        public void ADroneThatEndsAnAttackOnItsTargetKeepsAHeading()
+        {
+            StartMatch(EGameMode.Wave, 1);
+            running.Frames(8 * 60);
+            Enemy drone = (Enemy)arena.level.gameObjMgr[(int)CMAObjectTypes.Enemy].gameObjects[0];
+            PlayerMouse player = arena.players[0];
+            drone.SetPosition(player.position);
+            drone.target = player;
+            drone.bFollowingPlayer = true;
+            drone.bAttacking = true;
+            drone.attackTimer = drone.attackRate;
+
+            drone.Update(RunningGame.Frame);
+
+            Assert.False(float.IsNaN(drone.transform3D.GetRotationY()));
+        }
+
+        [Fact]
         public void TheCountdownFromAFractionalResetTimeShowsEachNumberOnce()
         {
             StartMatch(EGameMode.Wave, 1);

@@ -408,11 +408,14 @@ namespace ObmeDor.CMA.GameObjects
 
                 float degRadian = (float)(MathHelper.PiOver2 - Math.Atan2(aimVector.X, aimVector.Y));
 
-                transform3D.SetRotationY(degRadian);
+                // With no aim, as on top of the target, the heading stays as it is.
+                if (aimVector != Vector2.Zero)
+                {
+                    transform3D.SetRotationY(degRadian);
+                }
             }
-            else
+            else if (aimVector != Vector2.Zero)
             {
-                // If aimVector is zero here, Normalize gives NaN, and that value goes into lookAt.
                 aimVector.Normalize();
 
                 Vector2 force = aimVector * moveDistance;

@@ -436,9 +436,12 @@ namespace ObmeDor.CMA.GameObjects
                     }
 
                     // Converts the snapped stick direction into the model's Y rotation. Note that
-                    // atan2 takes X first here.
+                    // atan2 takes X first here. A push that snaps to nothing keeps the heading.
                     float mouseTurn = (float)(Math.PI / 2 - Math.Atan2(velocity2.X, velocity2.Y));
-                    transform3D.SetRotationY(mouseTurn);
+                    if (velocity2 != Vector2.Zero)
+                    {
+                        transform3D.SetRotationY(mouseTurn);
+                    }
                 }
                 else if (!bPerformingTailSpin)
                 {
