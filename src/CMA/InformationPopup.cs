@@ -105,6 +105,7 @@ namespace ObmeDor.CMA
                     charTimer += timeSeconds;
                     if (charTimer > charTimeout)
                     {
+                        charTimer = 0;
                         charPos++;
                         PlayBeep();
                         // A 5 character line reaches charPos 6 before moving on.

@@ -111,10 +111,9 @@ namespace ObmeDor.CMA
 			{
 				charTimer += timeSeconds;
 
-				// charTimer is never reset after a character, so after the first 0.3 s a new
-				// character appears every frame.
 				if (charTimer > charTimeout)
 				{
+					charTimer = 0.0f;
 					charPos++;
 					PlayBeep();
 					// charPos stops at lastChar, so Substring in Draw never runs past the end of

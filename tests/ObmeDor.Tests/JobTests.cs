@@ -145,6 +145,22 @@ namespace ObmeDor.Tests
         }
 
         [Fact]
+        public void AnInfoPopupTypesACharacterEveryThreeTenthsOfASecond()
+        {
+            save.bTrainingCompleted = true;
+            save.infoPopupFlags.bDisplayed[(int)EInfoText.Store] = false;
+            Assert.True(GameData.DisplayInfoData(EInfoText.Store));
+            running.Frames(20);
+            InformationPopup popup = (InformationPopup)screens.GetCurrPopup();
+            FieldInfo charPos = typeof(InformationPopup).GetField("charPos", BindingFlags.NonPublic | BindingFlags.Instance);
+            int typed = (int)charPos.GetValue(popup);
+
+            running.Frames(60);
+
+            Assert.InRange((int)charPos.GetValue(popup) - typed, 3, 4);
+        }
+
+        [Fact]
         public void QuittingAPausedMatchEndsItOnTheResults()
         {
             save.bTrainingCompleted = true;
