@@ -394,9 +394,11 @@ namespace ObmeDor.CMA
             base.Draw(totalSeconds);
             float alpha = GetTransitionValue();
 
-            // Nothing is drawn in the sprite pass while the screen is fully transparent.
+            // Nothing is drawn in the sprite pass while the screen is fully transparent, but the 3D
+            // frame still ends.
             if (alpha == 0.0f)
             {
+                level.sunburnRenderer.EndDraw(totalSeconds);
                 return;
             }
 

@@ -1515,9 +1515,11 @@ namespace ObmeDor.CMA
 
             base.Draw(totalSeconds);
             float gameAlpha = GetTransitionValue();
-            // Nothing is drawn over the 3D preview while the screen is fully transitioned out.
+            // Nothing is drawn over the 3D preview while the screen is fully transitioned out, but
+            // the 3D frame still ends.
             if (gameAlpha == 0f)
             {
+                level.sunburnRenderer.EndDraw(totalSeconds);
                 return;
             }
             // The info popup is tried once per Reset, only once the transition is fully in.

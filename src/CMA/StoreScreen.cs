@@ -389,9 +389,11 @@ namespace ObmeDor.CMA
 
 			float transRatio = GetTransitionValue();
 			
-			// Nothing 2D is drawn while the screen is fully transitioned out.
+			// Nothing 2D is drawn while the screen is fully transitioned out, but the 3D frame
+			// still ends.
 			if(transRatio == 0)
 			{
+				level.sunburnRenderer.EndDraw(totalSeconds);
 				return;
 			}
 
