@@ -147,6 +147,10 @@ namespace ObmeDor.CMA {
                     mod = 2;
                 }
 
+                // The old loop is disposed, which stops it, before a new one takes its place.
+                if (GameData.audioManager.playingFlame[i] != null) {
+                    GameData.audioManager.playingFlame[i].Dispose();
+                }
                 GameData.audioManager.playingFlame[i] = GameData.audioManager.sfxWeaponStance[stanceType].sfxWeapon[mod].sfxFire.CreateInstance();
                 GameData.audioManager.playingFlame[i].IsLooped = true;
             }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using ObmeDor.CMA;
 using ObmeDor.CMA.GameObjects;
@@ -70,6 +71,20 @@ namespace ObmeDor.Tests
             drone.Update(RunningGame.Frame);
 
             Assert.False(float.IsNaN(drone.transform3D.GetRotationY()));
+        }
+
+        [Fact]
+        public void RestartingAMatchStopsAFlameThatWasFiring()
+        {
+            StartMatch(EGameMode.Wave, 1);
+            GameData.gameSounds.bPlayFlame[0] = true;
+            GameData.gameSounds.Update(RunningGame.Frame);
+            SoundEffectInstance flame = GameData.audioManager.playingFlame[0];
+            Assert.Equal(SoundState.Playing, flame.State);
+
+            StartMatch(EGameMode.Wave, 1);
+
+            Assert.Equal(SoundState.Stopped, flame.State);
         }
 
         [Fact]
