@@ -729,13 +729,14 @@ namespace ObmeDor.CMA
                         DoorObject doorObject = owner.doorObjects[loopDO];
 
                         collisionMgr.RemoveLink(doorObject);
+                    }
 
-                        if (owner.portal != null)
+                    // The portal's triggers, one per panel, are added once for the whole door.
+                    if (owner.portal != null)
+                    {
+                        for (int t = 0; t < owner.portal.triggers.Count; t++)
                         {
-                            for (int t = 0; t < owner.portal.triggers.Count; t++)
-                            {
-                                AddGameObject(owner.portal.triggers[t]);
-                            }
+                            AddGameObject(owner.portal.triggers[t]);
                         }
                     }
                 }
@@ -758,13 +759,13 @@ namespace ObmeDor.CMA
                         DoorObject doorObject = owner.doorObjects[loopDO];
 
                         collisionMgr.AddLink(doorObject);
+                    }
 
-                        if (owner.portal != null)
+                    if (owner.portal != null)
+                    {
+                        for (int t = 0; t < owner.portal.triggers.Count; t++)
                         {
-                            for (int t = 0; t < owner.portal.triggers.Count; t++)
-                            {
-                                RemoveGameObject(owner.portal.triggers[t]);
-                            }
+                            RemoveGameObject(owner.portal.triggers[t]);
                         }
                     }
                 }

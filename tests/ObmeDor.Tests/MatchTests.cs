@@ -88,6 +88,28 @@ namespace ObmeDor.Tests
         }
 
         [Fact]
+        public void OpeningAPortalDoorOfTwoPanelsMakesEachTriggerLiveOnce()
+        {
+            StartMatch(EGameMode.Wave, 1);
+            List<GameObject> triggers = arena.level.gameObjMgr[CMAObjectTypes.Trigger].gameObjects;
+            int before = triggers.Count;
+            Door door = new Door("door", CMAObjectTypes.Door);
+            door.doorStateManager = new DoorStateManager("door");
+            door.doorStateManager.SetInitalPowerState(true);
+            door.portal = new DoorPortal();
+            for (int i = 0; i < 2; i++)
+            {
+                door.doorObjects.Add(new DoorObject("panel" + i, CMAObjectTypes.DoorObject));
+                door.portal.triggers.Add(new Trigger("trigger" + i, CMAObjectTypes.Trigger));
+            }
+            arena.level.AddGameObject(door);
+
+            door.doorStateManager.SetOpen();
+
+            Assert.Equal(before + 2, triggers.Count);
+        }
+
+        [Fact]
         public void TheCountdownFromAFractionalResetTimeShowsEachNumberOnce()
         {
             StartMatch(EGameMode.Wave, 1);
