@@ -253,7 +253,7 @@ namespace ObmeDor.CMA
 			
 			//adjust world scale
 			world = Matrix.CreateScale(worldScale);
-			world = Matrix.CreateRotationX(MathHelper.Pi * -0.5f);
+			world *= Matrix.CreateRotationX(MathHelper.Pi * -0.5f);
 
 			//load scene properties (aka SocketData)
 			//can also be easily constructed and applied at runtime otherwise. these include
@@ -717,13 +717,17 @@ namespace ObmeDor.CMA
 							skinEffect.Projection = projection;
 						}
 
+						// Each part is submitted once, under the effect it is drawn with.
 						int partsCount = mesh.MeshParts.Count;
 						ModelMeshPart part = null;
 						for (int i = 0; i < partsCount; i++)
 						{
 							part = mesh.MeshParts[i];
-							renderManager.SubmitRenderableObject(model, mesh, part, (Effect)skinEffect,Matrix.Identity, rotation,
-								null,objectVisibility,ObjectLifeSpan.Immediate);
+							if (part.Effect == effect)
+							{
+								renderManager.SubmitRenderableObject(model, mesh, part, effect,Matrix.Identity, rotation,
+									null,objectVisibility,ObjectLifeSpan.Immediate);
+							}
 						}
 					}
 				}	
@@ -756,8 +760,11 @@ namespace ObmeDor.CMA
 						for (int i = 0; i < partsCount; i++)
 						{
 							part = mesh.MeshParts[i];
-							renderManager.SubmitRenderableObject(model, mesh, part, (Effect)newLightingEffect, Matrix.Identity,rotation,
-								null,objectVisibility,ObjectLifeSpan.Immediate);
+							if (part.Effect == effect)
+							{
+								renderManager.SubmitRenderableObject(model, mesh, part, (Effect)newLightingEffect, Matrix.Identity,rotation,
+									null,objectVisibility,ObjectLifeSpan.Immediate);
+							}
 						}
 					}
 				}	

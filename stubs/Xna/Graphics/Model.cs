@@ -16,6 +16,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public int PrimitiveCount { get; internal set; }
         public int StartIndex { get; internal set; }
         public int StreamOffset { get; internal set; }
+        public Effect Effect { get; internal set; }
     }
 
     public class ModelBoneCollection : ReadOnlyCollection<ModelBone>
@@ -62,7 +63,7 @@ namespace Microsoft.Xna.Framework.Graphics
             mesh.VertexBuffer = new VertexBuffer(device, 0, BufferUsage.None);
             mesh.IndexBuffer = new IndexBuffer(device, 0, BufferUsage.None, IndexElementSize.SixteenBits);
             mesh.Effects = new ModelEffectCollection(new Effect[] { effect });
-            mesh.MeshParts = new ModelMeshPartCollection(new ModelMeshPart[] { new ModelMeshPart() });
+            mesh.MeshParts = new ModelMeshPartCollection(new ModelMeshPart[] { new ModelMeshPart { Effect = effect } });
             Bones = new ModelBoneCollection(new ModelBone[] { bone });
             Meshes = new ModelMeshCollection(new ModelMesh[] { mesh });
         }
