@@ -97,10 +97,12 @@ namespace ObmeDor.CMA
 			{
 				DiscoLight discoLight = discoLights[i];
 
-				r.Width = (int)(size);
-				r.Height = (int)(size);
+				// Size and distance are band means, fractions of the largest side of the rect, as
+				// the level's DrawDiscoLights uses them.
+				r.Width = (int)(size * maxDistance);
+				r.Height = (int)(size * maxDistance);
 
-				Vector2 v = new Vector2(distance, 0f);
+				Vector2 v = new Vector2(distance * maxDistance, 0f);
 				v = MathFunctions.RotateVectorAroundCenterRadians(v, discoLight.rotationalOffset + rotation);
 				r.X = center.X + (int)v.X;
 				r.Y = center.Y + (int)v.Y;
