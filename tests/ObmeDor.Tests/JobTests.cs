@@ -96,6 +96,25 @@ namespace ObmeDor.Tests
         }
 
         [Fact]
+        public void ANamePressWhileMovingRightOffTheLastCommandTypesTheFirstKey()
+        {
+            JoinPlayerSelect();
+            PlayerSelectScreen select = (PlayerSelectScreen)screens.GetScreen(CMAScreens.PlayerSelectScreen);
+            for (int i = 0; i < 4; i++)
+            {
+                running.Press(0, Buttons.DPadUp);
+            }
+            running.Press(0, Buttons.A);
+            select.editNames[0] = "";
+            // The middle slot of Backspace, the last command; right wraps round to "0".
+            select.nameEditIndex[0] = 47;
+
+            running.Press(0, Buttons.DPadRight, Buttons.A);
+
+            Assert.Equal("0", select.editNames[0]);
+        }
+
+        [Fact]
         public void AVibrationChangeAloneIsSavedOnLeaving()
         {
             FieldInfo saveRequested = typeof(GameEngine).GetField("bSaveRequested", BindingFlags.NonPublic | BindingFlags.Instance);
