@@ -52,6 +52,8 @@ namespace ObmeDor.Engine
             // get the dictionary of event listeners
             if (eventDict.TryGetValue(eventName, out listeners))
             {
+                // A copy is looped, so a listener that removes itself does not skip the next one.
+                listeners = new List<EventFunction>(listeners);
                 // loop through and call their listener function
                 for (int i = 0; i < listeners.Count; i++)
                 {

@@ -81,9 +81,9 @@ namespace ObmeDor.Engine
                 note.texturePos.Y = pos.Y - note.texture.Height / 2 + textureAdjust;
                 note.textPos.X = pos.X + note.texture.Width + texturePadding;
                 note.textPos.Y = pos.Y - note.textSize.Y / 2;
-                // The next note moves on by icon and text width but not padding, so the measured
-                // width is wider than the drawn row by one padding per note.
+                // The next note moves on by icon, padding and text width, as the row was measured.
                 pos.X += note.texture.Width;
+                pos.X += texturePadding;
                 pos.X += note.textSize.X;
             }
         }

@@ -32,9 +32,8 @@ namespace ObmeDor.Engine
         public NineSliceScaler(Point size, int sliceDistance)
         {
             this.size = size;
-            // A single distance makes the centre start that far in on both axes and span the same
-            // amount, so each border and the centre share one width.
-            centerRect = new Rectangle(sliceDistance, sliceDistance, sliceDistance, sliceDistance);
+            // A single distance makes every border that wide, and the centre takes what is left.
+            centerRect = new Rectangle(sliceDistance, sliceDistance, size.X - 2 * sliceDistance, size.Y - 2 * sliceDistance);
             sourceRects = new NineSliceRect();
             targetRects = new NineSliceRect();
             Init();

@@ -140,7 +140,8 @@ namespace ObmeDor.Engine
 				// Centres the message horizontally inside the target rect. Example: rect X 128,
 				// width 1024, text 400 wide gives X = 428.
 				messagePos.X = targetRect.X + (targetRect.Width / 2 - textsize.X / 2);
-				messageHeight = this.font.LineSpacing;
+				// The message sits 16 pixels below the menu's base line, and may run over lines.
+				messageHeight = 16 + (int)textsize.Y;
 			}
 			
 			int menuHeight = 0;

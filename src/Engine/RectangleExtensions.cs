@@ -29,6 +29,10 @@ namespace ObmeDor.Engine
                 result.Height = result.Height - ( result.Bottom - clipper.Bottom );
             }
 
+            // A rectangle wholly outside the clipper comes out empty, not negative.
+            result.Width = Math.Max( result.Width, 0 );
+            result.Height = Math.Max( result.Height, 0 );
+
             return result;
         }
 

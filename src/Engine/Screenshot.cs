@@ -33,8 +33,8 @@ namespace ObmeDor.Engine
             int width = device.PresentationParameters.BackBufferWidth;
             int height = device.PresentationParameters.BackBufferHeight;
 
-            // Copying the back buffer happens on the calling thread; only the naming work is moved
-            // to the worker.
+            // Copying the back buffer happens on the calling thread; only naming and writing the
+            // file are moved to the worker.
             screenshotRT = new ResolveTexture2D( device, width, height, 1, SurfaceFormat.Color );
             device.ResolveBackBuffer( screenshotRT );
             
@@ -57,6 +57,7 @@ namespace ObmeDor.Engine
                 }
 
                 String path = String.Format( "{0}\\{1}_{2}.png", screenshotPath, name, saveTime);
+                screenshotRT.Save( path, ImageFileFormat.Png );
                 screenshotRT.Dispose();
             }
         }

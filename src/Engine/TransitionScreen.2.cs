@@ -196,9 +196,9 @@ namespace ObmeDor.Engine
 		/// <param name="timeSeconds">The time in seconds since the last Update call.</param>
 		public virtual void Update (float timeSeconds)
 		{
-			// The shared screen is updated every frame. During a fade-in UpdateTransition updates
-			// it a second time in the same frame.
-			if(sharedScreen != null)
+			// The shared screen is updated every frame, here or, during a fade-in, by
+			// UpdateTransition, not both.
+			if(sharedScreen != null && !(transition.bActive && transPrivate.direction == ETransitionType.In))
 			{
 				sharedScreen.Update(timeSeconds);
 			}
@@ -385,6 +385,7 @@ namespace ObmeDor.Engine
 			// on each side.
 			Rectangle textRect = new Rectangle((int)textpos.X, (int)textpos.Y, (int)textsize.X, (int)textsize.Y);
 			textRect.Inflate(boxOutline, boxOutline);
+			game.spriteBatch.Draw(fadeTexture, textRect, boxColor);
 			game.spriteBatch.DrawString(defaultFont, text, textpos, textColor);
 		}
 	} // end class TransitionScreen

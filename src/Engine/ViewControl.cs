@@ -142,6 +142,7 @@ namespace ObmeDor.Engine
                     rotIndex++;
                     if (rotIndex >= rotArray.Length)
                         rotIndex = 0;
+                    SetRotIndex(rotIndex);
 
                     bViewAngleChanged = true;
                 }

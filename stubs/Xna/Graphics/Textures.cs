@@ -20,6 +20,8 @@ namespace Microsoft.Xna.Framework.Graphics
         }
     }
 
+    public enum ImageFileFormat { Png }
+
     public class Texture2D : GraphicsResource
     {
         internal Texture2D(GraphicsDevice graphicsDevice, int width, int height)
@@ -31,6 +33,13 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public int Width { get; private set; }
         public int Height { get; private set; }
+
+        /// <summary>
+        /// Writes nothing: a texture here holds no pixels.
+        /// </summary>
+        public void Save(string filename, ImageFileFormat format)
+        {
+        }
     }
 
     public class ResolveTexture2D : Texture2D
