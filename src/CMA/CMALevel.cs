@@ -388,7 +388,7 @@ namespace ObmeDor.CMA
             for (int loop = 0; loop < numObstacles; loop++)
             {
                 // The pool object is taken before a free location is known. When no location is
-                // found, the loop moves on without placing it.
+                // found, it goes back to the pool and the loop moves on without placing it.
                 DestructableGameObject obstacle = (DestructableGameObject)destructablePool.GetObject();
 
                 Point location = GetRandomLocationSafe();
@@ -396,6 +396,7 @@ namespace ObmeDor.CMA
                 // (-1, -1) is the sentinel GetRandomLocationSafe returns after giving up.
                 if (location.X == -1 && location.Y == -1)
                 {
+                    destructablePool.ReleaseObject(obstacle);
                     continue;
                 }
 

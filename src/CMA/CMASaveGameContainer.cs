@@ -109,12 +109,18 @@ namespace ObmeDor.CMA
             // here breaks loading.
             string filename = Path.Combine(container.Path, "savegame.sav");
 
-            // Write the file.
+            // Write the file; the file and the container are closed even if writing fails.
             FileStream stream = File.Open(filename, FileMode.Create);
-            XmlSerializer serializer = new XmlSerializer(typeof(CMASaveGameData));
-            serializer.Serialize(stream, data);
-            stream.Close();
-            container.Dispose();
+            try
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(CMASaveGameData));
+                serializer.Serialize(stream, data);
+            }
+            finally
+            {
+                stream.Close();
+                container.Dispose();
+            }
         }
 
         /// <summary>
@@ -156,13 +162,20 @@ namespace ObmeDor.CMA
 
             // Read the data from the file.
             FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read);
-            XmlSerializer serializer = new XmlSerializer(typeof(CMASaveGameData));
-            // Deserialize replaces saveGameData only after it succeeds, so a bad file throws
-            // before the data held in memory changes.
-            CMASaveGameData loadedGame = (CMASaveGameData)serializer.Deserialize(stream);
-            stream.Close();
+            CMASaveGameData loadedGame;
+            try
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(CMASaveGameData));
+                // Deserialize replaces saveGameData only after it succeeds, so a bad file throws
+                // before the data held in memory changes, and the file and container still close.
+                loadedGame = (CMASaveGameData)serializer.Deserialize(stream);
+            }
+            finally
+            {
+                stream.Close();
 
-            container.Dispose();
+                container.Dispose();
+            }
 
             this.saveGameData = loadedGame;
             this.PostLoadUpdate();

@@ -120,11 +120,10 @@ namespace ObmeDor.CMA
             TransitionScreen.game.spriteBatch.Begin();
             for (int i = 0; i < numSellSheetLines; i++)
             {
-                // Alpha is passed as the scale argument, so the text grows in with the fade while
-                // its colour stays opaque white.
+                // The text fades with the transition and, as in the quick menus, grows in with it.
                 TransitionScreen.game.spriteBatch.DrawString(
                     TransitionScreen.mediumFont, GameData.sellSheetList[i], 
-                    textPos, Color.White, 0, Vector2.Zero, alpha, SpriteEffects.None, 0f);
+                    textPos, color, 0, Vector2.Zero, alpha, SpriteEffects.None, 0f);
                 textPos.Y += TransitionScreen.mediumFont.LineSpacing;
             }
             TransitionScreen.game.spriteBatch.End();

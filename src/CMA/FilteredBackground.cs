@@ -81,9 +81,9 @@ namespace ObmeDor.CMA {
             // The pulse repeats every pi seconds, so alpha goes 0, 255, 0 in about 3.14 seconds.
             float timeWarp = (float)Math.Abs(Math.Sin(time));
             byte a = (byte)(255f * timeWarp);
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
             // Wrap addressing lets the source rectangle tile the textures if they are smaller than
-            // 1280 by 720.
+            // 1280 by 720. In immediate mode the batch applies its states at Begin, so these stay.
             game.GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
             game.GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
             spriteBatch.Draw(simple, rect, rect, animColor);

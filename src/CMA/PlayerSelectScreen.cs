@@ -1213,7 +1213,7 @@ namespace ObmeDor.CMA
             CheckVersusMode();
             // Countdown rules: no Ready player clears it; anyone still configuring stops it; with
             // instant join or everyone ready and a legal team split the match starts at once;
-            // otherwise a four second countdown starts if the teams allow a start.
+            // otherwise an eleven second countdown starts if the teams allow a start.
             if (bReStartCountDown == true)
             {
                 if (joinState.bOneConfirmed == true)
@@ -1250,7 +1250,7 @@ namespace ObmeDor.CMA
                         {
                             if (CanStartGame() == true)
                             {
-                                StartCountDown(allConfirmedCountDown);
+                                StartCountDown(oneConfirmedCountDown);
                             }
                             else
                             {

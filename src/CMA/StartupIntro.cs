@@ -331,6 +331,7 @@ namespace ObmeDor.CMA
                 if (null != this.lastPlayedSound)
                 {
                     this.lastPlayedSound.Stop();
+                    this.lastPlayedSound.Dispose();
                 }
 
                 // The first two lines get the short swoosh, later lines the long one.

@@ -106,13 +106,14 @@ namespace ObmeDor.Engine
         }
 
         /// <summary>
-        /// Jumps straight to open without animating; percentOpen is left as it was.
+        /// Jumps straight to open without animating.
         /// </summary>
         public void SetOpen()
         {
             if( bPowered && doorState != DoorState.Locked && doorState != DoorState.Open )
             {
                 doorState = DoorState.Open;
+                percentOpen = 1.0f;
 
                 if( doorOpenCallback != null )
                 {
