@@ -37,19 +37,22 @@ namespace ObmeDor.Engine
         }
 
         /// <summary>
-        /// The stream is closed only when Deserialize succeeds; a bad file throws and leaves it
-        /// open.
+        /// The stream is closed whether or not Deserialize succeeds; a bad file throws.
         /// </summary>
         public static GameSetup LoadGameClasses(string filename)
         {
             GameSetup gameSetup;
 
             FileStream fileStream = File.Open(filename, FileMode.Open, FileAccess.Read);
-
-            XmlSerializer serializer = new XmlSerializer(typeof(GameSetup));
-            gameSetup = (GameSetup)serializer.Deserialize(fileStream);
-
-            fileStream.Close();
+            try
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(GameSetup));
+                gameSetup = (GameSetup)serializer.Deserialize(fileStream);
+            }
+            finally
+            {
+                fileStream.Close();
+            }
 
             return gameSetup;
         }

@@ -44,6 +44,11 @@ namespace ObmeDor.MotionGraphics
             pitch.value = pitch.initial;
             pan.value = pan.initial;
 
+            // A restart disposes the instance of the last run, which stops it.
+            if (instance != null)
+            {
+                instance.Dispose();
+            }
             instance = soundEffect.CreateInstance();
             instance.Volume = volume.value;
             instance.Pitch = pitch.value;

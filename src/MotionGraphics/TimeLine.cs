@@ -155,7 +155,7 @@ namespace ObmeDor.MotionGraphics
                         ++index;
                     }
                 }
-            } while (start < time);
+            } while (start <= time);
 
             // A looping timeline restarts from zero; otherwise it reports itself finished and
             // skips the child updates.
