@@ -66,7 +66,7 @@ namespace ObmeDor.MotionGraphics
                 return false;
 
             // Progress fraction, e.g. time 0.5 with length 2 gives 0.25.
-            float per = (float)time / (float)length;
+            float per = time / length;
             if (position.mgModVector2 != null)
                 position.mgModVector2.UpdateValue(position, per);
             if (color.mgModColor != null)

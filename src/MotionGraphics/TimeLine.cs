@@ -62,7 +62,7 @@ namespace ObmeDor.MotionGraphics
 
             for (int i = 0; i < count; ++i)
             {
-                mgObject = mgObjects[i] as MGBaseObject;
+                mgObject = mgObjects[i];
                 mgObject.Pause();
             }
         }
@@ -76,7 +76,7 @@ namespace ObmeDor.MotionGraphics
 
             for (int i = 0; i < count; ++i)
             {
-                mgObject = mgObjects[i] as MGBaseObject;
+                mgObject = mgObjects[i];
                 mgObject.Resume();
             }
         }
@@ -90,7 +90,7 @@ namespace ObmeDor.MotionGraphics
 
             for (int i = 0; i < count; ++i)
             {
-                mgObject = mgObjects[i] as MGBaseObject;
+                mgObject = mgObjects[i];
                 mgObject.Pause();
             }
 
@@ -118,7 +118,7 @@ namespace ObmeDor.MotionGraphics
 
             for (int i = 0; i < count; ++i)
             {
-                mgObject = mgObjects[i] as MGBaseObject;
+                mgObject = mgObjects[i];
                 mgObject.LoadContent(game);
             }
         }
@@ -143,7 +143,7 @@ namespace ObmeDor.MotionGraphics
                 }
                 else
                 {
-                    MGBaseObject mgObject = mgObjects[index] as MGBaseObject;
+                    MGBaseObject mgObject = mgObjects[index];
                     start = mgObject.startTime;
 
                     if (start <= time)
