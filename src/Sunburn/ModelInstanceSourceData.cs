@@ -75,7 +75,7 @@ namespace ObmeDor.Sunburn
                 // vertices.
                 int vertexCount = mesh.VertexBuffer.SizeInBytes / VertexPositionNormalTextureBump.SizeInBytes;
                 // Index buffers are read as 16-bit values, 2 bytes each.
-                int indexCount = mesh.IndexBuffer.SizeInBytes / 2; // sizeof(short)
+                int indexCount = mesh.IndexBuffer.SizeInBytes / sizeof(short);
                 if (vertexData.Length < vertexCount) vertexData = new VertexPositionNormalTextureBump[vertexCount];
                 if (indexData.Length < indexCount) indexData = new short[indexCount];
                 mesh.VertexBuffer.GetData<VertexPositionNormalTextureBump>(vertexData, 0, vertexCount); // assumes 'VertexPositionNormalTextureBump'!
