@@ -311,7 +311,7 @@ namespace ObmeDor.Engine
 
             // The ratio is linear. At 1 or more the rect snaps exactly to endRect, and clearing
             // bResizing makes the callback fire once.
-            float ratio = (float)(time / endTime);
+            float ratio = time / endTime;
 
             if (ratio >= 1)
             {

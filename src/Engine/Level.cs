@@ -252,7 +252,7 @@ namespace ObmeDor.Engine
                             if (bCollision == true)
                                 break;
 
-                            c = (TileMapCollisionCell)collisionMgr.GetCell(x, y);
+                            c = collisionMgr.GetCell(x, y);
 
                             for (testObject2D = c.head; testObject2D != null; testObject2D = testObject2D.next)
                             {

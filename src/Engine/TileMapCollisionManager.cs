@@ -423,7 +423,7 @@ namespace ObmeDor.Engine
 		}
 
 		Vector2 realMoveVector = testMoveVector;
-		Vector2 newPosition = (Vector2)movingObject.position;
+		Vector2 newPosition = movingObject.position;
 		newPosition += realMoveVector;
 
 		Vector2 lastPosition = movingObject.position;
