@@ -40,11 +40,10 @@ namespace ObmeDor.Engine
 
         public GameObject GetObjectByName(string findName)
         {
-            GameObject gameObject = null;
             for (int i = 0; i < gameObjects.Count; i++)
                 if (gameObjects[i].name == findName)
                     return gameObjects[i];
-            return gameObject;
+            return null;
         }
 
         public void Draw(float timeSeconds)

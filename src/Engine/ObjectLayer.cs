@@ -48,14 +48,12 @@ namespace ObmeDor.Engine
             writer.WriteLine("[ObjectList]");
             
             int length = objectList.Count;
-            string stringBuilder;
             for (
             int i = 0;
             i < length;
             ++i)
             {
-                stringBuilder = objectList[i];
-                writer.WriteLine(stringBuilder);
+                writer.WriteLine(objectList[i]);
             }            
 
             writer.WriteLine("[ObjectListEnd]");
@@ -116,14 +114,11 @@ namespace ObmeDor.Engine
             if (properties == null) return;
             
             int count = properties.Count;
-            string stringBuilder;
             for (int i = 0; i < count; ++i)
             {
-                stringBuilder = properties[i];
-
                 // Each property line needs an '=' or line[1] throws; the value runs from the first
                 // '=' to the end, so it may hold '=' itself.
-                string[] line = stringBuilder.Split(new char[] { '=' }, 2);
+                string[] line = properties[i].Split(new char[] { '=' }, 2);
                 string key = line[0].Trim();
                 string value = line[1].Trim();
 

@@ -72,8 +72,7 @@ namespace ObmeDor.Engine
 
 			if(this != game.screenSystem.GetCurrPopup())
 			{
-				float transVal2 = this.GetTransitionValue();
-				textAlpha = (byte) (0xe6 * transVal2);
+				textAlpha = (byte) (0xe6 * this.GetTransitionValue());
 			}
 
 			backingColor = new Color(Color.Black.R, Color.Black.G, Color.Black.B, textAlpha);

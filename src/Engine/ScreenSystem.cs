@@ -202,8 +202,7 @@ namespace ObmeDor.Engine
 
         private void ShowSystemPopupPrivate(String name)
         {
-            PlayScreen screen = GetScreen(name);
-            nextSystemPopup = (PopUpMenu)screen;
+            nextSystemPopup = (PopUpMenu)GetScreen(name);
             bPendingSystemPopup = true;
         }
 
@@ -246,8 +245,7 @@ namespace ObmeDor.Engine
         /// </summary>
         public void ShowPopup(String name)
         {
-            PlayScreen screen = GetScreen(name);
-            nextPopup = (PopUpMenu)screen;
+            nextPopup = (PopUpMenu)GetScreen(name);
             if (nextPopup != null)
                 nextPopup.SetPreviousMenu(null);
             bPendingPopup = true;
@@ -255,11 +253,10 @@ namespace ObmeDor.Engine
 
         public void ShowPopupWithPrevious(String name, String previous)
         {
-            PlayScreen screen = GetScreen(name);
             // A registered screen that is not a PopUpMenu makes this cast throw
             // InvalidCastException. This method also needs the name to resolve, because the result
             // is used without a null check.
-            nextPopup = (PopUpMenu)screen;
+            nextPopup = (PopUpMenu)GetScreen(name);
             nextPopup.SetPreviousMenu(previous);
             bPendingPopup = true;
         }
@@ -290,8 +287,7 @@ namespace ObmeDor.Engine
 
         public void ShowScreen(String name)
         {
-            PlayScreen screen = GetScreen(name);
-            nextScreen = screen;
+            nextScreen = GetScreen(name);
             bPendingScreen = true;
         }
 

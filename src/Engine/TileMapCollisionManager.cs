@@ -53,9 +53,7 @@ namespace ObmeDor.Engine
 
 	public void SetMapSize(int x, int y)
 	{
-		// Local shadows the field; the field is set by the Point overload below.
-		Point mapSize = new Point(x, y);
-		SetMapSize(mapSize);
+		SetMapSize(new Point(x, y));
 	}
 
 	public void SetMapSize(Point size)
