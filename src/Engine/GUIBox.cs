@@ -277,7 +277,7 @@ namespace ObmeDor.Engine
 
             int count = 0;
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameInput.MaxInputs; i++)
             {
                 GamePadState gps = game.gameInput.currentGamePadState[i];
                 for (int j = 0; j < len; j++)

@@ -291,7 +291,7 @@ namespace ObmeDor.Engine
 			int prevSelection = selection;
 			// Polls all four controllers each frame, so any connected pad can drive the menu. If
 			// two pads press at once, both actions apply in the same frame.
-			for( int i = 0 ; i < 4 ; ++i)
+			for( int i = 0 ; i < GameInput.MaxInputs ; ++i)
 			{
 				bool bUpdatedSelection = false;
 				GamePadState state = game.gameInput.currentGamePadState[i];

@@ -19,7 +19,7 @@ namespace ObmeDor.Engine
         /// <summary>
         /// Four start slots, one per controller; indexes past 3 throw.
         /// </summary>
-        public Point[] playerStart = new Point[4];
+        public Point[] playerStart = new Point[Gameplay.MaxPlayers];
         public CollisionLayer collisionLayer;
         public List<TileLayer> tileLayers = new List<TileLayer>();
         public List<ObjectLayer> objectLayers = new List<ObjectLayer>();
