@@ -10,7 +10,7 @@ namespace ObmeDor.Engine
     public abstract class AudioManager
     {
         /// <summary>
-        /// bBypass is never read in the shown code.
+        /// When set, sound effects are neither loaded nor played.
         /// </summary>
         public bool bBypass;
 

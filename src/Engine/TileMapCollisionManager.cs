@@ -159,7 +159,7 @@ namespace ObmeDor.Engine
 			for (int x = 0; x < layerWidth; x++)
 			{
 				int index = collisionLayer.GetCellIndex(x, y);
-				if (index == 1) // a solid cell, as the live collision code reads it
+				if (index == 1) // a solid cell
 				{
 					// Solid objects are linked by position, so each lands in the cell at (x, y)
 					// when tileSize is 64.
