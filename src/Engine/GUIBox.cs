@@ -369,12 +369,12 @@ namespace ObmeDor.Engine
             {
                 // One texture turns at 2 rad per spinner second and the other at half that rate in
                 // the opposite direction.
-                float rotationInner = spinTimer * 2;
-                float rotationOuter = rotationInner * -0.5f;
+                float rotationOuter = spinTimer * 2;
+                float rotationInner = rotationOuter * -0.5f;
 
-                game.spriteBatch.Draw(spinnerOuter, spinnerPos, null, Color.White, rotationInner, spinnerOrigin, 1f, SpriteEffects.None, 0);
+                game.spriteBatch.Draw(spinnerOuter, spinnerPos, null, Color.White, rotationOuter, spinnerOrigin, 1f, SpriteEffects.None, 0);
 
-                game.spriteBatch.Draw(spinnerInner, spinnerPos, null, Color.White, rotationOuter, spinnerOrigin, 1f, SpriteEffects.None, 0);
+                game.spriteBatch.Draw(spinnerInner, spinnerPos, null, Color.White, rotationInner, spinnerOrigin, 1f, SpriteEffects.None, 0);
             }
      
             spriteBatch.End();
