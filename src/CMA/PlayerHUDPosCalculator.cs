@@ -18,11 +18,11 @@ namespace ObmeDor.CMA
 
 			fullPos = new Point[4];
 			// PLAYER_1 is the upper left
-			fullPos[0] = new Point((int)(-640), (int)(-360));
+			fullPos[0] = new Point(-640, -360);
 			// PLAYER_2 is the upper right
-			fullPos[1] = new Point((int)(640.0f - hudSize.X), (int)(-360));
+			fullPos[1] = new Point((int)(640.0f - hudSize.X), -360);
 			// PLAYER_3 is the lower left
-			fullPos[2] = new Point((int)(-640), (int)(360.0f - hudSize.Y));
+			fullPos[2] = new Point(-640, (int)(360.0f - hudSize.Y));
 			// PLAYER_4 is the lower right
 			fullPos[3] = new Point((int)(640.0f - hudSize.X), (int)(360.0f - hudSize.Y));
 		}

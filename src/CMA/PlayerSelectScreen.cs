@@ -1311,7 +1311,7 @@ namespace ObmeDor.CMA
                         PlayerMouse player = arenaGameScreen.players[i];
                         // The team value indexes a four-slot array, so it must stay within 0..3;
                         // SelectTeamPrev and SelectTeamNext wrap it to that range.
-                        versusTeamTracker[(int)player.scoreCard.team]++;
+                        versusTeamTracker[player.scoreCard.team]++;
                     }
                     else if (playerSelectState[i] == PlayerSelectState.Configuring)
                     {
@@ -1379,7 +1379,7 @@ namespace ObmeDor.CMA
                     if (playerSelectState[i] == PlayerSelectState.Ready)
                     {
                         PlayerMouse player = arenaGameScreen.players[i];
-                        versusTeamTracker[(int)player.scoreCard.team]++;
+                        versusTeamTracker[player.scoreCard.team]++;
                     }
                 }
                 int numTeams = 0;
@@ -1430,7 +1430,7 @@ namespace ObmeDor.CMA
                 {
                     arenaGameScreen.players[i].bActive = true;
                     numPlayers++;
-                    teamCounter[(int)arenaGameScreen.players[i].scoreCard.team]++;
+                    teamCounter[arenaGameScreen.players[i].scoreCard.team]++;
                 }
                 else
                 {
@@ -1450,7 +1450,7 @@ namespace ObmeDor.CMA
             {
                 for (int i = 0; i < 4; i++)
                 {
-                    arenaGameScreen.players[i].spotLightColor = TextureManager.teamColors[(int)arenaGameScreen.players[i].scoreCard.team];
+                    arenaGameScreen.players[i].spotLightColor = TextureManager.teamColors[arenaGameScreen.players[i].scoreCard.team];
                 }
             }
             else

@@ -121,7 +121,7 @@ namespace ObmeDor.CMA
             this.skipString = "press START to skip";
             Vector2 size = TransitionScreen.smallFont.MeasureString(this.skipString);
             // Placed from 1024x576, not the 1280x720 used elsewhere in this class.
-            this.skipPos = new Vector2((float)(1024-size.X), (float)(576-size.Y)); // bottom right
+            this.skipPos = new Vector2(1024-size.X, 576-size.Y); // bottom right
 
             this.scanLines = game.Content.Load<Texture2D>("textures/UI/GUIBox/scan_lines");
             this.scanLineColor = Color.White;

@@ -574,7 +574,7 @@ namespace ObmeDor.CMA
 				Microsoft.Xna.Framework.Rectangle rect = pickup.rect;
 				// Integer division: a rect with X 10 and Width 5 gives a centre X of 12. Z is
 				// always 0.
-				Vector3 pos = new Vector3((int) (rect.X + rect.Width/2), (int) (rect.Y + rect.Height/2), (int) 0);
+				Vector3 pos = new Vector3(rect.X + rect.Width/2, rect.Y + rect.Height/2, 0);
 				Matrix matrix = Matrix.Identity;
 				// Row-vector order: scale, spin about Y by the time the pickup has existed
 				// (timeout - lifeTime), tip -90 degrees about X, then move to the rect centre.
@@ -847,7 +847,7 @@ namespace ObmeDor.CMA
 			float rotation =  (float) (Math.Sin(playerMouse.legMoveOffset * Math.PI * 2 / 4));  //"4" is distance between front and back legs
 			// This writes into the player's own transform, not a copy. The body bobs between Z -2
 			// and 2 before any part is drawn.
-			playerMouse.transform3D.SetPositionZ((float)-(rotation * 2));
+			playerMouse.transform3D.SetPositionZ(-(rotation * 2));
 			Vector2 playerMovement = playerMouse.lastPlayerMovement;
 			if(playerMovement != Vector2.Zero)
 			{
@@ -864,14 +864,14 @@ namespace ObmeDor.CMA
 				oldRotation = playerMouse.transform3D.GetRotationY();
 				playerMouse.transform3D.SetRotationY(-playerMouse.bodyRotation);
 				Vector2 bodyOffset = MathFunctions.RotateVectorAroundCenterRadians(playerMovement, -playerMouse.bodyRotation - MathHelper.PiOver2);
-				Matrix bodyTranslateMatrix = Matrix.CreateRotationZ((float) bodyOffset.Y) * Matrix.CreateRotationX((float) bodyOffset.X);
+				Matrix bodyTranslateMatrix = Matrix.CreateRotationZ(bodyOffset.Y) * Matrix.CreateRotationX(bodyOffset.X);
 				newTranslate = bodyTranslateMatrix * playerMouse.transform3D.GetMatrix();
 				DrawModelMouse(currMouse.body, newTranslate ,mouseSkinEffect.bodyTail[0]);
 			}
 			else
 			{
 				Vector2 bodyOffset = MathFunctions.RotateVectorAroundCenterRadians(playerMovement, playerMouse.transform3D.GetRotationY() - MathHelper.PiOver2);
-				Matrix bodyTranslateMatrix = Matrix.CreateRotationZ((float) bodyOffset.Y) * Matrix.CreateRotationX((float) bodyOffset.X);
+				Matrix bodyTranslateMatrix = Matrix.CreateRotationZ(bodyOffset.Y) * Matrix.CreateRotationX(bodyOffset.X);
 				newTranslate = bodyTranslateMatrix * playerMouse.transform3D.GetMatrix();				
 				DrawModelMouse(currMouse.body, newTranslate, mouseSkinEffect.bodyTail[0]);
 			}

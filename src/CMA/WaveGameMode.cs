@@ -55,9 +55,7 @@ namespace ObmeDor.CMA
             GameObjectManager playerMgr = level.gameObjMgr[(int)CMAObjectTypes.Player];
             for(int i = 0;i < playerMgr.gameObjects.Count;i++)
             {
-                // The cast goes through object because the manager's element type is not
-                // PlayerMouse itself.
-                PlayerMouse player = (PlayerMouse)(object)playerMgr.gameObjects[i];
+                PlayerMouse player = (PlayerMouse)playerMgr.gameObjects[i];
                 player.maxWave = currentWave;
             }
 
@@ -366,7 +364,7 @@ namespace ObmeDor.CMA
             PlayerMouse player = null;
 
             if(level.gameObjMgr[(int)CMAObjectTypes.Player].gameObjects.Count > 0)
-                player = (PlayerMouse)(object)level.gameObjMgr[(int)CMAObjectTypes.Player].gameObjects[0];
+                player = (PlayerMouse)level.gameObjMgr[(int)CMAObjectTypes.Player].gameObjects[0];
 
             GameData.game.spriteBatch.Begin();
             GameData.game.spriteBatch.DrawString(TransitionScreen.defaultFont, ("WAVE: " + GetCurrentWave()), fontPos, fontColor);

@@ -15,7 +15,7 @@ namespace ObmeDor.CMA.Pickups
         /// Only the multiplier is set here; baseDamage keeps its default of 0.
         /// </summary>
         public DamagePickup(float multiplier)
-            : base("Damage", (byte)CMAObjectTypes.Pickup)
+            : base("Damage", CMAObjectTypes.Pickup)
         {
             this.multiplier = multiplier;
         }

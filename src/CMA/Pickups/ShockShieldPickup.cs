@@ -12,7 +12,7 @@ namespace ObmeDor.CMA.Pickups
 
 		public int health;
 
-		public ShockShieldPickup(int health) : base("ShockShield", (byte)GameObjects.CMAObjectTypes.Pickup) 
+		public ShockShieldPickup(int health) : base("ShockShield", GameObjects.CMAObjectTypes.Pickup) 
 		{
 			this.health = health;
 			
