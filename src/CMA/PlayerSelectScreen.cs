@@ -172,7 +172,7 @@ namespace ObmeDor.CMA
             int colorFactor = 6;
             // Glow colours unlock as progress rises: colour i needs progress above (i + 1) * 6,
             // e.g. the first needs more than 6 and the sixteenth more than 96.
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < TextureManager.NumSkinColors; i++)
             {
                 colorMenu.menuItems[i].bSelectable = ((i + 1) * colorFactor < progress);
                 if (colorMenu.menuItems[i].bSelectable == true)
@@ -248,7 +248,7 @@ namespace ObmeDor.CMA
             mouseMenu.AddMenuItem(new MiniMenuItem("Equipment", SelectEquipmentMenu));
 
             // colorMenu;
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < TextureManager.NumSkinColors; i++)
             {
                 colorMenu.AddMenuItem(new MiniMenuItem("", SelectColorRGB));
             }
@@ -258,7 +258,7 @@ namespace ObmeDor.CMA
             weaponsMenu.AddMenuItem(new MiniMenuItem("R:", SelectWeaponRight, RightWeaponNameFunction));
 
             // implantsMenu;
-            int numImplants = 5;
+            int numImplants = (int)EImplants.NumImplants;
             for (int i = 0; i < numImplants; i++)
             {
                 EImplants val = (EImplants)i;
@@ -267,7 +267,7 @@ namespace ObmeDor.CMA
             }
 
             // equipmentMenu;
-            int numEquipment = 4;
+            int numEquipment = (int)EEquipment.NumEquipment;
             for (int i = 0; i < numEquipment; i++)
             {
                 EEquipment val = (EEquipment)i;
@@ -292,7 +292,7 @@ namespace ObmeDor.CMA
         public void UpdateMiniMenuSelectableItems()
         {
             // Update Record of Implants
-            int numImplants = 5;
+            int numImplants = (int)EImplants.NumImplants;
             for (int i = 0; i < numImplants; i++)
             {
                 MiniMenuItem menuItem = implantsMenu.menuItems[i];
@@ -300,7 +300,7 @@ namespace ObmeDor.CMA
             }
 
             // Update Record of Equipment
-            int numEquipment = 4;
+            int numEquipment = (int)EEquipment.NumEquipment;
             for (int i = 0; i < numEquipment; i++)
             {
                 MiniMenuItem menuItem = equipmentMenu.menuItems[i];

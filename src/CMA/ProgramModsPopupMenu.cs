@@ -59,7 +59,7 @@ namespace ObmeDor.CMA {
             unlockText = modsUnlocked + "/" + num + " mods unlocked";
         }
         public void UpdateModText(int index) {
-            string itemName = GameData.storeItemManager.category[6].items[index].name;
+            string itemName = GameData.storeItemManager.category[(int)EItemCategory.ProgramMods].items[index].name;
             string onOff = "";
             if (GameData.saveGameContainer.saveGameData.arenaGameConfig.modifiers[index]) {
                 onOff = "ON";
@@ -95,7 +95,7 @@ namespace ObmeDor.CMA {
             }
 
             // The selection is used as an index here, so at least one item must be selectable.
-            string[] desc = GameData.storeItemManager.category[6].items[selection].description;
+            string[] desc = GameData.storeItemManager.category[(int)EItemCategory.ProgramMods].items[selection].description;
 
             TransitionScreen.game.spriteBatch.Begin();
             int lines = desc.GetLength(0);

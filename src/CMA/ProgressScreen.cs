@@ -185,7 +185,7 @@ namespace ObmeDor.CMA
         /// </summary>
         private void PrevScreen()
         {
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < (int)EMaps.NumTypes; i++)
             {
                 GameData.saveGameContainer.saveGameData.gameScores.mapScores[i].playerScoreList.ClearNew();
                 GameData.saveGameContainer.saveGameData.gameScores.mapScores[i].playerTimeList.ClearNew();

@@ -107,7 +107,7 @@ namespace ObmeDor.CMA
         /// </summary>
         void UpdateSelection(int direction)
         {
-            int count = 5;
+            int count = (int)EMaps.NumTypes;
             selection += direction;
             if (selection < 0)
             {
@@ -147,7 +147,7 @@ namespace ObmeDor.CMA
         /// </summary>
         void PrevScreen()
         {
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < (int)EMaps.NumTypes; ++i)
             {
                 GameData.saveGameContainer.saveGameData.gameScores.mapScores[i].playerScoreList.ClearNew();
                 GameData.saveGameContainer.saveGameData.gameScores.mapScores[i].playerTimeList.ClearNew();
@@ -279,7 +279,7 @@ namespace ObmeDor.CMA
 
             string s;
 
-            int numMaps = 5;
+            int numMaps = (int)EMaps.NumTypes;
             Color labelColor = Color.White;
 
             // Map names come from the store's Maps category, so that category must hold

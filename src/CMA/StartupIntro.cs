@@ -116,7 +116,7 @@ namespace ObmeDor.CMA
             maxLines = infoText.stringList.Count;
             // Two seconds per line plus an end pause, e.g. 5 lines give 13 seconds before auto
             // stop.
-            timeOut = 2 * maxLines + endPauseTime;
+            timeOut = interval * maxLines + endPauseTime;
 
             this.skipString = "press START to skip";
             Vector2 size = TransitionScreen.smallFont.MeasureString(this.skipString);

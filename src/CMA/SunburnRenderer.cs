@@ -210,13 +210,13 @@ namespace ObmeDor.CMA
 
 			// Five drone types and two pickup types. These counts must match the monsterType and
 			// pickupType ranges and the model arrays indexed by them.
-			droneTransforms = new DroneTransforms[5];
+			droneTransforms = new DroneTransforms[(int)EDroneTypes.NumTypes];
 
 			// This capacity is the threshold for growing the per-type arrays in
 			// DrawDronesInstanced.
 			currDroneTransforms = startDroneTransforms;
 
-			for(int i = 0; i < 5; i++)
+			for(int i = 0; i < (int)EDroneTypes.NumTypes; i++)
 			{
 				droneTransforms[i] = new DroneTransforms();
 				droneTransforms[i].count = 0;
@@ -539,7 +539,7 @@ namespace ObmeDor.CMA
 				droneTransforms[enemy.monsterType].count++;
 			}
 
-			for(int i = 0; i < 5; i++)
+			for(int i = 0; i < (int)EDroneTypes.NumTypes; i++)
 			{
 				if(droneTransforms[i].count > 0)
 					SubmitInstancedModel(ModelManager.enemyModelSet.sunburnDrones[i], droneTransforms[i].instanceTransforms, droneTransforms[i].count - 1);
