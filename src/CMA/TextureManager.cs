@@ -13,8 +13,7 @@ namespace ObmeDor.CMA
     public static class TextureManager
     {
         /// <summary>
-        /// Sizes both the fur colour table and the NineSliceScaler built from it, so the two stay
-        /// in step.
+        /// Number of fur colours; it sizes the colour table and the glow colour menu.
         /// </summary>
         public const int NumSkinColors = 16;
 
@@ -91,7 +90,7 @@ namespace ObmeDor.CMA
 
             // playerColors is filled before InitPlayerSkinColors runs, and that method reads
             // entries 0 to 3 of it.
-            playerRectSource = new NineSliceScaler(new Point(48, 48), NumSkinColors);
+            playerRectSource = new NineSliceScaler(new Point(48, 48), 16);
             playerRects = new NineSliceRect[4];
 
             playerColors = new Color[4];
