@@ -1760,24 +1760,24 @@ namespace ObmeDor.CMA
         /// </summary>
         public void DrawStringConstrained(string text, Vector2 pos, float maxWidth, Color color)
         {
-            float weaponScaleX = 1f;
+            float scale = 1f;
             Vector2 stringSize = font.MeasureString(text);
             if (stringSize.X > maxWidth)
             {
-                weaponScaleX = maxWidth / stringSize.X;
+                scale = maxWidth / stringSize.X;
             }
-            TransitionScreen.game.spriteBatch.DrawString(font, text, pos, color, 0f, Vector2.Zero, weaponScaleX, SpriteEffects.None, 0f);
+            TransitionScreen.game.spriteBatch.DrawString(font, text, pos, color, 0f, Vector2.Zero, scale, SpriteEffects.None, 0f);
         }
 
         public void DrawStringConstrained(SpriteFont useFont, string text, Vector2 pos, float maxWidth, Color color)
         {
-            float weaponScaleX = 1f;
+            float scale = 1f;
             Vector2 stringSize = useFont.MeasureString(text);
             if (stringSize.X > maxWidth)
             {
-                weaponScaleX = maxWidth / stringSize.X;
+                scale = maxWidth / stringSize.X;
             }
-            TransitionScreen.game.spriteBatch.DrawString(useFont, text, pos, color, 0f, Vector2.Zero, weaponScaleX, SpriteEffects.None, 0f);
+            TransitionScreen.game.spriteBatch.DrawString(useFont, text, pos, color, 0f, Vector2.Zero, scale, SpriteEffects.None, 0f);
         }
 
         public struct JoinState

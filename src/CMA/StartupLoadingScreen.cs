@@ -93,9 +93,9 @@ namespace ObmeDor.CMA
             globalSharedPopup.LoadContent(TransitionScreen.game);
             globalSharedSystemPopup.LoadContent(TransitionScreen.game);
 
-            Vector2 textSize2 = TransitionScreen.smallFont.MeasureString(TransitionScreen.game.copyrightText);
+            Vector2 copyrightSize = TransitionScreen.smallFont.MeasureString(TransitionScreen.game.copyrightText);
             // Centred in targetRect, 42 pixels above its bottom edge.
-            copyrightPos = new Vector2(targetRect.X + (targetRect.Width - textSize2.X) / 2, targetRect.Y + targetRect.Height - 42);
+            copyrightPos = new Vector2(targetRect.X + (targetRect.Width - copyrightSize.X) / 2, targetRect.Y + targetRect.Height - 42);
 
             cmPrintImage = TransitionScreen.game.Content.Load<Texture2D>("textures/UI/cm_print_image");
             cmPrintPos = new Vector2(targetRect.Left + 32, targetRect.Top + 48);
