@@ -502,8 +502,7 @@ namespace ObmeDor.CMA
             GamePadState prevGamePadState = TransitionScreen.game.gameInput.previousGamePadState[currentPlayer];
 
 
-            int editIndex = nameEditIndex[currentPlayer];
-            NameEditPos editPos = nameEditPositions[editIndex];
+            NameEditPos editPos = nameEditPositions[nameEditIndex[currentPlayer]];
 
             // Horizontal Thumb Stick For Inner Control (chars & commands)
             if (currGamePadState.IsButtonDown(Buttons.LeftThumbstickLeft) ||

@@ -215,9 +215,7 @@ namespace ObmeDor.CMA
                     NextWave();
                     int newWave = GetCurrentWave();
 
-                    String tempString = "WAVE " + newWave;
-
-                    GameData.overlayRenderer.SetFadingText(tempString, 2.0f, bFlash);
+                    GameData.overlayRenderer.SetFadingText("WAVE " + newWave, 2.0f, bFlash);
 
                     if(GameData.audioManager.bBypass == false)
                     {
