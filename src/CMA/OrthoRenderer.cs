@@ -302,7 +302,7 @@ namespace ObmeDor.CMA
 			camera.cameraOffset = Vector2.Zero;
 			// Menus always use the fixed angle at rotArray[2], not the angle the player has
 			// selected.
-			float rot = (float)ViewControl.rotArray[2].radians;
+			float rot = ViewControl.rotArray[2].radians;
 			matrixRotatedView = matrixView;
 			matrixRotatedView *= Matrix.CreateTranslation(-camera.cameraFocus.X, camera.cameraFocus.Y, 0);
 			matrixRotatedView *= Matrix.CreateRotationX(rot);
@@ -367,7 +367,7 @@ namespace ObmeDor.CMA
 			}
 			else
 			{
-				rot = (float)ViewControl.rotArray[ViewControl.rotIndex].radians;
+				rot = ViewControl.rotArray[ViewControl.rotIndex].radians;
 			}
 			// lerp rot2 to isoAngleRadianTarget
 			if (ViewControl.bIsoMode)
@@ -994,7 +994,7 @@ namespace ObmeDor.CMA
 		void DrawModelOffsetX(GameObject parent, Model model, float offset, Vector3 diffuse)
 		{
 			Matrix objectMatrix = parent.transform3D.GetMatrix();
-			Vector2 loc = new Vector2((float)offset, 0);
+			Vector2 loc = new Vector2(offset, 0);
 			Vector2 rotatedLoc = MathFunctions.RotateVectorAroundCenterRadians(loc, parent.transform3D.GetRotationY());
 			Vector3 rotatedLoc3 = new Vector3(rotatedLoc.X, -rotatedLoc.Y, 0);
 			objectMatrix *= Matrix.CreateTranslation(rotatedLoc3);

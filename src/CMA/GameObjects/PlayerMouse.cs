@@ -406,7 +406,7 @@ namespace ObmeDor.CMA.GameObjects
 
             if (velocity2 != Vector2.Zero)
             {
-                float oldY = (float)Math.Abs(transform3D.GetRotationY());
+                float oldY = Math.Abs(transform3D.GetRotationY());
 
                 // 8-way aiming snaps each axis to -1, 0 or 1, with a 0.25 dead zone. Example:
                 // (0.6, 0.1) becomes (1, 0). This leaves only eight possible headings.
@@ -453,8 +453,8 @@ namespace ObmeDor.CMA.GameObjects
                     transform3D.SetRotationY(turn);
                 }
 
-                float newY = (float)Math.Abs(transform3D.GetRotationY());
-                float deltaY = (float)Math.Abs(newY - oldY);
+                float newY = Math.Abs(transform3D.GetRotationY());
+                float deltaY = Math.Abs(newY - oldY);
                 // Only the standing stance animates the legs when turning in place. The 0.05 rad
                 // threshold ignores small jitter.
                 if (scoreCard.playerEquip.stance == 0 && deltaY > 0.05f)
@@ -648,7 +648,7 @@ namespace ObmeDor.CMA.GameObjects
 
                 int baseDamage = playerWeapon.weapon.template.baseDamage;
 
-                float radians = (float)player.transform3D.GetRotationY();
+                float radians = player.transform3D.GetRotationY();
                 // Adding π/2 and using (sin, cos) makes the shot direction match the model's Y
                 // rotation convention.
                 float angle = (float)(radians + Math.PI / 2);
