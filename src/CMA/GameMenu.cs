@@ -162,12 +162,12 @@ namespace ObmeDor.CMA
         public override void Draw(float totalSeconds)
         {
             base.Draw(totalSeconds);
-            float bluramount = GetTransitionValue();
-            if (bluramount == 0)
+            float transitionValue = GetTransitionValue();
+            if (transitionValue == 0)
                 return;
 
             // The transition value is scaled to 0..255, e.g. 0.5 gives 127.
-            byte alpha = (byte)(bluramount * 255);
+            byte alpha = (byte)(transitionValue * 255);
 
             TransitionScreen.game.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
             TextureManager.playerRectSource.Draw(TransitionScreen.game.spriteBatch, backRoundRect, TextureManager.roundedRect16_48, TextureManager.roundedRectColor);

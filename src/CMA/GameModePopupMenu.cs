@@ -100,12 +100,12 @@ namespace ObmeDor.CMA
                 return;
 
             // draw the info box
-            string[] items = GameData.storeItemManager.category[(int)EItemCategory.GameModes].items[GetSelection()].description;
+            string[] descriptionLines = GameData.storeItemManager.category[(int)EItemCategory.GameModes].items[GetSelection()].description;
 
             game.spriteBatch.Begin();
 
-            for (int i = 0; i < items.GetLength(0); i++)
-                game.spriteBatch.DrawString(smallFont, items[i], infoPos + new Vector2(0, i * smallFont.LineSpacing), Color.White);
+            for (int i = 0; i < descriptionLines.GetLength(0); i++)
+                game.spriteBatch.DrawString(smallFont, descriptionLines[i], infoPos + new Vector2(0, i * smallFont.LineSpacing), Color.White);
 
 
             Vector2 pos = infoPos;

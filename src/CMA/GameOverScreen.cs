@@ -460,10 +460,10 @@ namespace ObmeDor.CMA
             Color highScoreHighlight = Color.White;
             // Absolute sine of myTime times 4 gives a brightness from 0 to 1 that repeats every
             // pi/4, about 0.79 seconds.
-            float test = (float)Math.Abs(Math.Sin((double)(myTime * 4.0f)));
-            highScoreHighlight.R = (byte)(test * highScoreHighlight.R);
-            highScoreHighlight.G = (byte)(test * highScoreHighlight.G);
-            highScoreHighlight.B = (byte)(test * highScoreHighlight.B);
+            float pulse = (float)Math.Abs(Math.Sin((double)(myTime * 4.0f)));
+            highScoreHighlight.R = (byte)(pulse * highScoreHighlight.R);
+            highScoreHighlight.G = (byte)(pulse * highScoreHighlight.G);
+            highScoreHighlight.B = (byte)(pulse * highScoreHighlight.B);
 
             SpriteFont drawFont = TransitionScreen.smallFont;
             SpriteFont drawFontMedium = TransitionScreen.mediumFont;

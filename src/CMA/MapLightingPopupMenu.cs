@@ -61,9 +61,9 @@ namespace ObmeDor.CMA
         public override void Draw (float totalSeconds)
         {
             base.Draw (totalSeconds);
-            float bluramount = GetTransitionValue();
+            float transitionValue = GetTransitionValue();
             // Skips the hint while fully transitioned out.
-            if (bluramount == 0)
+            if (transitionValue == 0)
                 return;
 
             // draw text

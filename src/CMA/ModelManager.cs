@@ -390,27 +390,27 @@ namespace ObmeDor.CMA
             for (int mouseSkinIndex = 0; mouseSkinIndex < GameInput.MaxInputs; ++mouseSkinIndex)
             {
                 mouseSkinGlowSet[mouseSkinIndex] = new MouseSkinGlowSet();
-                for (int bStanceIndex = 0; bStanceIndex < (int)EStance.NumStances; ++bStanceIndex)
+                for (int stanceIndex = 0; stanceIndex < (int)EStance.NumStances; ++stanceIndex)
                 {
                     Effect eftToClone;
                     // The effects are cloned from the mouse models, so LoadCharlesMouseModel must
                     // run before this method or the stance models are null.
-                    eftToClone = charlesMouseModelSet.stance[bStanceIndex].body.Meshes[0].Effects[0];
+                    eftToClone = charlesMouseModelSet.stance[stanceIndex].body.Meshes[0].Effects[0];
                     // Each colour variant and stance gets its own clone, so changing one skin's
                     // glow does not alter the shared model effect or any other skin.
-                    mouseSkinGlowSet[mouseSkinIndex].stance[bStanceIndex].bodyTailEffect = (DeferredObjectEffect)eftToClone.Clone(eftToClone.GraphicsDevice);
+                    mouseSkinGlowSet[mouseSkinIndex].stance[stanceIndex].bodyTailEffect = (DeferredObjectEffect)eftToClone.Clone(eftToClone.GraphicsDevice);
 
-                    eftToClone = charlesMouseModelSet.stance[bStanceIndex].rightArm[(int)BodyConstruct.Normal].Meshes[0].Effects[0];
-                    mouseSkinGlowSet[mouseSkinIndex].stance[bStanceIndex].armEffect = (DeferredObjectEffect)eftToClone.Clone(eftToClone.GraphicsDevice);
+                    eftToClone = charlesMouseModelSet.stance[stanceIndex].rightArm[(int)BodyConstruct.Normal].Meshes[0].Effects[0];
+                    mouseSkinGlowSet[mouseSkinIndex].stance[stanceIndex].armEffect = (DeferredObjectEffect)eftToClone.Clone(eftToClone.GraphicsDevice);
 
-                    eftToClone = charlesMouseModelSet.stance[bStanceIndex].rightLeg[(int)BodyConstruct.Normal].Meshes[0].Effects[0];
-                    mouseSkinGlowSet[mouseSkinIndex].stance[bStanceIndex].legEffect = (DeferredObjectEffect)eftToClone.Clone(eftToClone.GraphicsDevice);
+                    eftToClone = charlesMouseModelSet.stance[stanceIndex].rightLeg[(int)BodyConstruct.Normal].Meshes[0].Effects[0];
+                    mouseSkinGlowSet[mouseSkinIndex].stance[stanceIndex].legEffect = (DeferredObjectEffect)eftToClone.Clone(eftToClone.GraphicsDevice);
 
                     // The black emissive map starts every cloned skin with no glow until another
                     // texture is set on it.
-                    mouseSkinGlowSet[mouseSkinIndex].stance[bStanceIndex].bodyTailEffect.EmissiveMapTexture = blackEmissive;
-                    mouseSkinGlowSet[mouseSkinIndex].stance[bStanceIndex].armEffect.EmissiveMapTexture = blackEmissive; 
-                    mouseSkinGlowSet[mouseSkinIndex].stance[bStanceIndex].legEffect.EmissiveMapTexture = blackEmissive; 
+                    mouseSkinGlowSet[mouseSkinIndex].stance[stanceIndex].bodyTailEffect.EmissiveMapTexture = blackEmissive;
+                    mouseSkinGlowSet[mouseSkinIndex].stance[stanceIndex].armEffect.EmissiveMapTexture = blackEmissive; 
+                    mouseSkinGlowSet[mouseSkinIndex].stance[stanceIndex].legEffect.EmissiveMapTexture = blackEmissive; 
                 }
                 
             }

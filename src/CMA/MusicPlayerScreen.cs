@@ -220,7 +220,7 @@ namespace ObmeDor.CMA
             Vector2 drawPos = new Vector2(targetRect.X + 32, targetRect.Y + 48);
 
             int num = TransitionScreen.game.vizData.Frequencies.Count;
-            VisualizationData tbinfo = TransitionScreen.game.vizData;
+            VisualizationData vizData = TransitionScreen.game.vizData;
 
             TransitionScreen.game.spriteBatch.Begin();
 
@@ -228,11 +228,11 @@ namespace ObmeDor.CMA
             {
                 // Bars spread evenly across the width; with 256 frequencies and width 992, bar 128
                 // sits 496 px in.
-                int rectX = vizRect.X + ((vizRect.Width * i) / tbinfo.Frequencies.Count);
-                int rectY = vizRect.Y + (int)(vizRect.Height - (tbinfo.Frequencies[i] * vizRect.Height));
+                int rectX = vizRect.X + ((vizRect.Width * i) / vizData.Frequencies.Count);
+                int rectY = vizRect.Y + (int)(vizRect.Height - (vizData.Frequencies[i] * vizRect.Height));
 
                 int rectW = freqWidth;
-                int rectH = (int)(tbinfo.Frequencies[i] * vizRect.Height);
+                int rectH = (int)(vizData.Frequencies[i] * vizRect.Height);
 
                 Color colorValue = Color.Green;
 
@@ -242,9 +242,9 @@ namespace ObmeDor.CMA
                 float splitValue = 0.4f;
                 float multValue = 1 / (1 - splitValue);
 
-                if (tbinfo.Frequencies[i] < splitValue)
+                if (vizData.Frequencies[i] < splitValue)
                 {
-                    float mod = tbinfo.Frequencies[i] / splitValue;
+                    float mod = vizData.Frequencies[i] / splitValue;
 
                     curColorValue.X = MathHelper.Lerp(lowV3.X, midV3.X, mod);
                     curColorValue.Y = MathHelper.Lerp(lowV3.Y, midV3.Y, mod);
@@ -254,7 +254,7 @@ namespace ObmeDor.CMA
                 }
                 else
                 {
-                    float mod = (tbinfo.Frequencies[i] - splitValue) * multValue;
+                    float mod = (vizData.Frequencies[i] - splitValue) * multValue;
 
                     curColorValue.X = MathHelper.Lerp(midV3.X, highV3.X, mod);
                     curColorValue.Y = MathHelper.Lerp(midV3.Y, highV3.Y, mod);

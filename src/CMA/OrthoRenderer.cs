@@ -515,21 +515,21 @@ namespace ObmeDor.CMA
 				}
 				else if (ViewControl.bScaleToMap)
 				{
-					Vector2 width = new Vector2(GameData.overlayRenderer.drawAreaRect.Width, GameData.overlayRenderer.drawAreaRect.Height);
+					Vector2 size = new Vector2(GameData.overlayRenderer.drawAreaRect.Width, GameData.overlayRenderer.drawAreaRect.Height);
 					// The draw area is widened or heightened until it holds totalRect while
 					// keeping its aspect ratio. For example 1280x720 holding a 1600-wide rect
 					// becomes 1600x900.
-					if (totalRect.Width > width.X)
+					if (totalRect.Width > size.X)
 					{
-						width.Y *= totalRect.Width / width.X;
-						width.X = totalRect.Width;
+						size.Y *= totalRect.Width / size.X;
+						size.X = totalRect.Width;
 					}
-					if (totalRect.Height > width.Y)
+					if (totalRect.Height > size.Y)
 					{
-						width.X *= totalRect.Height / width.Y;
-						width.Y = totalRect.Height;
+						size.X *= totalRect.Height / size.Y;
+						size.Y = totalRect.Height;
 					}
-					SetProjectionSize(width);
+					SetProjectionSize(size);
 					center.X = ViewControl.projectionSize.X / 2;
 					center.Y = ViewControl.projectionSize.Y / 2;
 				}
@@ -564,10 +564,10 @@ namespace ObmeDor.CMA
 			matrixRotatedView *= Matrix.CreateTranslation(camera.cameraOffset.X, camera.cameraOffset.Y, 0);
 
 			// to move from GameCoords to ViewCoords
-			int width2, height;
-			width2 = Renderer.game.GraphicsDevice.Viewport.Width;
+			int width, height;
+			width = Renderer.game.GraphicsDevice.Viewport.Width;
 			height = Renderer.game.GraphicsDevice.Viewport.Height;
-			level.camera2D.LoctToVector2(camera.cameraFocus, width2, height);
+			level.camera2D.LoctToVector2(camera.cameraFocus, width, height);
 
 			// The rotated view is rebuilt only when the view angle changed; otherwise the plain
 			// translation built above is used.

@@ -170,17 +170,17 @@ namespace ObmeDor.CMA.GameObjects
         {
             lifeTime += totalSeconds;
 
-            Rectangle r2;
+            Rectangle targetRect;
             float moveDistance, rotateDistance;
             bool bCanAttack = false;
 
             if (target != null)
             {
-                r2 = target.rect;
+                targetRect = target.rect;
 
                 // Inflating by one pixel lets an enemy that is exactly touching its target count
                 // as overlapping.
-                r2.Inflate(1, 1);
+                targetRect.Inflate(1, 1);
 
                 if (bAttacking == true)
                 {
@@ -189,7 +189,7 @@ namespace ObmeDor.CMA.GameObjects
                     // a target that moves away during the wind-up takes no damage.
                     if (attackTimer >= attackRate)
                     {
-                        if (rect.Intersects(r2) == true)
+                        if (rect.Intersects(targetRect) == true)
                         {
                             target.TakeDamage(baseDamage, this);
                         }
@@ -202,7 +202,7 @@ namespace ObmeDor.CMA.GameObjects
                 }
                 else //not attacking
                 {
-                    if (rect.Intersects(r2) == true)
+                    if (rect.Intersects(targetRect) == true)
                     {
                         bAttacking = true;
                         attackTimer = 0;

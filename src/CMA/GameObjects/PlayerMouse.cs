@@ -331,24 +331,24 @@ namespace ObmeDor.CMA.GameObjects
             float turnDis = turnSpeed * totalSeconds;
 
             Vector2 velocity = gamePadState.ThumbSticks.Left;
-            Vector2 velocity2 = gamePadState.ThumbSticks.Right;
+            Vector2 aimVelocity = gamePadState.ThumbSticks.Right;
 
             // In isometric view, stick input is rotated back by the camera angle so that pushing
             // up moves up on screen.
             if (ViewControl.bIsoMode && !ViewControl.bOverhead)
             {
                 velocity = MathFunctions.RotateVectorAroundCenterRadians(velocity, - ViewControl.isoAngleRadians);
-                velocity2 = MathFunctions.RotateVectorAroundCenterRadians(velocity2, - ViewControl.isoAngleRadians);
+                aimVelocity = MathFunctions.RotateVectorAroundCenterRadians(aimVelocity, - ViewControl.isoAngleRadians);
             }
 
             // Single-stick mode aims where the mouse walks. Holding A clears aiming, so that the
             // same press can trigger an EMP without turning.
             if (ViewControl.bSingleStickControl)
             {
-                velocity2 = velocity;
+                aimVelocity = velocity;
                 if (gamePadState.Buttons.A == ButtonState.Pressed)
                 {
-                    velocity2 = new Vector2(0, 0);
+                    aimVelocity = new Vector2(0, 0);
                 }
             }
 
@@ -404,7 +404,7 @@ namespace ObmeDor.CMA.GameObjects
                 }
             }
 
-            if (velocity2 != Vector2.Zero)
+            if (aimVelocity != Vector2.Zero)
             {
                 float oldY = Math.Abs(transform3D.GetRotationY());
 
@@ -412,41 +412,41 @@ namespace ObmeDor.CMA.GameObjects
                 // (0.6, 0.1) becomes (1, 0). This leaves only eight possible headings.
                 if (ViewControl.b8WayAiming)
                 {
-                    if (velocity2.X != 0)
+                    if (aimVelocity.X != 0)
                     {
-                        if (Math.Abs(velocity2.X) > 0.25)
+                        if (Math.Abs(aimVelocity.X) > 0.25)
                         {
-                            velocity2.X = velocity2.X / Math.Abs(velocity2.X);
+                            aimVelocity.X = aimVelocity.X / Math.Abs(aimVelocity.X);
                         }
                         else
                         {
-                            velocity2.X = 0;
+                            aimVelocity.X = 0;
                         }
                     }
-                    if (velocity2.Y != 0)
+                    if (aimVelocity.Y != 0)
                     {
-                        if (Math.Abs(velocity2.Y) > 0.25)
+                        if (Math.Abs(aimVelocity.Y) > 0.25)
                         {
-                            velocity2.Y = velocity2.Y / Math.Abs(velocity2.Y);
+                            aimVelocity.Y = aimVelocity.Y / Math.Abs(aimVelocity.Y);
                         }
                         else
                         {
-                            velocity2.Y = 0;
+                            aimVelocity.Y = 0;
                         }
                     }
 
                     // Converts the snapped stick direction into the model's Y rotation. Note that
                     // atan2 takes X first here. A push that snaps to nothing keeps the heading.
-                    float mouseTurn = (float)(Math.PI / 2 - Math.Atan2(velocity2.X, velocity2.Y));
-                    if (velocity2 != Vector2.Zero)
+                    float mouseTurn = (float)(Math.PI / 2 - Math.Atan2(aimVelocity.X, aimVelocity.Y));
+                    if (aimVelocity != Vector2.Zero)
                     {
                         transform3D.SetRotationY(mouseTurn);
                     }
                 }
                 else if (!bPerformingTailSpin)
                 {
-                    velocity2.Normalize();
-                    Vector2 circleVec2 = velocity2 * moveDis;
+                    aimVelocity.Normalize();
+                    Vector2 circleVec2 = aimVelocity * moveDis;
                     Vector2 aimPosition = position + circleVec2;
 
                     float turn = MathFunctions.TurnToFace(position, aimPosition, transform3D.GetRotationY(), turnDis);
@@ -657,9 +657,9 @@ namespace ObmeDor.CMA.GameObjects
                 v *= weapon.velocity;
 
                 MouseModelSet mouseModelSet = ModelManager.mouseModelSet;
-                int index = scoreCard.playerEquip.stance;
-                MouseModelSetStance mouseModelStance = mouseModelSet.stance[index];
-                Vector3Offsets mouseModelWeaponFire = mouseModelSet.weaponFire.stance[index];
+                int stance = scoreCard.playerEquip.stance;
+                MouseModelSetStance mouseModelStance = mouseModelSet.stance[stance];
+                Vector3Offsets mouseModelWeaponFire = mouseModelSet.weaponFire.stance[stance];
                 Vector3 offset = mouseModelWeaponFire.offsets[playerWeapon.weapon.templateIndex];
                 // ammoSize is added before rotation and subtracted from both axes after it. This
                 // moves the projectile's top-left corner so the projectile is centred on the
