@@ -698,8 +698,7 @@ namespace ObmeDor.CMA
 			else
 			{
 				float r = 1.0f - hpCurrent;
-				float out1 = ((float)Math.Abs(Math.Sin(Renderer.game.totalTime * 4.0f)));
-				r *= out1;
+				r *= (float)Math.Abs(Math.Sin(Renderer.game.totalTime * 4.0f));
 				diffuseColor *= r;
 			}
 			// Erratic movement definition

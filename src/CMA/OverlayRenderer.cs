@@ -434,11 +434,10 @@ namespace ObmeDor.CMA
                 else if (ammoCount > 0)
                 {
                     color = Color.Red;
-                    // The name says blue, but the value is written to R. The colour pulses between
-                    // black and red at four radians per second of the player's life time.
+                    // The colour pulses between black and red at four radians per second of the
+                    // player's life time.
                     float blink = (float)Math.Abs(Math.Sin(playerMouse.lifeTime * 4));
-                    byte blue = (byte)(blink * 255);
-                    color.R = (byte)blue;
+                    color.R = (byte)(blink * 255);
                 }
 
                 Rectangle weaponAmmoRect = new Rectangle(healthRect.X, healthRect.Y + healthRect.Height + 2, TextureManager.HUD_player_ammo_left.Width, TextureManager.HUD_player_ammo_left.Height);
@@ -462,8 +461,7 @@ namespace ObmeDor.CMA
                 {
                     color = Color.Red;
                     float blink = (float)Math.Abs(Math.Sin(playerMouse.lifeTime * 4));
-                    byte blue = (byte)(blink * 255);
-                    color.R = (byte)blue;
+                    color.R = (byte)(blink * 255);
                 }
 
                 // Sits right of the left ammo icon with a 2-pixel gap, on the same row 2 pixels

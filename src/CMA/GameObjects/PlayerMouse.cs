@@ -399,8 +399,7 @@ namespace ObmeDor.CMA.GameObjects
                 // During a tail spin the body rotation is driven by the spin instead of the stick.
                 if (!bPerformingTailSpin)
                 {
-                    float turn = MathFunctions.TurnToFace(position, walkPosition, bodyRotation, turnDis);
-                    bodyRotation = turn;
+                    bodyRotation = MathFunctions.TurnToFace(position, walkPosition, bodyRotation, turnDis);
                 }
             }
 
@@ -715,9 +714,8 @@ namespace ObmeDor.CMA.GameObjects
                     // A flame is four stationary fire cells spaced half the weapon velocity apart,
                     // so its reach is twice the velocity vector.
                     int segments = 4;
-                    Vector2 v2 = v / 2f;
                     Vector2 newFlamePosition = newPosition;
-                    Vector2 flameOffsetVec = v2;
+                    Vector2 flameOffsetVec = v / 2f;
                     for (int i = 0; i < segments; i++)
                     {
                         level.fireSystem.AddBullet(BulletTypes.Flame, newFlamePosition, Vector2.Zero, playerWeapon.weapon.template.lifetime, ammoSize, player, firingMask, baseDamage, offset.Z);
@@ -731,9 +729,8 @@ namespace ObmeDor.CMA.GameObjects
                     // Heavy flame uses the same layout as flame with six cells, reaching three
                     // times the velocity vector.
                     int segments = 6;
-                    Vector2 v2 = v / 2f;
                     Vector2 newFlamePosition = newPosition;
-                    Vector2 flameOffsetVec = v2;
+                    Vector2 flameOffsetVec = v / 2f;
                     for (int i = 0; i < segments; i++)
                     {
                         level.fireSystem.AddBullet(BulletTypes.HeavyFlame, newFlamePosition, Vector2.Zero, playerWeapon.weapon.template.lifetime, ammoSize, player, firingMask, baseDamage, offset.Z);
