@@ -50,8 +50,8 @@ namespace ObmeDor.CMA
 
         public GameAwardList()
         {
-            // This count must cover the highest slot used (17). Adding slots means raising it.
-            int count = 18;
+            // One slot per award in EAwards.
+            int count = (int)EAwards.totalAwards;
 
             awards = new GameAward[count];
 

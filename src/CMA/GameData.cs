@@ -130,7 +130,7 @@ namespace ObmeDor.CMA
         public static void InitStoreItemManager()
         {
             storeItemManager = new StoreItemManager();
-            storeItemManager.SetNumCategories(7);
+            storeItemManager.SetNumCategories((int)EItemCategory.NumCategories);
             storeItemManager.LoadCategory(0, "Content/xmlData/items_handWeapons.xml"); game.currLoadWeight++;
             storeItemManager.LoadCategory(1, "Content/xmlData/items_turretWeapons.xml"); game.currLoadWeight++;
             storeItemManager.LoadCategory(2, "Content/xmlData/items_implants.xml"); game.currLoadWeight++;
@@ -320,7 +320,7 @@ namespace ObmeDor.CMA
         /// </summary>
         public static void LoadInfoTextData()
         {
-            int maxTexts = 5;
+            int maxTexts = (int)EInfoText.NumTexts;
             infoTextData = new InfoTextData[maxTexts];
             for (int i = 0; i < maxTexts; i++)
             {

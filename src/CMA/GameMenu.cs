@@ -73,7 +73,7 @@ namespace ObmeDor.CMA
         public void UpdateMapText()
         {
             int mapIdx = GameData.saveGameContainer.saveGameData.arenaGameConfig.map;
-            string name = GameData.storeItemManager.category[5].items[mapIdx].name;
+            string name = GameData.storeItemManager.category[(int)EItemCategory.Maps].items[mapIdx].name;
             SetMenuItemName(2, "Map: " + name);
         }
 
@@ -213,7 +213,7 @@ namespace ObmeDor.CMA
                 {
                     if (GameData.saveGameContainer.saveGameData.arenaGameConfig.modifiers[i])
                     {
-                        TransitionScreen.game.spriteBatch.DrawString(font, GameData.storeItemManager.category[6].items[i].name, modIconPos, textColor);
+                        TransitionScreen.game.spriteBatch.DrawString(font, GameData.storeItemManager.category[(int)EItemCategory.ProgramMods].items[i].name, modIconPos, textColor);
                         modIconPos.Y += font.LineSpacing;
                     }
                 }

@@ -31,7 +31,7 @@ namespace ObmeDor.CMA
         {
             // Names and selectability are later set by index, so this count must match the ones in
             // LoadContent and Reset.
-            int items = 3;
+            int items = (int)EGameMode.NumTypes;
 
             for (int i=0;i<items;i++)
                 AddMenuItem("", SelectMode);
@@ -41,7 +41,7 @@ namespace ObmeDor.CMA
         {
             base.LoadContent();
 
-            int items = 3;
+            int items = (int)EGameMode.NumTypes;
 
             for (int i = 0; i < items; i++)
                 SetMenuItemName(i, GameData.storeItemManager.category[(int)EItemCategory.GameModes].items[i].name);
@@ -52,7 +52,7 @@ namespace ObmeDor.CMA
             base.Reset();
 
             int unlockedItems = 0;
-            int items = 3;
+            int items = (int)EGameMode.NumTypes;
 
             for (int i = 0; i < items; i++)
             {

@@ -34,7 +34,7 @@ namespace ObmeDor.CMA
         {
             // Fixed map count. Every mapIndex passed to UpdateStats must be 0 to 4, or the array
             // access throws.
-            int numMaps = 5;
+            int numMaps = (int)EMaps.NumTypes;
 
             //Allocate top-level structures
             overallStats = new GameStatistics();
@@ -115,7 +115,7 @@ namespace ObmeDor.CMA
             SetSelection((int)GameData.saveGameContainer.saveGameData.arenaGameConfig.difficulty);
 
             //Only show this option if the ObmeDor are free
-            SetMenuItemSelectable(3, GameData.progressManager.overallProgress >= 95);
+            SetMenuItemSelectable((int)EDifficultyLevels.Insane, GameData.progressManager.overallProgress >= 95);
         }
 
         public override void ExitScreen()
@@ -170,7 +170,7 @@ namespace ObmeDor.CMA
             base.Draw(totalSeconds);
 
             // The extra line of text is shown only while the Insane item is highlighted.
-            if (GetSelection() == 3) //Insane
+            if (GetSelection() == (int)EDifficultyLevels.Insane)
             {
                 float transValue = GetTransitionValue();
 

@@ -38,8 +38,8 @@ namespace ObmeDor.CMA
 
         public override void InitMenu()
         {
-            // The count of 5 must match the map store items and level models indexed by selection.
-            int numItems = 5;
+            // The map count must match the map store items and level models indexed by selection.
+            int numItems = (int)EMaps.NumTypes;
             for (int i = 0; i < numItems; i++)
             {
                 AddMenuItem("", MapSelectMenuItem);
@@ -58,7 +58,7 @@ namespace ObmeDor.CMA
             Rectangle rect = new Rectangle((int)(mapPos.X - 32), (int)(mapPos.Y), 320, 256);
             backRoundRect = new NineSliceRect(TextureManager.playerRectSource, rect);
 
-            int numItems = 5;
+            int numItems = (int)EMaps.NumTypes;
             for (int i = 0; i < numItems; i++)
             {
                 SetMenuItemName(i, GameData.storeItemManager.category[(int)EItemCategory.Maps].items[i].name);

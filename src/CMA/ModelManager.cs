@@ -99,7 +99,7 @@ namespace ObmeDor.CMA
 
             // we simply need to load content here, since the content pipeline is baking the vertex declaration now
             // level, not-instanced
-            instancedObstacleModel = new InstancedModel[5];
+            instancedObstacleModel = new InstancedModel[(int)EMaps.NumTypes];
             // currLoadWeight counts assets for loading progress, so adding or removing a load here
             // changes the expected total.
             instancedObstacleModel[(int)EMaps.Square] = game.Content.Load<InstancedModel>("models/obstacle/industrial_object");        ++game.currLoadWeight;
@@ -111,24 +111,24 @@ namespace ObmeDor.CMA
 
 
             // the "instanced" models (ALL obstacle (all variants) are instanced models now
-            sunburnObstacleModel = new Model[5];
+            sunburnObstacleModel = new Model[(int)EMaps.NumTypes];
             sunburnObstacleModel[(int)EMaps.Square] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_wasteland");
             sunburnObstacleModel[(int)EMaps.Cross] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_warehouse");
             sunburnObstacleModel[(int)EMaps.Ring] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_digital");
             sunburnObstacleModel[(int)EMaps.Horizontal] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_grassland");
             sunburnObstacleModel[(int)EMaps.Vertical] = game.Content.Load<Model>("models/obstacle/sunburn/obstacle_motherboard");
 
-            obstacleEffect = new DeferredObjectEffect[5];
+            obstacleEffect = new DeferredObjectEffect[(int)EMaps.NumTypes];
             obstacleEffect[(int)EMaps.Square] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_wasteland_diffuse");
             obstacleEffect[(int)EMaps.Cross] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_warehouse_diffuse");
             obstacleEffect[(int)EMaps.Ring] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_digital_diffuse");
             obstacleEffect[(int)EMaps.Horizontal] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_grassland_diffuse");
             obstacleEffect[(int)EMaps.Vertical] = game.Content.Load<DeferredObjectEffect>("models/obstacle/sunburn/obstacle_motherboard_diffuse");
 
-            sunburnObstacleContainer = new InstanceContainerSceneObject[5];
-            // The loop count of 5 must equal the map array sizes above; each index needs both a
+            sunburnObstacleContainer = new InstanceContainerSceneObject[(int)EMaps.NumTypes];
+            // The loop runs over every map, as the arrays above do; each index needs both a
             // model and an effect or the container build fails.
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < (int)EMaps.NumTypes; i++)
             {
                 sunburnObstacleContainer[i] = CreateInstanceContainer(sunburnObstacleModel[i], obstacleEffect[i]);
             }
@@ -150,7 +150,7 @@ namespace ObmeDor.CMA
             //------------------------------------------------------------------------------------------------------------
             
             string subPath = "models/maps/normal/";
-            levelModelsNormal = new Model[5];
+            levelModelsNormal = new Model[(int)EMaps.NumTypes];
             levelModelsNormal[(int)EMaps.Square] = game.Content.Load<Model>(subPath + levelMap2);           ++game.currLoadWeight;
             levelModelsNormal[(int)EMaps.Cross] = game.Content.Load<Model>(subPath + Plus_floor_industrial);       ++game.currLoadWeight;
             levelModelsNormal[(int)EMaps.Ring] = game.Content.Load<Model>(subPath + levelMap1);             ++game.currLoadWeight;
@@ -165,7 +165,7 @@ namespace ObmeDor.CMA
             string level2_v2_Detail = "grassland";
             string testmap_v3_detail = "motherboard";
             //------------------------------------------------------------------------------------------------------------
-            levelModelsSunburn = new Model[5];
+            levelModelsSunburn = new Model[(int)EMaps.NumTypes];
             levelModelsSunburn[(int)EMaps.Square] = game.Content.Load<Model>(subPath + wasteland_v2_detail);       ++game.currLoadWeight;
             levelModelsSunburn[(int)EMaps.Cross] = game.Content.Load<Model>(subPath + warehouse_v2_detail);        ++game.currLoadWeight;
             levelModelsSunburn[(int)EMaps.Ring] = game.Content.Load<Model>(subPath + level1_v4_detail);      ++game.currLoadWeight;
@@ -234,7 +234,7 @@ namespace ObmeDor.CMA
             // Map centres are filled by literal index rather than by EMaps, so each index
             // must match the map type whose floor has the given grid size, and num must equal the
             // length of the map arrays.
-            int num = 5;
+            int num = (int)EMaps.NumTypes;
             mapCenters = new ObjectCenters(num);
             mapCenters.offset[2] = GetMapCenter(22, 22);
             mapCenters.offset[0] = GetMapCenter(32, 32);
@@ -309,9 +309,8 @@ namespace ObmeDor.CMA
             thomasEnemySet.factoryEffect = game.Content.Load<DeferredObjectEffect>("models/enemy/sunburn/spawner_diffuse");
 
 
-            // Exactly five drone kinds are assumed here, matching the EDroneTypes entries filled
-            // above.
-            for (int i = 0; i < 5; i++)
+            // One container per drone kind, matching the EDroneTypes entries filled above.
+            for (int i = 0; i < (int)EDroneTypes.NumTypes; i++)
             {
                 thomasEnemySet.sunburnDrones[i] = CreateInstanceContainer(thomasEnemySet.drones[i], thomasEnemySet.droneEffects[i]);
             }
@@ -428,7 +427,7 @@ namespace ObmeDor.CMA
             clarenceWeaponModelSet.stance[(int)EStance.Prone].models[(int)ETurretWeapons.RocketLauncher] = game.Content.Load<Model>("models/weapons_clarence/sunburn/turret/Heavy_RocketLauncher");   ++game.currLoadWeight;
             clarenceWeaponModelSet.stance[(int)EStance.Prone].models[(int)ETurretWeapons.HeavyFlameThrower] = game.Content.Load<Model>("models/weapons_clarence/sunburn/turret/Heavy_Flamethrower");       ++game.currLoadWeight;
             // the base turret model
-            clarenceWeaponModelSet.stance[(int)EStance.Prone].models[3] = game.Content.Load<Model>("models/weapons_clarence/sunburn/turret/Turret");
+            clarenceWeaponModelSet.stance[(int)EStance.Prone].models[TurretIndex] = game.Content.Load<Model>("models/weapons_clarence/sunburn/turret/Turret");
         }
 
         static void LoadClarenceFireOffsets()
@@ -447,7 +446,7 @@ namespace ObmeDor.CMA
         }
 
         /// <summary>
-        /// This must match the literal slot 3 that LoadClarenceWeaponModels fills with the base
+        /// The prone weapon slot that LoadClarenceWeaponModels fills with the base
         /// turret.
         /// </summary>
         public static int TurretIndex = 3;

@@ -70,8 +70,8 @@ namespace ObmeDor.CMA
 			}
 			lastCenterRect = Rectangle.Empty;
 
-			droneTransforms = new DroneTransforms[5];
-			for (int i = 0; i < 5; i++)
+			droneTransforms = new DroneTransforms[(int)EDroneTypes.NumTypes];
+			for (int i = 0; i < (int)EDroneTypes.NumTypes; i++)
 			{
 				droneTransforms[i] = new DroneTransforms();
 				droneTransforms[i].count = 0;
