@@ -208,29 +208,28 @@ namespace ObmeDor.CMA
             {
                 // Survive 10 minutes with every player.
                 // Survive 20 minutes with any player.
-                int reached20 = 0;
-                int reached40 = 0;
+                int survived10 = 0;
+                int survived20 = 0;
                 for (int i = 0; i < 4; i++)
                 {
                     PlayerMouse mouse = gameScreen.players[i];
                     if (mouse.bPlayed)
                     {
-                        // lifeTime is in seconds: 1200 is 20 minutes and 600 is 10 minutes. The
-                        // counters reuse the wave names.
+                        // lifeTime is in seconds: 1200 is 20 minutes and 600 is 10 minutes.
                         if (mouse.lifeTime >= 60.0f * 20.0f)
                         {
-                            reached20++;
-                            reached40++;
+                            survived10++;
+                            survived20++;
                         }
                         else if (mouse.lifeTime >= 60.0f * 10.0f)
                         {
-                            reached20++;
+                            survived10++;
                         }
                     }
                 }
 
-                if (!awards[10].bAwarded && reached40 > 0) { awards[10].GiveAward(); newAwards++; }
-                if (!awards[11].bAwarded && reached20 == 4) { awards[11].GiveAward(); newAwards++; }
+                if (!awards[10].bAwarded && survived20 > 0) { awards[10].GiveAward(); newAwards++; }
+                if (!awards[11].bAwarded && survived10 == 4) { awards[11].GiveAward(); newAwards++; }
             }
 
             return newAwards;
