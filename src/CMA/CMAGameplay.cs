@@ -50,13 +50,13 @@ namespace ObmeDor.CMA
 
         /// <summary>
         /// The bullet is spent even when the object is not damagable, because
-        /// ProcessBulletCollisions deactivates it after this returns. Damage is truncated to int.
+        /// ProcessBulletCollisions deactivates it after this returns.
         /// </summary>
         public void BulletCollide(Bullet b, GameObject collisionObject2D)
         {
             if (collisionObject2D.bDamagable)
             {
-                collisionObject2D.TakeDamage((int)b.damage, b.attacker);
+                collisionObject2D.TakeDamage(b.damage, b.attacker);
             }
         }
 
@@ -124,7 +124,7 @@ namespace ObmeDor.CMA
             {
                 for (int x = start_x; x < end_x; ++x)
                 {
-                    c = (TileMapCollisionCell)level.collisionMgr.GetCell(x, y);
+                    c = level.collisionMgr.GetCell(x, y);
 
                     // Only objects linked into the collision grid, which are the solid ones, can
                     // be reached by this scan.
@@ -135,7 +135,7 @@ namespace ObmeDor.CMA
                             if (boundsExplode.Intersects(testObject2D.rect))
                             {
                                 ++collisionCount;
-                                testObject2D.TakeDamage((int)b.damage, b.attacker);
+                                testObject2D.TakeDamage(b.damage, b.attacker);
                             }
                         }
                     }

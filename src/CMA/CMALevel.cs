@@ -1627,7 +1627,7 @@ namespace ObmeDor.CMA
         /// </summary>
         private bool IsLocationAvailable(Point location)
         {
-            Rectangle rect = new Rectangle((int)location.X * 64, (int)location.Y * 64, 64, 64);
+            Rectangle rect = new Rectangle(location.X * 64, location.Y * 64, 64, 64);
 
             for (int loop = 0; loop < 4; loop++)
             {
@@ -1808,8 +1808,8 @@ namespace ObmeDor.CMA
             // The armor bonus is applied here. droneAttackBonus and droneSpeedBonus are stored by
             // their setters but not read anywhere in this class.
             monster.hitPoints = droneTemplate.health + droneArmorBonus;
-            monster.moveSpeed = (float)(droneTemplate.moveSpeed) * enemySpeedMod;
-            monster.turnSpeed = (float)(droneTemplate.turnSpeed) * enemySpeedMod;
+            monster.moveSpeed = droneTemplate.moveSpeed * enemySpeedMod;
+            monster.turnSpeed = droneTemplate.turnSpeed * enemySpeedMod;
             monster.collisionMask = enemyCollisionMask;
 
             int droneSize = GameData.droneTemplateMgr.droneTemplates[type].size;
@@ -1853,7 +1853,7 @@ namespace ObmeDor.CMA
                 return null;
             }
 
-            if (type == (byte)CMAPickupTypes.Crate)
+            if (type == CMAPickupTypes.Crate)
             {
                 pickup.transform3D.SetScale(2);
             }
@@ -2110,7 +2110,7 @@ namespace ObmeDor.CMA
                 Point randomSpawnLocation = roomMap.GetRandomSpawnLocation();
 
                 Rectangle spawnLocation =
-                    new Rectangle((int)randomSpawnLocation.X * 64, (int)randomSpawnLocation.Y * 64, 64, 64);
+                    new Rectangle(randomSpawnLocation.X * 64, randomSpawnLocation.Y * 64, 64, 64);
 
                 if (collisionMgr.IsCollidingWithMap(spawnLocation))
                 {
@@ -2311,7 +2311,7 @@ namespace ObmeDor.CMA
         {
             for (int loop = 0; loop < 4; loop++)
             {
-                PlayerMouse player = (PlayerMouse)arenaGameScreen.players[loop];
+                PlayerMouse player = arenaGameScreen.players[loop];
                 player.vibration.Reset();
             }
         }

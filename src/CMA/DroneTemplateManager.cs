@@ -41,9 +41,8 @@ namespace ObmeDor.CMA
             {
                 // A null value leaves the existing templates alone instead of clearing them.
                 if (value == null) return;
-                DroneTemplate[] the_array = (DroneTemplate[])value;
                 templates.Clear();
-                foreach (DroneTemplate instance in the_array)
+                foreach (DroneTemplate instance in value)
                     templates.Add(instance);
             }
         }
