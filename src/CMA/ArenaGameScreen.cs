@@ -127,8 +127,7 @@ namespace ObmeDor.CMA
             GameData.saveGameContainer.saveGameData.arenaGameConfig.map = 0;
 
             // Hand player to training mode class
-            CMALevel l = level;
-            l.trainingGameMode.SetPlayerIndex(playerIndex);
+            level.trainingGameMode.SetPlayerIndex(playerIndex);
             gameplay.numPlayers = 1;
         }
         /// <summary>

@@ -34,8 +34,7 @@ namespace ObmeDor.CMA
         /// </summary>
         public override Texture2D GetTexture(EGamePadTextureID id)
         {
-            int texId = (int)id;
-            return textures[texId];
+            return textures[(int)id];
         }
     }
 
