@@ -24,7 +24,7 @@ namespace ObmeDor.CMA
 
         public ArenaGameConfig()
         {
-            modifiers = new bool[3];
+            modifiers = new bool[(int)EProgramModifers.NumTypes];
             // default on - vibration
             modifiers[0] = true; // default on - vibration
             map = 0;

@@ -93,16 +93,16 @@ namespace ObmeDor.CMA
             spawnLocations[2] = new Vector2(0, 64);
             spawnLocations[3] = new Vector2(-64, 0);
 
-            gameModes = new CMAGameMode[3];
+            gameModes = new CMAGameMode[(int)EGameMode.NumTypes];
 
             waveGameMode = new WaveGameMode(this);
             endlessGameMode = new EndlessGameMode(this);
             versusGameMode = new VersusGameMode(this);
             trainingGameMode = new TrainingGameMode(this);
 
-            gameModes[0] = waveGameMode;
-            gameModes[1] = endlessGameMode;
-            gameModes[2] = versusGameMode;
+            gameModes[(int)EGameMode.Wave] = waveGameMode;
+            gameModes[(int)EGameMode.Endless] = endlessGameMode;
+            gameModes[(int)EGameMode.Versus] = versusGameMode;
 
             beaconPlayers = new List<GameObject>();
             teamMembers = new int[4];
@@ -334,8 +334,8 @@ namespace ObmeDor.CMA
         /// </summary>
         private void InitShortcuts()
         {
-            GameData.shortcuts.bInfiniteAmmo = GameData.saveGameContainer.saveGameData.arenaGameConfig.modifiers[1];
-            GameData.shortcuts.bDiscoLights = GameData.saveGameContainer.saveGameData.arenaGameConfig.modifiers[2];
+            GameData.shortcuts.bInfiniteAmmo = GameData.saveGameContainer.saveGameData.arenaGameConfig.modifiers[(int)EProgramModifers.Mod1_InfiniteAmmo];
+            GameData.shortcuts.bDiscoLights = GameData.saveGameContainer.saveGameData.arenaGameConfig.modifiers[(int)EProgramModifers.Mod3_DiscoLights];
             GameData.shortcuts.bOrthographic = (GameData.saveGameContainer.saveGameData.arenaGameConfig.projection == 0);
 
             // Versus always forces infinite ammo, overriding the saved modifier.
@@ -350,7 +350,7 @@ namespace ObmeDor.CMA
         /// </summary>
         public void RearrangeRandomObstacles()
         {
-            if (GameData.saveGameContainer.saveGameData.arenaGameConfig.modifiers[0])
+            if (GameData.saveGameContainer.saveGameData.arenaGameConfig.modifiers[(int)EProgramModifers.Mod0_RandomObstacles])
             {
                 RemoveRandomObstacles();
                 AddRandomObstacles();
@@ -454,7 +454,7 @@ namespace ObmeDor.CMA
 
                     // Slot 1 of the equipment array marks a beacon carrier. PlayerDead removes the
                     // player from beaconPlayers using the same test.
-                    if (player.scoreCard.playerEquip.equipment[1] == 1)
+                    if (player.scoreCard.playerEquip.equipment[(int)EEquipment.Beacon] == 1)
                     {
                         beaconPlayers.Add(player);
                     }
@@ -480,7 +480,7 @@ namespace ObmeDor.CMA
                 collisionMgr.AddLink(player);
             }
 
-            if (GameData.saveGameContainer.saveGameData.arenaGameConfig.modifiers[0])
+            if (GameData.saveGameContainer.saveGameData.arenaGameConfig.modifiers[(int)EProgramModifers.Mod0_RandomObstacles])
             {
                 AddRandomObstacles();
             }
@@ -2071,7 +2071,7 @@ namespace ObmeDor.CMA
 
             deadPlayers.gameObjects.Add(player);
 
-            if (player.scoreCard.playerEquip.equipment[1] == 1)
+            if (player.scoreCard.playerEquip.equipment[(int)EEquipment.Beacon] == 1)
             {
                 beaconPlayers.Remove(player);
             }
@@ -2175,7 +2175,7 @@ namespace ObmeDor.CMA
             if (pickup != null)
             {
                 // Type 0 plays the ammo sound; every other type plays the health sound.
-                if (pickupType == 0)
+                if (pickupType == CMAPickupTypes.Ammo)
                 {
                     GameData.gameSounds.ammoDrop.bPlay = true;
                 } 
