@@ -26,13 +26,13 @@ namespace ObmeDor.CMA
         {
             bBypass = false;
             this.sfxImpact.metalHits = new SoundEffect[3];
-            this.sfxExplosions.droneExplosions = new SoundEffect[5];
-            this.sfxSpawn.sfxDrone = new SoundEffect[5];
+            this.sfxExplosions.droneExplosions = new SoundEffect[(int)EDroneTypes.NumTypes];
+            this.sfxSpawn.sfxDrone = new SoundEffect[(int)EDroneTypes.NumTypes];
             this.sfxWeaponStance  = new SFXWeaponStance[2];
-            this.sfxWeaponStance[0].sfxWeapon = new SFXWeapon[5];
+            this.sfxWeaponStance[0].sfxWeapon = new SFXWeapon[(int)EHandWeapons.NumHandWeapons];
             // Stance 1 holds only three weapon slots, so LoadWeaponSounds with stance 1 and a
             // weapon index of 3 or more is out of range.
-            this.sfxWeaponStance[1].sfxWeapon = new SFXWeapon[3];
+            this.sfxWeaponStance[1].sfxWeapon = new SFXWeapon[(int)ETurretWeapons.NumTurretWeapons];
             this.playingFlame = new SoundEffectInstance[4];
             this.sfxMouse.mouseTailSpin = new SoundEffect[2];
             this.gameSongs.levelSongs = new Song[5];

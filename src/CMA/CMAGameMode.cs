@@ -49,7 +49,7 @@ namespace ObmeDor.CMA
         public CMAGameMode(CMALevel level)
         {
             this.level = level;
-            spawnRandom = new int[5];
+            spawnRandom = new int[(int)EDroneTypes.NumTypes];
             InitRandomSpawnType();
         }
 
@@ -65,7 +65,7 @@ namespace ObmeDor.CMA
 
         protected void InitRandomSpawnType()
         {
-            spawnRandomCount = 5;
+            spawnRandomCount = (int)EDroneTypes.NumTypes;
 
             for (int i = 0; i < spawnRandomCount; i++)
             {

@@ -61,9 +61,9 @@ namespace ObmeDor.CMA {
 
         List<PlaySound> playSoundList = new List<PlaySound>();
         public CMAGameSounds() {
-            droneExplosion = new PlaySound[5];
-            droneSpawn = new PlaySound[5];
-            for (int i = 0; i < 5; ++i) {
+            droneExplosion = new PlaySound[(int)EDroneTypes.NumTypes];
+            droneSpawn = new PlaySound[(int)EDroneTypes.NumTypes];
+            for (int i = 0; i < (int)EDroneTypes.NumTypes; ++i) {
                 droneExplosion[i] = new PlaySound();
                 droneSpawn[i] = new PlaySound();
             }
@@ -125,7 +125,7 @@ namespace ObmeDor.CMA {
             factorySpawn.bPlay = false;
             playerMouseSpawn.bPlay = false;
 
-            for (int i = 0; i < 5; ++i) {
+            for (int i = 0; i < (int)EDroneTypes.NumTypes; ++i) {
                 droneExplosion[i].bPlay = false;
                 droneSpawn[i].bPlay = false;
             }
@@ -142,16 +142,16 @@ namespace ObmeDor.CMA {
                 int stanceType = GameData.saveGameContainer.saveGameData.scoreCard[i].playerEquip.stance;
                 // Stance 1 uses weapon slot 2 for its fire sound, every other stance uses slot 4,
                 // so sfxWeapon needs at least five entries.
-                int mod = 4;
+                int flameWeapon = (int)EHandWeapons.FlameThrower;
                 if (stanceType == 1) {
-                    mod = 2;
+                    flameWeapon = (int)ETurretWeapons.HeavyFlameThrower;
                 }
 
                 // The old loop is disposed, which stops it, before a new one takes its place.
                 if (GameData.audioManager.playingFlame[i] != null) {
                     GameData.audioManager.playingFlame[i].Dispose();
                 }
-                GameData.audioManager.playingFlame[i] = GameData.audioManager.sfxWeaponStance[stanceType].sfxWeapon[mod].sfxFire.CreateInstance();
+                GameData.audioManager.playingFlame[i] = GameData.audioManager.sfxWeaponStance[stanceType].sfxWeapon[flameWeapon].sfxFire.CreateInstance();
                 GameData.audioManager.playingFlame[i].IsLooped = true;
             }
         }
@@ -219,7 +219,7 @@ namespace ObmeDor.CMA {
             playSoundList.Add(mouseTailSpin[0]);
             playSoundList.Add(mouseTailSpin[1]);
 
-            for (int i = 0; i < 5; ++i) {
+            for (int i = 0; i < (int)EDroneTypes.NumTypes; ++i) {
                 droneExplosion[i].soundEffect = GameData.audioManager.sfxExplosions.droneExplosions[i];
                 playSoundList.Add(droneExplosion[i]);
                 droneSpawn[i].soundEffect = GameData.audioManager.sfxSpawn.sfxDrone[i];
