@@ -2275,7 +2275,7 @@ namespace ObmeDor.CMA
 
         /// <summary>
         /// Second stage: after gameEndDelayTimeout seconds it picks the next screen and sets
-        /// bGameEndEnded... see below.
+        /// bGameEnded.
         /// </summary>
         public void UpdateGameEndDelay(float timeSeconds)
         {
