@@ -396,7 +396,7 @@ namespace ObmeDor.CMA
         public Microsoft.Xna.Framework.Graphics.Model[] implantModels;
         public ImplantModelSet()
         {
-            implantModels = new Microsoft.Xna.Framework.Graphics.Model[5];
+            implantModels = new Microsoft.Xna.Framework.Graphics.Model[(int)EImplants.NumImplants];
         }
     }
 
@@ -415,14 +415,14 @@ namespace ObmeDor.CMA
         public InstanceContainerSceneObject sunburnFactory;
 
         /// <summary>
-        /// Drones, their effects and their scene objects each hold five entries, and entries at the
-        /// same index belong together; the factory fields start null.
+        /// Drones, their effects and their scene objects each hold one entry per drone type, and
+        /// entries at the same index belong together; the factory fields start null.
         /// </summary>
         public EnemyModelSet()
         {
-            drones = new Microsoft.Xna.Framework.Graphics.Model[5];
-            droneEffects = new SynapseGaming.LightingSystem.Effects.Deferred.DeferredObjectEffect[5];
-            sunburnDrones = new InstanceContainerSceneObject[5];
+            drones = new Microsoft.Xna.Framework.Graphics.Model[(int)EDroneTypes.NumTypes];
+            droneEffects = new SynapseGaming.LightingSystem.Effects.Deferred.DeferredObjectEffect[(int)EDroneTypes.NumTypes];
+            sunburnDrones = new InstanceContainerSceneObject[(int)EDroneTypes.NumTypes];
         }
     }
 }

@@ -28,9 +28,9 @@ namespace ObmeDor.CMA
         public Inventory[] inventory;
         public GlobalInventory()
         {
-            // Must be equal to EInventory Enum; each entry's sizes set how many items a category
+            // One entry per EInvTypes category; each entry's sizes set how many items a category
             // has and the max held of each.
-            inventory = new Inventory[7]; // Must be equal to EInventory Enum
+            inventory = new Inventory[(int)EInvTypes.NumTypes];
 
             inventory[0] = new Inventory(5, 2);
             inventory[1] = new Inventory(3, 2);
@@ -93,8 +93,8 @@ namespace ObmeDor.CMA
             weaponStance[0].weapon[0] = 2;
             weaponStance[0].weapon[1] = 0;
 
-            implants = new int[5];
-            equipment = new int[4];
+            implants = new int[(int)EImplants.NumImplants];
+            equipment = new int[(int)EEquipment.NumEquipment];
         }
     }
 
@@ -122,7 +122,7 @@ namespace ObmeDor.CMA
 
         public InfoPopupFlags()
         {
-            bDisplayed = new bool[5];
+            bDisplayed = new bool[(int)EInfoText.NumTexts];
         }
     }
 

@@ -258,12 +258,12 @@ namespace ObmeDor.CMA
         {
             // One .map file per map item, named after the item, so renaming a map item also
             // requires renaming its file.
-            int maxMaps = storeItemManager.category[5].items.GetLength(0);
+            int maxMaps = storeItemManager.category[(int)EItemCategory.Maps].items.GetLength(0);
             mapData = new string[maxMaps];
             for (int i = 0; i < maxMaps; i++)
             {
                 // create asset name
-                string assetString = "Content/TileMap/LevelMaps/" + storeItemManager.category[5].items[i].name + ".map";
+                string assetString = "Content/TileMap/LevelMaps/" + storeItemManager.category[(int)EItemCategory.Maps].items[i].name + ".map";
                 using (StreamReader reader = new StreamReader(assetString))
                 {
                     mapData[i] = reader.ReadToEnd();

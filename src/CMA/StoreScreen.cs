@@ -37,7 +37,7 @@ namespace ObmeDor.CMA
 			// Slot order must match the store item manager's category order, because Draw indexes
 			// this table with the current category. Seven entries cover categories 0 to 6, and a
 			// category index past 6 throws.
-			drawCategoryItem = new DrawCategoryItemFunction[7];
+			drawCategoryItem = new DrawCategoryItemFunction[(int)EItemCategory.NumCategories];
 			drawCategoryItem[0] = DrawHandWeapon;
 			drawCategoryItem[1] = DrawTurretWeapon;
 			drawCategoryItem[2] = DrawImplant;

@@ -150,15 +150,15 @@ namespace ObmeDor.CMA
             Vector3 mapMidHigh = new Vector3(0.9f, 0.9f, 0.5f);
             Vector3 mapHigh = new Vector3(0.5f, 0.5f, 0.5f);
 
-            // Indexed per map, five maps; all arrays here sized 5 must agree with the map count.
-            mapColors = new Vector3[5];
+            // Indexed per map; each array here holds one entry per map.
+            mapColors = new Vector3[(int)EMaps.NumTypes];
             mapColors[0] = mapLow;
             mapColors[1] = mapLower;
             mapColors[2] = mapLower;
             mapColors[3] = mapLower;
             mapColors[4] = mapLower;
 
-            miniMapColors = new Vector3[5];
+            miniMapColors = new Vector3[(int)EMaps.NumTypes];
             miniMapColors[0] = mapLower;
             miniMapColors[1] = mapLower;
             miniMapColors[2] = mapHigh;
@@ -180,7 +180,7 @@ namespace ObmeDor.CMA
             // Must follow the playerColors setup above, since four skins copy those colours.
             InitPlayerSkinColors();
 
-            mapDiscoRadiusMod = new float[5];
+            mapDiscoRadiusMod = new float[(int)EMaps.NumTypes];
             mapDiscoRadiusMod[0] = 1.5f;
             mapDiscoRadiusMod[1] = 1.8f;
             mapDiscoRadiusMod[2] = 1.5f;
