@@ -141,7 +141,7 @@ namespace ObmeDor.CMA
                 }
 
                 // Team sums include negative scores, so a team total can fall below zero.
-                teamScore[(int)player.scoreCard.team] += player.score;
+                teamScore[player.scoreCard.team] += player.score;
 
                 if (player.lifeTime > 0.0f && player.lifeTime > topLifetime)
                 {
@@ -154,7 +154,7 @@ namespace ObmeDor.CMA
                 }
 
                 ++numPlayed;
-                bTeamPlayed[(int)arenaGameScreen.players[i].scoreCard.team] = true;
+                bTeamPlayed[arenaGameScreen.players[i].scoreCard.team] = true;
 
                 // Try add score
                 if (player.score > 0)
@@ -505,7 +505,7 @@ namespace ObmeDor.CMA
             if (numTeams > 1)
             {
                 TransitionScreen.game.spriteBatch.DrawString(drawFont,
-                    "Team: " + GameData.teamNames[(int)scoreCard.team],
+                    "Team: " + GameData.teamNames[scoreCard.team],
                     drawPos,
                     drawColor);
 
@@ -539,7 +539,7 @@ namespace ObmeDor.CMA
 
             // The winning team line needs two or more teams, the team marked as a winner, and a
             // team total above zero.
-            if ((numTeams > 1) && bTeamWon[(int)player.scoreCard.team] && (teamScore[(int)player.scoreCard.team] > 0))
+            if ((numTeams > 1) && bTeamWon[player.scoreCard.team] && (teamScore[player.scoreCard.team] > 0))
             {
                 TransitionScreen.game.spriteBatch.DrawString(drawFontMedium,
                     "= Winning Team =",

@@ -81,7 +81,7 @@ namespace ObmeDor.CMA
 			// Starting pitch of the preview model, in radians. Right-stick input then adds to
 			// this, and any category change snaps back to it.
 			modelRotate.X = -2.3415928f;
-			modelRotate.Y = (float)(0);
+			modelRotate.Y = 0;
 		}
 
 		public override void Reset()
