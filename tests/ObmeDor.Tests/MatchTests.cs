@@ -46,6 +46,9 @@ namespace ObmeDor.Tests
         [Fact]
         public void AWaveGameGivesEachPlayerTwoFactoriesInTheFirstWave()
         {
+            // A factory's one random cell may land on another object and be dropped, so the cells
+            // are drawn from a fixed seed.
+            RoomMap.random = new System.Random(1);
             StartMatch(EGameMode.Wave, 2);
             // The countdown runs 5 s at Easy; then the first wave sets up its factories.
             running.Frames(5 * 60 + 10);
