@@ -49,8 +49,8 @@ namespace ObmeDor.CMA
 
             // Always four player objects, one per controller index, whether or not each joins the
             // match.
-            players = new PlayerMouse[4];
-            for (int i = 0; i < 4; i++)
+            players = new PlayerMouse[Gameplay.MaxPlayers];
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 players[i] = new PlayerMouse("player_" + i, CMAObjectTypes.Player, (PlayerIndex)i);
                 players[i].SetSize(64, 64);
@@ -77,7 +77,7 @@ namespace ObmeDor.CMA
             if (GameData.saveGameContainer.saveGameData.bTrainingCompleted)
                 GameData.audioManager.PlaySong(GameData.saveGameContainer.saveGameData.arenaGameConfig.map);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 players[i].transform3D.SetScale(1.0f);
                 // Active players get a full Init, inactive ones are only reset and marked alive.
@@ -137,7 +137,7 @@ namespace ObmeDor.CMA
         {
             bool bControllerDisconnected = false;
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 if (players[i].bActive && !TransitionScreen.game.gameInput.currentGamePadState[i].IsConnected)
                 {
@@ -180,7 +180,7 @@ namespace ObmeDor.CMA
             // Check for the pause button
             if (!bGameOver)
             {
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < GameInput.MaxInputs; i++)
                 {
                     GamePadState current = TransitionScreen.game.gameInput.currentGamePadState[i];
                     GamePadState previous = TransitionScreen.game.gameInput.previousGamePadState[i];

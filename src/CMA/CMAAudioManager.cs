@@ -33,7 +33,7 @@ namespace ObmeDor.CMA
             // Stance 1 holds only three weapon slots, so LoadWeaponSounds with stance 1 and a
             // weapon index of 3 or more is out of range.
             this.sfxWeaponStance[1].sfxWeapon = new SFXWeapon[(int)ETurretWeapons.NumTurretWeapons];
-            this.playingFlame = new SoundEffectInstance[4];
+            this.playingFlame = new SoundEffectInstance[Gameplay.MaxPlayers];
             this.sfxMouse.mouseTailSpin = new SoundEffect[2];
             this.gameSongs.levelSongs = new Song[5];
         }

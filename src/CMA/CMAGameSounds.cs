@@ -67,8 +67,8 @@ namespace ObmeDor.CMA {
                 droneExplosion[i] = new PlaySound();
                 droneSpawn[i] = new PlaySound();
             }
-            bPlayFlame = new bool[4];
-            playFlameTime = new float[4];
+            bPlayFlame = new bool[Gameplay.MaxPlayers];
+            playFlameTime = new float[Gameplay.MaxPlayers];
             mouseTailSpin = new PlaySound[2];
             for (int i = 0; i < 2; ++i) {
                 mouseTailSpin[i] = new PlaySound();
@@ -138,7 +138,7 @@ namespace ObmeDor.CMA {
             mouseTailSpin[0].bPlay = false;
             mouseTailSpin[1].bPlay = false;
 
-            for (int i = 0; i < 4; ++i) {
+            for (int i = 0; i < Gameplay.MaxPlayers; ++i) {
                 int stanceType = GameData.saveGameContainer.saveGameData.scoreCard[i].playerEquip.stance;
                 // Stance 1 uses weapon slot 2 for its fire sound, every other stance uses slot 4,
                 // so sfxWeapon needs at least five entries.
@@ -265,7 +265,7 @@ namespace ObmeDor.CMA {
                 // waits for the next update.
                 p.lastTimePlayed += timeSeconds;
             }
-            for (int i = 0; i < 4; ++i) {
+            for (int i = 0; i < Gameplay.MaxPlayers; ++i) {
                 if (bPlayFlame[i]) {
                     // The instance starts silent and the volume is set right after, so a new loop
                     // does not open at full volume.

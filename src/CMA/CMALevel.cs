@@ -115,7 +115,7 @@ namespace ObmeDor.CMA
 
             // Capacities are preset to the pool sizes so the lists do not reallocate while objects
             // are added during play.
-            gameObjMgr[(int)CMAObjectTypes.Player].gameObjects.Capacity = 4;
+            gameObjMgr[(int)CMAObjectTypes.Player].gameObjects.Capacity = Gameplay.MaxPlayers;
             gameObjMgr[(int)CMAObjectTypes.Enemy].gameObjects.Capacity = MaxSpawnedEnemies;
             gameObjMgr[(int)CMAObjectTypes.Spawner].gameObjects.Capacity = MaxSpawners;
             // The Destructable list also gets MaxSpawners capacity, matching the size of the
@@ -295,7 +295,7 @@ namespace ObmeDor.CMA
                 teamMembers[loop] = 0;
             }
 
-            for (int loop = 0; loop < 4; loop++)
+            for (int loop = 0; loop < Gameplay.MaxPlayers; loop++)
             {
                 PlayerMouse player = arenaGameScreen.players[loop];
 
@@ -309,7 +309,7 @@ namespace ObmeDor.CMA
 
         private void InitBulletMasks()
         {
-            for (int loop = 0; loop < 4; loop++)
+            for (int loop = 0; loop < Gameplay.MaxPlayers; loop++)
             {
                 PlayerMouse player = arenaGameScreen.players[loop];
 
@@ -436,7 +436,7 @@ namespace ObmeDor.CMA
             collisionMgr.SetMapSize(roomMap.size);
             AddCollisionLayerData(roomMap.collisionLayer, enemyCollisionMask);
 
-            for (int loop = 0; loop < 4; loop++)
+            for (int loop = 0; loop < Gameplay.MaxPlayers; loop++)
             {
                 PlayerMouse player = arenaGameScreen.players[loop];
 
@@ -1079,7 +1079,7 @@ namespace ObmeDor.CMA
 
         private void CheckKillingStreak()
         {
-            for (int loop = 0; loop < 4; loop++)
+            for (int loop = 0; loop < Gameplay.MaxPlayers; loop++)
             {
                 PlayerMouse player = arenaGameScreen.players[loop];
 
@@ -1098,7 +1098,7 @@ namespace ObmeDor.CMA
 
         private void UpdatePlayerVibrations(float timeSeconds)
         {
-            for (int loop = 0; loop < 4; loop++)
+            for (int loop = 0; loop < Gameplay.MaxPlayers; loop++)
             {
                 PlayerMouse player = arenaGameScreen.players[loop];
 
@@ -1629,7 +1629,7 @@ namespace ObmeDor.CMA
         {
             Rectangle rect = new Rectangle(location.X * 64, location.Y * 64, 64, 64);
 
-            for (int loop = 0; loop < 4; loop++)
+            for (int loop = 0; loop < Gameplay.MaxPlayers; loop++)
             {
                 if (location == roomMap.playerStart[loop])
                 {
@@ -2309,7 +2309,7 @@ namespace ObmeDor.CMA
         /// </summary>
         public override void CollisionCrash()
         {
-            for (int loop = 0; loop < 4; loop++)
+            for (int loop = 0; loop < Gameplay.MaxPlayers; loop++)
             {
                 PlayerMouse player = arenaGameScreen.players[loop];
                 player.vibration.Reset();

@@ -38,7 +38,7 @@ namespace ObmeDor.CMA
                 Array.Resize<int>(ref GameData.saveGameContainer.saveGameData.globalInventory.inventory[6].quantity, 3);
             }
             //Set players to score card stored
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 // Four entries are read from scoreCard, so a loaded save with fewer than four
                 // score cards throws here.

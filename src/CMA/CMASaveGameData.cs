@@ -159,8 +159,8 @@ namespace ObmeDor.CMA
             arenaGameConfig = new ArenaGameConfig();
             globalInventory = new GlobalInventory();
             gameAwardList = new GameAwardList();
-            scoreCard = new PlayerScoreCard[4];
-            for (int i = 0; i < 4; i++)
+            scoreCard = new PlayerScoreCard[Gameplay.MaxPlayers];
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 scoreCard[i] = new PlayerScoreCard();
                 scoreCard[i].name = "Player " + (i+1);

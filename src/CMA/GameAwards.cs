@@ -180,7 +180,7 @@ namespace ObmeDor.CMA
                 // Reach wave 40 with any player.
                 int reached20 = 0;
                 int reached40 = 0;
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < Gameplay.MaxPlayers; i++)
                 {
                     PlayerMouse mouse = gameScreen.players[i];
                     if (mouse.bPlayed)
@@ -201,7 +201,7 @@ namespace ObmeDor.CMA
                 if (!awards[8].bAwarded && reached40 > 0) { awards[8].GiveAward(); newAwards++; }
                 // "Every player" means all four slots must have played. With fewer players this
                 // award cannot be earned.
-                if (!awards[9].bAwarded && reached20 == 4) { awards[9].GiveAward(); newAwards++; }
+                if (!awards[9].bAwarded && reached20 == Gameplay.MaxPlayers) { awards[9].GiveAward(); newAwards++; }
             }
 
             if (GameData.saveGameContainer.saveGameData.arenaGameConfig.mode == EGameMode.Endless)
@@ -210,7 +210,7 @@ namespace ObmeDor.CMA
                 // Survive 20 minutes with any player.
                 int survived10 = 0;
                 int survived20 = 0;
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < Gameplay.MaxPlayers; i++)
                 {
                     PlayerMouse mouse = gameScreen.players[i];
                     if (mouse.bPlayed)
@@ -229,7 +229,7 @@ namespace ObmeDor.CMA
                 }
 
                 if (!awards[10].bAwarded && survived20 > 0) { awards[10].GiveAward(); newAwards++; }
-                if (!awards[11].bAwarded && survived10 == 4) { awards[11].GiveAward(); newAwards++; }
+                if (!awards[11].bAwarded && survived10 == Gameplay.MaxPlayers) { awards[11].GiveAward(); newAwards++; }
             }
 
             return newAwards;
@@ -278,7 +278,7 @@ namespace ObmeDor.CMA
                 ArenaGameScreen gameScreen = (ArenaGameScreen)GameData.game.screenSystem.GetScreen(CMAScreens.CMAGameScreen);
                 int shooterCount = 0;
                 int chickenCount = 0;
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < Gameplay.MaxPlayers; i++)
                 {
                     PlayerMouse mouse = gameScreen.players[i];
                     if (mouse.bPlayed)

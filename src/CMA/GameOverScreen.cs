@@ -41,9 +41,9 @@ namespace ObmeDor.CMA
 
         public GameOverScreen()
         {
-            mouseScale = new float[4];
-            bHighScore = new bool[4];
-            bHighTime = new bool[4];
+            mouseScale = new float[Gameplay.MaxPlayers];
+            bHighScore = new bool[Gameplay.MaxPlayers];
+            bHighTime = new bool[Gameplay.MaxPlayers];
             bTeamWon = new bool[4];
             bTeamPlayed = new bool[4];
             teamScore = new int[4];
@@ -94,7 +94,7 @@ namespace ObmeDor.CMA
             // save is requested.
             if (!GameData.shortcuts.bInfiniteAmmo)
             {
-                for (int i = 0; i < 4; ++i)
+                for (int i = 0; i < Gameplay.MaxPlayers; ++i)
                 {
                     if (arenaGameScreen.players[i].bPlayed)
                     {
@@ -123,7 +123,7 @@ namespace ObmeDor.CMA
             topLifetime = 0.0f;
             topKillingStreak = 0;
             numTeams = 0;
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < Gameplay.MaxPlayers; ++i)
             {
                 PlayerMouse player = arenaGameScreen.players[i];
                 player.vibration.Reset();
@@ -212,7 +212,7 @@ namespace ObmeDor.CMA
                 }
             }
 
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < Gameplay.MaxPlayers; ++i)
             {
                 if (topScore > 0)
                 {
@@ -232,7 +232,7 @@ namespace ObmeDor.CMA
                 PlayerScore playerScore = playerScoreList.GetScore(i);
                 if (playerScore.bNew)
                 {
-                    for (int j = 0; j < 4; ++j)
+                    for (int j = 0; j < Gameplay.MaxPlayers; ++j)
                     {
                         PlayerMouse player = arenaGameScreen.players[j];
                         if (player.bPlayed && ScorePlayerMatch(player, playerScore))
@@ -245,7 +245,7 @@ namespace ObmeDor.CMA
                 PlayerScore playerTime = playerTimeList.GetScore(i);
                 if (playerTime.bNew)
                 {
-                    for (int j = 0; j < 4; ++j)
+                    for (int j = 0; j < Gameplay.MaxPlayers; ++j)
                     {
                         PlayerMouse player = arenaGameScreen.players[j];
                         if (player.bPlayed && ScorePlayerMatch(player, playerTime))
@@ -284,7 +284,7 @@ namespace ObmeDor.CMA
 
             GameInput gameInput = TransitionScreen.game.gameInput;
 
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < GameInput.MaxInputs; ++i)
             {
                 GamePadState currentGamePadState = gameInput.currentGamePadState[i];
                 GamePadState previousGamePadState = gameInput.previousGamePadState[i];
@@ -349,7 +349,7 @@ namespace ObmeDor.CMA
             level.sunburnRenderer.SubmitDirectionalLight(
                 lightDirection, Color.White, 1.0f);
 
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < Gameplay.MaxPlayers; ++i)
             {
                 PlayerMouse player = arenaGameScreen.players[i];
 
@@ -408,7 +408,7 @@ namespace ObmeDor.CMA
             TransitionScreen.game.spriteBatch.Begin(SpriteBlendMode.AlphaBlend, 
                 SpriteSortMode.Deferred, SaveStateMode.SaveState);
 
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < Gameplay.MaxPlayers; ++i)
             {
                 PlayerMouse player = arenaGameScreen.players[i];
                 if (player.bActive && player.bPlayed)

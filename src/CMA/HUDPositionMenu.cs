@@ -22,8 +22,8 @@ namespace ObmeDor.CMA {
         private float[] holdTime;
         private float[] holdTimeout;
         public HUDPositionMenu() : base("HUDPositionMenu", "HUD Position Adjustment") {
-            holdTime = new float[4];
-            holdTimeout = new float[4];
+            holdTime = new float[GameInput.MaxInputs];
+            holdTimeout = new float[GameInput.MaxInputs];
             SetTargetRectCentered(896, 504);
 
             ResetGamePadInstruction();
@@ -46,7 +46,7 @@ namespace ObmeDor.CMA {
             UpdateZoomAmountText();
             GameData.overlayRenderer.UpdateHUDPositions();
 
-            for (int i = 0; i < 4; ++i) {
+            for (int i = 0; i < GameInput.MaxInputs; ++i) {
                 holdTime[i] = 0f;
                 holdTimeout[i] = startInputRepeatTime;
             }
@@ -57,7 +57,7 @@ namespace ObmeDor.CMA {
             base.Update(timeSeconds);
 
             // Each pad keeps its own hold timer, so several controllers can adjust at once.
-            for (int i = 0; i < 4; ++i) {
+            for (int i = 0; i < GameInput.MaxInputs; ++i) {
                 GamePadState state = TransitionScreen.game.gameInput.currentGamePadState[i];
                 if (state.IsConnected) {
                     // Left and down both lower the zoom; this branch takes priority when opposite

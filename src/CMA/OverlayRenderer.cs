@@ -64,20 +64,20 @@ namespace ObmeDor.CMA
 
             // These corner positions assume a 1280x720 layout and are overwritten by
             // UpdateHUDPositions.
-            playerHUDPosition = new Rectangle[4];
+            playerHUDPosition = new Rectangle[Gameplay.MaxPlayers];
             playerHUDPosition[0] = new Rectangle(0, 0, PlayerHUDPosCalculator.HUDWidth, PlayerHUDPosCalculator.HUDHeight);
             playerHUDPosition[1] = new Rectangle(1024, 0, PlayerHUDPosCalculator.HUDWidth, PlayerHUDPosCalculator.HUDHeight);
             playerHUDPosition[2] = new Rectangle(0, 656, PlayerHUDPosCalculator.HUDWidth, PlayerHUDPosCalculator.HUDHeight);
             playerHUDPosition[3] = new Rectangle(1024, 656, PlayerHUDPosCalculator.HUDWidth, PlayerHUDPosCalculator.HUDHeight);
 
-            playerStaticHUDBack = new NineSliceRect[4];
-            for (int i = 0; i < 4; i++)
+            playerStaticHUDBack = new NineSliceRect[Gameplay.MaxPlayers];
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 playerStaticHUDBack[i] = new NineSliceRect(TextureManager.playerRectSource);
             }
 
-            playerText = new PlayerText[4];
-            for (int i = 0; i < 4; i++)
+            playerText = new PlayerText[Gameplay.MaxPlayers];
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 playerText[i] = new PlayerText();
             }
@@ -102,7 +102,7 @@ namespace ObmeDor.CMA
 
             Point hudPos;
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 hudPos = playerHUDPosCalculator.GetScaledCoordinates(i, hudZoomAmount);
                 playerHUDPosition[i].X = hudPos.X;
@@ -141,7 +141,7 @@ namespace ObmeDor.CMA
 
             UpdateFadingTime(timeSeconds);
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 playerText[i].Update(timeSeconds);
             }
@@ -204,7 +204,7 @@ namespace ObmeDor.CMA
 
             Color textColor = Color.White;
             
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 // Living players get full stats. Only players flagged dead get the dead panel.
                 // Inactive players who are not dead get no panel at all.
@@ -816,7 +816,7 @@ namespace ObmeDor.CMA
             if (level.bGameEndTransition || level.bGameEndDelay || level.gameplay.bGameEnded) DrawGameOver(level);
 
             game.spriteBatch.Begin();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 if (gameScreen.players[i].bActive && gameScreen.players[i].hitPoints > 0)
                 {

@@ -16,7 +16,7 @@ namespace ObmeDor.CMA
 		{
 			Vector2 hudSize = new Vector2(HUDWidth, HUDHeight);
 
-			fullPos = new Point[4];
+			fullPos = new Point[ObmeDor.Engine.Gameplay.MaxPlayers];
 			// PLAYER_1 is the upper left
 			fullPos[0] = new Point(-640, -360);
 			// PLAYER_2 is the upper right

@@ -79,27 +79,27 @@ namespace ObmeDor.CMA
             : base()
         {
             healthColors = new Color[4];
-            furColorIndexes = new int[4];
+            furColorIndexes = new int[Gameplay.MaxPlayers];
             teamCounter = new int[4];
             healthColors[0] = Color.DarkRed;
             healthColors[1] = Color.DarkGreen;
             healthColors[2] = Color.DarkBlue;
             healthColors[3] = Color.DarkOrange;
-            playerSelectState = new PlayerSelectState[4];
-            prevPlayerSelectState = new PlayerSelectState[4];
-            configSelection = new int[4];
-            playerMenu = new MiniMenu[4];
-            playerMenuSelection = new int[4];
-            valueChangeTimer = new float[4];
-            valueChangeTimeout = new float[4];
-            editNames = new string[4];
-            currChar = new int[4];
-            currCase = new int[4];
-            nameHoldTime = new float[4];
-            nameHoldTimeout = new float[4];
-            nameEditIndex = new int[4];
+            playerSelectState = new PlayerSelectState[Gameplay.MaxPlayers];
+            prevPlayerSelectState = new PlayerSelectState[Gameplay.MaxPlayers];
+            configSelection = new int[Gameplay.MaxPlayers];
+            playerMenu = new MiniMenu[Gameplay.MaxPlayers];
+            playerMenuSelection = new int[Gameplay.MaxPlayers];
+            valueChangeTimer = new float[Gameplay.MaxPlayers];
+            valueChangeTimeout = new float[Gameplay.MaxPlayers];
+            editNames = new string[Gameplay.MaxPlayers];
+            currChar = new int[Gameplay.MaxPlayers];
+            currCase = new int[Gameplay.MaxPlayers];
+            nameHoldTime = new float[Gameplay.MaxPlayers];
+            nameHoldTimeout = new float[Gameplay.MaxPlayers];
+            nameEditIndex = new int[Gameplay.MaxPlayers];
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 playerMenuSelection[i] = -1;
                 editNames[i] = "";
@@ -139,7 +139,7 @@ namespace ObmeDor.CMA
         public override void Reset()
          {
             GamePadState gamePadState;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 gamePadState  = TransitionScreen.game.gameInput.currentGamePadState[i];
                 if (gamePadState.IsConnected)
@@ -995,7 +995,7 @@ namespace ObmeDor.CMA
 
         private void LoadSkinColors()
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 PlayerScoreCard scoreCard = GameData.saveGameContainer.saveGameData.scoreCard[i];
                 furColorIndexes[i] = scoreCard.playerEquip.furColorIndex;
@@ -1106,7 +1106,7 @@ namespace ObmeDor.CMA
             {
                 return;
             }
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameInput.MaxInputs; i++)
             {
                 GamePadState currGamePadState = TransitionScreen.game.gameInput.currentGamePadState[i];
                 GamePadState prevGamePadState = TransitionScreen.game.gameInput.previousGamePadState[i];
@@ -1168,7 +1168,7 @@ namespace ObmeDor.CMA
                             // Leaving the screen is only allowed when no pad is Configuring or
                             // Ready; the enum order NotConnected < NotJoined < Configuring < Ready
                             // makes the comparison work.
-                            for (int j = 0; j < 4; j++)
+                            for (int j = 0; j < Gameplay.MaxPlayers; j++)
                             {
                                 if (playerSelectState[j] > PlayerSelectState.NotJoined)
                                 {
@@ -1274,7 +1274,7 @@ namespace ObmeDor.CMA
             }
 
             // Record Current Join State
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 prevPlayerSelectState[i] = playerSelectState[i];
             }
@@ -1303,7 +1303,7 @@ namespace ObmeDor.CMA
                 {
                     versusTeamTracker[i] = 0;
                 }
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < Gameplay.MaxPlayers; i++)
                 {
                     if (playerSelectState[i] == PlayerSelectState.Ready)
                     {
@@ -1373,7 +1373,7 @@ namespace ObmeDor.CMA
                 {
                     versusTeamTracker[i] = 0;
                 }
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < Gameplay.MaxPlayers; i++)
                 {
                     if (playerSelectState[i] == PlayerSelectState.Ready)
                     {
@@ -1423,7 +1423,7 @@ namespace ObmeDor.CMA
                 teamCounter[i] = 0;
             }
             int numPlayers = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 if (playerSelectState[i] == PlayerSelectState.Ready)
                 {
@@ -1447,14 +1447,14 @@ namespace ObmeDor.CMA
             // solo player, uses per-slot player colours instead.
             if (numTeams > 1)
             {
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < Gameplay.MaxPlayers; i++)
                 {
                     arenaGameScreen.players[i].spotLightColor = TextureManager.teamColors[arenaGameScreen.players[i].scoreCard.team];
                 }
             }
             else
             {
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < Gameplay.MaxPlayers; i++)
                 {
                     arenaGameScreen.players[i].spotLightColor = TextureManager.playerColors[i];
                 }
@@ -1483,7 +1483,7 @@ namespace ObmeDor.CMA
             lightDirection.Y = -1f;
             lightDirection.Z = 1f;
             level.sunburnRenderer.SubmitDirectionalLight(lightDirection, Color.White, 1f);
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 if (playerSelectState[i] > PlayerSelectState.NotJoined)
                 {
@@ -1536,7 +1536,7 @@ namespace ObmeDor.CMA
 
 
             // Draw Text Overlay
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 if (playerSelectState[i] != PlayerSelectState.NotConnected)
                 {

@@ -207,7 +207,7 @@ namespace ObmeDor.CMA
 
             // The first connected pad with a new B or Back press leaves the screen; break stops a
             // second pad acting on it the same frame.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameInput.MaxInputs; i++)
             {
                 GamePadState currentState = TransitionScreen.game.gameInput.currentGamePadState[i];
                 GamePadState previousState = TransitionScreen.game.gameInput.previousGamePadState[i];

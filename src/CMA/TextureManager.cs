@@ -91,12 +91,12 @@ namespace ObmeDor.CMA
             // playerColors is filled before InitPlayerSkinColors runs, and that method reads
             // entries 0 to 3 of it.
             playerRectSource = new NineSliceScaler(new Point(48, 48), 16);
-            playerRects = new NineSliceRect[4];
+            playerRects = new NineSliceRect[Gameplay.MaxPlayers];
 
-            playerColors = new Color[4];
+            playerColors = new Color[Gameplay.MaxPlayers];
             teamColors = new Color[4];
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
                 // Four 256-wide panels side by side from x=128, so panel 3 starts at 128+3*256=896
                 // and ends at 1152.
