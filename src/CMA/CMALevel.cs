@@ -105,7 +105,7 @@ namespace ObmeDor.CMA
             gameModes[(int)EGameMode.Versus] = versusGameMode;
 
             beaconPlayers = new List<GameObject>();
-            teamMembers = new int[4];
+            teamMembers = new int[PlayerMouse.MaxTeams];
 
             InitPools();
 
@@ -290,7 +290,7 @@ namespace ObmeDor.CMA
         /// </summary>
         private void InitTeams()
         {
-            for (int loop = 0; loop < 4; loop++)
+            for (int loop = 0; loop < PlayerMouse.MaxTeams; loop++)
             {
                 teamMembers[loop] = 0;
             }
@@ -976,7 +976,7 @@ namespace ObmeDor.CMA
                 {
                     int activeTeams = 0;
 
-                    for (int loop = 0; loop < 4; loop++)
+                    for (int loop = 0; loop < PlayerMouse.MaxTeams; loop++)
                     {
                         if (teamMembers[loop] > 0)
                         {

@@ -44,9 +44,9 @@ namespace ObmeDor.CMA
             mouseScale = new float[Gameplay.MaxPlayers];
             bHighScore = new bool[Gameplay.MaxPlayers];
             bHighTime = new bool[Gameplay.MaxPlayers];
-            bTeamWon = new bool[4];
-            bTeamPlayed = new bool[4];
-            teamScore = new int[4];
+            bTeamWon = new bool[PlayerMouse.MaxTeams];
+            bTeamPlayed = new bool[PlayerMouse.MaxTeams];
+            teamScore = new int[PlayerMouse.MaxTeams];
 
             SetTargetRectCentered(1056, 576);
             SetTitle("Game Results");
@@ -181,7 +181,7 @@ namespace ObmeDor.CMA
 
             GameData.saveGameContainer.saveGameData.gameScores.UpdateStats(map, topLifetime, topKillingStreak, wavesCompleted);
 
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < PlayerMouse.MaxTeams; ++i)
             {
                 if (bTeamPlayed[i])
                 {
@@ -195,7 +195,7 @@ namespace ObmeDor.CMA
             if (numTeams > 1)
             {
                 int topTeamScore = teamScore[0];
-                for (int i = 1; i < 4; ++i)
+                for (int i = 1; i < PlayerMouse.MaxTeams; ++i)
                 {
                     if (teamScore[i] > topTeamScore)
                     {
@@ -203,7 +203,7 @@ namespace ObmeDor.CMA
                     }
                 }
 
-                for (int i = 0; i < 4; ++i)
+                for (int i = 0; i < PlayerMouse.MaxTeams; ++i)
                 {
                     if (teamScore[i] == topTeamScore)
                     {

@@ -80,7 +80,7 @@ namespace ObmeDor.CMA
         {
             healthColors = new Color[4];
             furColorIndexes = new int[Gameplay.MaxPlayers];
-            teamCounter = new int[4];
+            teamCounter = new int[PlayerMouse.MaxTeams];
             healthColors[0] = Color.DarkRed;
             healthColors[1] = Color.DarkGreen;
             healthColors[2] = Color.DarkBlue;
@@ -113,7 +113,7 @@ namespace ObmeDor.CMA
             AddGamePadInstruction(EGamePadTextureID.A, "Select  ");
             AddGamePadInstruction(EGamePadTextureID.B, "Back");
             InitNameEditPositions();
-            versusTeamTracker = new int[4];
+            versusTeamTracker = new int[PlayerMouse.MaxTeams];
             nameColor = Color.Black;
 
             byte gray = 128;
@@ -806,7 +806,7 @@ namespace ObmeDor.CMA
         {
             PlayerScoreCard scoreCard = GameData.saveGameContainer.saveGameData.scoreCard[currentPlayer];
             scoreCard.team++;
-            if (scoreCard.team >= 4)
+            if (scoreCard.team >= PlayerMouse.MaxTeams)
             {
                 scoreCard.team = 0;
             }
@@ -1299,7 +1299,7 @@ namespace ObmeDor.CMA
             if (GameData.saveGameContainer.saveGameData.arenaGameConfig.mode == EGameMode.Versus)
             {
                 ArenaGameScreen arenaGameScreen = (ArenaGameScreen)TransitionScreen.game.screenSystem.GetScreen(CMAScreens.CMAGameScreen);
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < PlayerMouse.MaxTeams; i++)
                 {
                     versusTeamTracker[i] = 0;
                 }
@@ -1325,7 +1325,7 @@ namespace ObmeDor.CMA
                 // This local shadows the numTeams field, so the field is left as StartGame last
                 // set it.
                 int numTeams = 0;
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < PlayerMouse.MaxTeams; i++)
                 {
                     if (versusTeamTracker[i] > 0)
                     {
@@ -1369,7 +1369,7 @@ namespace ObmeDor.CMA
             if (GameData.saveGameContainer.saveGameData.arenaGameConfig.mode == EGameMode.Versus)
             {
                 ArenaGameScreen arenaGameScreen = (ArenaGameScreen)TransitionScreen.game.screenSystem.GetScreen(CMAScreens.CMAGameScreen);
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < PlayerMouse.MaxTeams; i++)
                 {
                     versusTeamTracker[i] = 0;
                 }
@@ -1382,7 +1382,7 @@ namespace ObmeDor.CMA
                     }
                 }
                 int numTeams = 0;
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < PlayerMouse.MaxTeams; i++)
                 {
                     if (versusTeamTracker[i] > 0)
                     {
@@ -1418,7 +1418,7 @@ namespace ObmeDor.CMA
         {
             ArenaGameScreen arenaGameScreen = (ArenaGameScreen)TransitionScreen.game.screenSystem.GetScreen(CMAScreens.CMAGameScreen);
             numTeams = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PlayerMouse.MaxTeams; i++)
             {
                 teamCounter[i] = 0;
             }
@@ -1436,7 +1436,7 @@ namespace ObmeDor.CMA
                     arenaGameScreen.players[i].bActive = false;
                 }
             }
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PlayerMouse.MaxTeams; i++)
             {
                 if (teamCounter[i] > 0)
                 {

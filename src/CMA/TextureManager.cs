@@ -94,7 +94,7 @@ namespace ObmeDor.CMA
             playerRects = new NineSliceRect[Gameplay.MaxPlayers];
 
             playerColors = new Color[Gameplay.MaxPlayers];
-            teamColors = new Color[4];
+            teamColors = new Color[GameObjects.PlayerMouse.MaxTeams];
 
             for (int i = 0; i < Gameplay.MaxPlayers; i++)
             {
@@ -114,7 +114,7 @@ namespace ObmeDor.CMA
             teamColors[3] = Color.Gray;
 
             // Team colours get alpha 212 of 255, leaving them slightly see-through.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameObjects.PlayerMouse.MaxTeams; i++)
             {
                 teamColors[i].A = 212;
             }
