@@ -88,10 +88,10 @@ namespace ObmeDor.CMA
         public CMALevel()
         {
             spawnLocations = new Vector2[4];
-            spawnLocations[0] = new Vector2(0, -64);
-            spawnLocations[1] = new Vector2(64, 0);
-            spawnLocations[2] = new Vector2(0, 64);
-            spawnLocations[3] = new Vector2(-64, 0);
+            spawnLocations[0] = new Vector2(0, -TileEngine.TileHeight);
+            spawnLocations[1] = new Vector2(TileEngine.TileWidth, 0);
+            spawnLocations[2] = new Vector2(0, TileEngine.TileHeight);
+            spawnLocations[3] = new Vector2(-TileEngine.TileWidth, 0);
 
             gameModes = new CMAGameMode[(int)EGameMode.NumTypes];
 
@@ -241,7 +241,7 @@ namespace ObmeDor.CMA
 
             LoadLevelRoom();
 
-            discoLightMgr.SetRect(new Rectangle(0, 0, roomMap.size.X * 64, roomMap.size.Y * 64));
+            discoLightMgr.SetRect(new Rectangle(0, 0, roomMap.size.X * TileEngine.TileWidth, roomMap.size.Y * TileEngine.TileHeight));
 
             if (GameData.saveGameContainer.saveGameData.bTrainingCompleted)
             {
@@ -400,8 +400,8 @@ namespace ObmeDor.CMA
                     continue;
                 }
 
-                obstacle.SetPosition(new Vector2(location.X * 64, location.Y * 64));
-                obstacle.SetSize(new Point(64, 64));
+                obstacle.SetPosition(new Vector2(location.X * TileEngine.TileWidth, location.Y * TileEngine.TileHeight));
+                obstacle.SetSize(new Point(TileEngine.TileWidth, TileEngine.TileHeight));
 
                 obstacle.hitPoints = 1000;
                 obstacle.bStatic = true;
@@ -470,8 +470,8 @@ namespace ObmeDor.CMA
                 GameObject player = gameObjMgr[(int)CMAObjectTypes.Player].gameObjects[loop];
 
                 Point playerStart = roomMap.playerStart[index];
-                playerStart.X = playerStart.X * 64;
-                playerStart.Y = playerStart.Y * 64;
+                playerStart.X = playerStart.X * TileEngine.TileWidth;
+                playerStart.Y = playerStart.Y * TileEngine.TileHeight;
 
                 player.SetPosition(playerStart);
 
@@ -508,7 +508,7 @@ namespace ObmeDor.CMA
                         if (wall != null)
                         {
                             wall.bStatic = true;
-                            wall.rect = new Rectangle((loopX * 64), (loopY * 64), 64, 64);
+                            wall.rect = new Rectangle((loopX * TileEngine.TileWidth), (loopY * TileEngine.TileHeight), TileEngine.TileWidth, TileEngine.TileHeight);
                             wall.position = new Vector2(wall.rect.X, wall.rect.Y);
                             wall.collisionMask = collisionMask;
                             collisionMgr.AddLink(wall);
@@ -586,8 +586,8 @@ namespace ObmeDor.CMA
                         if (index > 0)
                         {
                             DoorObject doorObject = new DoorObject("doorObject_" + w + "_" + h, CMAObjectTypes.DoorObject);
-                            doorObject.SetPosition(w * 64, h * 64);
-                            doorObject.SetSize(64, 64);
+                            doorObject.SetPosition(w * TileEngine.TileWidth, h * TileEngine.TileHeight);
+                            doorObject.SetSize(TileEngine.TileWidth, TileEngine.TileHeight);
 
                             Door owner = ((Door)(gameObjMgr[(int)CMAObjectTypes.Door].gameObjects[index - 1]));
                             owner.AddDoorObject(doorObject);
@@ -605,7 +605,7 @@ namespace ObmeDor.CMA
                                 Trigger doorTrigger = new Trigger("trigger_" + w + "_" + h, CMAObjectTypes.Trigger);
                                 doorTrigger.triggerType = TriggerType.Door;
                                 doorTrigger.owner = owner;
-                                doorTrigger.SetRect(new Rectangle(w * 64, h * 64, 64, 64));
+                                doorTrigger.SetRect(new Rectangle(w * TileEngine.TileWidth, h * TileEngine.TileHeight, TileEngine.TileWidth, TileEngine.TileHeight));
                                 owner.portal.triggers.Add(doorTrigger);
 
                                 if (owner.doorStateManager.doorState == DoorState.Open)
@@ -1428,7 +1428,7 @@ namespace ObmeDor.CMA
             spawner.bActive = true;
 
             spawner.SetPosition(new Vector2(x, y));
-            spawner.SetSize(new Point(64, 64));
+            spawner.SetSize(new Point(TileEngine.TileWidth, TileEngine.TileHeight));
 
             spawner.hitPoints = 10;
             spawner.respawnTimer = 0.0f;
@@ -1461,8 +1461,8 @@ namespace ObmeDor.CMA
 
             spawner.bActive = true;
 
-            spawner.SetPosition(new Vector2(x * 64, y * 64));
-            spawner.SetSize(new Point(64, 64));
+            spawner.SetPosition(new Vector2(x * TileEngine.TileWidth, y * TileEngine.TileHeight));
+            spawner.SetSize(new Point(TileEngine.TileWidth, TileEngine.TileHeight));
 
             spawner.hitPoints = 10;
             spawner.respawnTimer = 0.0f;
@@ -1528,7 +1528,7 @@ namespace ObmeDor.CMA
 
             // The size comes from the texture, so holders larger than a tile cover more than one
             // cell.
-            Rectangle rect = new Rectangle(x * 64, y * 64, texture.Width, texture.Height);
+            Rectangle rect = new Rectangle(x * TileEngine.TileWidth, y * TileEngine.TileHeight, texture.Width, texture.Height);
             itemHolder.SetPosition(rect.X, rect.Y);
             itemHolder.SetSize(rect.Width, rect.Height);
 
@@ -1565,7 +1565,7 @@ namespace ObmeDor.CMA
             Texture2D texture = gameplay.gameEngine.Content.Load<Texture2D>("textures/itemholders/" + bcDataStrings[2].Trim());
             breakableContainer.animCrate.SetTexture(texture);
 
-            Rectangle rect = new Rectangle(x * 64, y * 64, texture.Width, texture.Height);
+            Rectangle rect = new Rectangle(x * TileEngine.TileWidth, y * TileEngine.TileHeight, texture.Width, texture.Height);
             breakableContainer.SetPosition(rect.X, rect.Y);
             breakableContainer.SetSize(rect.Width, rect.Height);
 
@@ -1591,7 +1591,7 @@ namespace ObmeDor.CMA
             Texture2D texture = gameplay.gameEngine.Content.Load<Texture2D>("textures/items/" + itemDataStrings[2].Trim());
             item.texture = texture;
 
-            Rectangle rect = new Rectangle(x * 64, y * 64, texture.Width, texture.Height);
+            Rectangle rect = new Rectangle(x * TileEngine.TileWidth, y * TileEngine.TileHeight, texture.Width, texture.Height);
             item.SetPosition(rect.X, rect.Y);
             item.SetSize(rect.Width, rect.Height);
 
@@ -1627,7 +1627,7 @@ namespace ObmeDor.CMA
         /// </summary>
         private bool IsLocationAvailable(Point location)
         {
-            Rectangle rect = new Rectangle(location.X * 64, location.Y * 64, 64, 64);
+            Rectangle rect = new Rectangle(location.X * TileEngine.TileWidth, location.Y * TileEngine.TileHeight, TileEngine.TileWidth, TileEngine.TileHeight);
 
             for (int loop = 0; loop < Gameplay.MaxPlayers; loop++)
             {
@@ -1652,7 +1652,7 @@ namespace ObmeDor.CMA
         /// </summary>
         private int GetSpawnLocation(Spawner spawnerObject)
         {
-            Rectangle testRect = new Rectangle(0, 0, 64, 64);
+            Rectangle testRect = new Rectangle(0, 0, TileEngine.TileWidth, TileEngine.TileHeight);
 
             for (int loop = 0; loop < spawnLocations.Length; loop++)
             {
@@ -1744,7 +1744,7 @@ namespace ObmeDor.CMA
                 return;
             }
 
-            Vector2 spawnLocation = new Vector2(x * 64, y * 64);
+            Vector2 spawnLocation = new Vector2(x * TileEngine.TileWidth, y * TileEngine.TileHeight);
 
             Enemy monster = InitMonster(0, spawnLocation);
 
@@ -1765,7 +1765,7 @@ namespace ObmeDor.CMA
                 return;
             }
 
-            Vector2 spawnLocation = new Vector2(x * 64, y * 64);
+            Vector2 spawnLocation = new Vector2(x * TileEngine.TileWidth, y * TileEngine.TileHeight);
 
             Enemy monster = InitMonster(type, spawnLocation);
 
@@ -2110,7 +2110,7 @@ namespace ObmeDor.CMA
                 Point randomSpawnLocation = roomMap.GetRandomSpawnLocation();
 
                 Rectangle spawnLocation =
-                    new Rectangle(randomSpawnLocation.X * 64, randomSpawnLocation.Y * 64, 64, 64);
+                    new Rectangle(randomSpawnLocation.X * TileEngine.TileWidth, randomSpawnLocation.Y * TileEngine.TileHeight, TileEngine.TileWidth, TileEngine.TileHeight);
 
                 if (collisionMgr.IsCollidingWithMap(spawnLocation))
                 {
@@ -2366,8 +2366,8 @@ namespace ObmeDor.CMA
             
             Rectangle explodeRect = collisionRect;
 
-            explodeRect.Width = explodeRect.Width * 64;
-            explodeRect.Height = explodeRect.Height * 64;
+            explodeRect.Width = explodeRect.Width * TileEngine.TileWidth;
+            explodeRect.Height = explodeRect.Height * TileEngine.TileHeight;
 
             Point center = player.rect.Center;
             explodeRect.X = center.X - (explodeRect.Width / 2);

@@ -87,7 +87,7 @@ namespace ObmeDor.Engine
 
             collisionMgr.Reset();
             // Collision grid cells are 64 pixels on each side.
-            collisionMgr.SetTileSize(64);
+            collisionMgr.SetTileSize(TileEngine.TileWidth);
 
             for (int i = 0; i < gameObjMgr.GetLength(0); i++)
             {

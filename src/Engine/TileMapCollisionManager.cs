@@ -129,9 +129,9 @@ namespace ObmeDor.Engine
 	{
 		GameObject newObject = new GameObject("bounding_" + x + "_" + y , type);
 		newObject.bStatic = true;
-		// Pixel size is fixed at 64 here rather than read from tileSize, so the two must agree for
+		// Pixel size comes from TileEngine here rather than from tileSize, so the two must agree for
 		// solid tiles to line up with cells.
-		newObject.rect = new Rectangle(x * 64, y * 64, 64, 64);
+		newObject.rect = new Rectangle(x * TileEngine.TileWidth, y * TileEngine.TileHeight, TileEngine.TileWidth, TileEngine.TileHeight);
 		newObject.position = new Vector2(newObject.rect.X, newObject.rect.Y);
 
 		return newObject;
@@ -141,7 +141,7 @@ namespace ObmeDor.Engine
 	{
 		GameObject newObject = new GameObject(name + x + "_" + y, type);
 		newObject.bStatic = true;
-		newObject.rect = new Rectangle(x * 64, y * 64, 64, 64);
+		newObject.rect = new Rectangle(x * TileEngine.TileWidth, y * TileEngine.TileHeight, TileEngine.TileWidth, TileEngine.TileHeight);
 		newObject.position = new Vector2(newObject.rect.X, newObject.rect.Y);
 
 		return newObject;
