@@ -101,7 +101,7 @@ namespace ObmeDor.CMA
 
             GameData.overlayRenderer.lastGrenadeRect = boundsExplode;
 
-            GameData.orthoRenderer.AddExplosion(boundsExplode, 10, 20);
+            GameData.orthoRenderer.AddExplosion(boundsExplode, OrthoRenderer.numExplosionParticles, OrthoRenderer.numExplosionSmokeParticles);
 
             int collisionCount = 0;
 

@@ -656,7 +656,7 @@ namespace ObmeDor.CMA
 			// empTime runs from 0 to 0.5, so t goes from 0 to 1. Alpha fades from 255 down to 64
 			// while the ring grows. For example, with equipment[3] equal to 1, the final size is
 			// 2*512+64 = 1088.
-			float t = playerMouse.empTime / 0.5f;
+			float t = playerMouse.empTime / PlayerMouse.EMPLifetime;
 			emp.A = (byte)(64 + ((1f - t) * 191));
 			int size = (int)(t * ((multiplier * 8 * 64) + 64));
 

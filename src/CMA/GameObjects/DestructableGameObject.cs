@@ -25,7 +25,7 @@ namespace ObmeDor.CMA.GameObjects
 
             // The explosion is placed from rect before the object goes back to the pool, where its
             // state may be reused.
-            GameData.orthoRenderer.AddExplosion(this.rect, 10, 20);
+            GameData.orthoRenderer.AddExplosion(this.rect, OrthoRenderer.numExplosionParticles, OrthoRenderer.numExplosionSmokeParticles);
 
             CMALevel level = (CMALevel)gameplay.level;
             // Assumes the current level is a CMALevel; any other level type throws an invalid cast

@@ -135,7 +135,7 @@ namespace ObmeDor.CMA.GameObjects
 
             // The effect uses rect, so it has to run while rect still holds the enemy's last
             // position, before the object goes back to the pool.
-            GameData.orthoRenderer.AddExplosion(rect, 10, 20);
+            GameData.orthoRenderer.AddExplosion(rect, OrthoRenderer.numExplosionParticles, OrthoRenderer.numExplosionSmokeParticles);
             GameData.gameSounds.droneExplosion[monsterType].bPlay = true;
 
             CMALevel level = (CMALevel) GameObject.gameplay.level;

@@ -967,7 +967,7 @@ namespace ObmeDor.CMA.GameObjects
                     {
                         // Sides at 10000 ammo or more do not take pickups. Each side that can take
                         // one gains 100 − 20×difficulty, for example 60 at difficulty 2.
-                        if (weapons[i].weapon.template != null && weapons[i].ammo < 10000)
+                        if (weapons[i].weapon.template != null && weapons[i].ammo < PlayerWeapon.MaxAmmo)
                         {
                             weapons[i].AddAmmo(100 - GameData.shortcuts.difficultyInt * 20);
                             bTakeAmmo = true;
